@@ -1,0 +1,17 @@
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Office.Interop.Outlook
+{
+    /// <summary>
+    /// Only olByValue is used for a file copy; values are fixed by the type library, so 2 and 3 are
+    /// absent on purpose.
+    /// </summary>
+    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.OlAttachmentType")]
+    public enum OlAttachmentType
+    {
+        olByValue = 1,
+        olByReference = 4,
+        olEmbeddeditem = 5,
+        olOLE = 6
+    }
+}
