@@ -5,18 +5,6 @@ using Newtonsoft.Json.Linq;
 
 namespace HeadSetupProUI.Model
 {
-    /// <summary>
-    /// Read from JSON through the converter below, so an empty or blank value gives User instead of
-    /// throwing.
-    /// </summary>
-    [JsonConverter(typeof(ConfigurationPreferenceEnumConverter))]
-    public enum ConfigurationPreference
-    {
-        Disable = 0,
-        User = 1,
-        Defaults = 2
-    }
-
     public class ConfigurationPreferenceEnumConverter : StringEnumConverter
     {
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)

@@ -21,19 +21,19 @@ namespace HeadSetupProUI.Model
         /// These statics are one shared slot per application, not per instance; assigning one
         /// replaces it for every caller.
         /// </summary>
-        public static ViewModelBase HomeViewModel
+        public static ViewModel.HomeViewModel HomeViewModel
         {
             get;
             set;
         }
 
-        public static ViewModelBase UpdateViewModel
+        public static ViewModel.UpdatesViewModel UpdateViewModel
         {
             get;
             set;
         }
 
-        public static ViewModelBase SettingsViewModel
+        public static ViewModel.SettingsViewModel SettingsViewModel
         {
             get;
             set;
@@ -45,19 +45,19 @@ namespace HeadSetupProUI.Model
             set;
         }
 
-        public static ViewModelBase DetailsViewModel
+        public static ViewModel.DetailsViewModel DetailsViewModel
         {
             get;
             set;
         }
 
-        public static ViewModelBase OptionsMenuViewModel
+        public static ViewModel.OptionsMenuViewModel OptionsMenuViewModel
         {
             get;
             set;
         }
 
-        public static ViewModelBase MainWindowViewModel
+        public static ViewModel.MainWindowViewModel MainWindowViewModel
         {
             get;
             set;

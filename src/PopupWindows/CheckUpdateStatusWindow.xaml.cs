@@ -23,7 +23,7 @@ namespace HeadSetupProUI.PopupWindows
         /// <summary>
         /// This field is not read in the shown code, so its path has no effect on this window.
         /// </summary>
-        private string defaultDeviceImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\Sennheiser\HeadSetup Pro\Images\UpdatesImages\AldeZa_S.png";
+        private string defaultDeviceImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\Fenlanix\HeadSetup Pro\Images\UpdatesImages\AldeZa_S.png";
 
         //Constructor
         public CheckUpdateStatusWindow(bool isAvailable, List<UpdateInfo> updateDevicesList)

@@ -1,7 +1,6 @@
 using Newtonsoft.Json.Linq;
 using HeadSetupProUI.Common;
-using HeadSetupProUI.Constants.TabItems;
-using HeadSetupProUI.Logging;
+using static HeadSetupProUI.Constants.TabItems;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using System;
@@ -17,7 +16,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using HeadSetupProUI.Constants;
-using HeadSetupProUI.Headset;
 
 namespace HeadSetupProUI.ViewModel
 {

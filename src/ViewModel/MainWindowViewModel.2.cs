@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Diagnostics;
-using Core;
 using HeadSetupProUI.Constants;
-using WindowsFormsApplication1;
 using System.Runtime.CompilerServices;
 using System.Windows.Automation;
 using System.Windows.Threading;
@@ -36,7 +34,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 string text = string.Empty;
-                string installationConfigFileLocation = Path.Combine(pathTillNamespace + @"\Sennheiser\HeadSetup Pro\Config\", "LanguagePreferenceDuringInstallation.txt");
+                string installationConfigFileLocation = Path.Combine(pathTillNamespace + @"\Fenlanix\HeadSetup Pro\Config\", "LanguagePreferenceDuringInstallation.txt");
                 // The installation file is only updated, never created. If it is absent, only the
                 // user preference changes.
                 if (new FileInfo(installationConfigFileLocation).Exists)

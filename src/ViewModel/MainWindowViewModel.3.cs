@@ -1,4 +1,3 @@
-using HeadSetupProUI.Enums;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.View;
@@ -13,10 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using HeadSetupProUI.PopupWindows;
 using System.Windows.Threading;
-using HeadSetupProUI.Model.USBDeviceNotifier;
 using HeadSetupProUI.Constants;
-using HeadSetupProUI.Implementation;
-using HeadSetupProUI.AgentConnector;
 using HeadSetupProUI.ViewModel;
 using System.Windows.Media.Imaging;
 using System.Collections.ObjectModel;

@@ -14,7 +14,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Runtime.InteropServices;
-using HeadSetupProUI.Constants.TabItems;
+using static HeadSetupProUI.Constants.TabItems;
 using System.Windows.Media;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;

@@ -19,9 +19,6 @@ namespace HeadSetupProUI.ViewModel
     using HeadSetupProUI.Constants.AgentEventMap;
     using HeadSetupProUI.Model;
     using HeadSetupProUI.Model.Device;
-    using HeadSetupProUI.Model.Interface;
-    using HeadSetupProUI.Model.PartnerResponse;
-    using HeadSetupProUI.ServiceHelper;
     using HeadSetupProUI.PopupWindows;
     using Forms = System.Windows.Forms;
     public class OptionsMenuViewModel : ViewModelBase
@@ -51,7 +48,7 @@ namespace HeadSetupProUI.ViewModel
         /// <summary>
         /// Used when no image file exists for a product.
         /// </summary>
-        private string defaultDeviceImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\Sennheiser\HeadSetup Pro\Images\UpdatesImages\AldeZa_S.png";
+        private string defaultDeviceImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\Fenlanix\HeadSetup Pro\Images\UpdatesImages\AldeZa_S.png";
 
         private static List<Language> languageList;
 
@@ -337,7 +334,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                string path = localFolderroot + @"\Sennheiser\HeadSetup Pro\Logs\HeadSetupPro.log";
+                string path = localFolderroot + @"\Fenlanix\HeadSetup Pro\Logs\HeadSetupPro.log";
                 // Notepad windows already showing this log are killed first, so the log is opened
                 // once with its current content.
                 this.CloseLogFile();
@@ -646,7 +643,7 @@ namespace HeadSetupProUI.ViewModel
                         updateinfo.ProductNameColumnWidth = updateinfo.ProductName.Contains("HeadSetup") ? 90 : 65;
                         //Setting image source of updates datagrid row
                         string productNameFromUpdateInfo = updateinfo.ProductName.Split('(').FirstOrDefault().Split('[').FirstOrDefault().TrimEnd().Replace(' ', '_');
-                        string productImagePath = localFolderroot + @"\Sennheiser\HeadSetup Pro\Images\UpdatesImages\" + productNameFromUpdateInfo + ".png";
+                        string productImagePath = localFolderroot + @"\Fenlanix\HeadSetup Pro\Images\UpdatesImages\" + productNameFromUpdateInfo + ".png";
                         updateinfo.ProductImage = File.Exists(productImagePath) ? new BitmapImage(new Uri(productImagePath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
                     }
                     // This keeps at most one update-available window open. Its Closing handler
@@ -748,7 +745,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 // The tenant file is read as JSON and its TenantID is returned. A missing file or
                 // a parse error returns an empty string.
-                string path = Path.Combine(localFolderroot + @"\Sennheiser\HeadSetup Pro\Config\", "TenantConfiguration.dat");
+                string path = Path.Combine(localFolderroot + @"\Fenlanix\HeadSetup Pro\Config\", "TenantConfiguration.dat");
 
                 if (File.Exists(path))
                 {

@@ -1,8 +1,4 @@
-using HeadSetupProUI.Command;
-using HeadSetupProUI.IPC.Helper;
 using HeadSetupProUI.Model;
-using HeadSetupProUI.Resources;
-using HeadSetupProUI.Service.ETW;
 using HeadSetupProUI.View;
 using Newtonsoft.Json;
 using System;
@@ -11,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using static HeadSetupProUI.Resources.ResourceContext;
 
 namespace HeadSetupProUI.ViewModel
 {

@@ -5,11 +5,9 @@ using System.Linq;
 using Newtonsoft.Json;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
-using HeadSetupProUI.Interface;
 using System.Text;
 using HeadSetupProUI.Constants;
 using System.Windows.Forms;
-using HeadSetupProUI.Services.SoftPhone;
 
 namespace HeadSetupProUI.ViewModel
 {

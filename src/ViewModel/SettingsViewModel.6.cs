@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using static HeadSetupProUI.Constants;
+using HeadSetupProUI.Constants;
 
 namespace HeadSetupProUI.ViewModel
 {

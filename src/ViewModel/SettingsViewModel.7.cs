@@ -1,14 +1,11 @@
-extern alias LORVOFENManageSDKCS;
 
 using HeadSetupProUI.Constants;
-using HeadSetupProUI.Constants.TabItems;
-using HeadSetupProUI.IPCChannel;
+using static HeadSetupProUI.Constants.TabItems;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.PopupWindows;
 using HeadSetupProUI.Properties;
 using Newtonsoft.Json;
-using LORVOFENManageSDKCS::Norsafen.Firmware.UpdaterAgent;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,14 +1,9 @@
 using HeadSetupProUI.Constants;
-using HeadSetupProUI.Controls;
 using HeadSetupProUI.Converters;
-using HeadSetupProUI.DataProvider;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.Properties;
-using HeadSetupProUI.ServiceAgents;
-using HeadSetupProUI.Utilities;
 using HeadSetupProUI.View;
-using HeadSetupProUI.ViewModel.Device.Audio;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Collections.Generic;
 using HeadSetupProUI.Common;
 using System.Configuration;
-using System.ServiceProcess;
 using Xceed.Wpf.Toolkit;
 using System.Runtime.InteropServices;
 using System.IO;
@@ -19,7 +18,6 @@ using System.Reflection;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.View;
 using System.Windows.Threading;
-using HeadSetupProUI.Resources;
 using HeadSetupProUI.Model.Device;
 using System.Windows.Forms;
 #endregion

@@ -11,8 +11,6 @@ using HeadSetupProUI.PopupWindows;
 using Xceed.Wpf.Toolkit;
 using System.IO;
 using System.Windows.Threading;
-using HeadSetupProUI.Helper;
-using static HeadSetupProUI.Enums.HeadSetupProUIEnums;
 #endregion
 
 namespace HeadSetupProUI.ViewModel

@@ -1,5 +1,4 @@
 using HeadSetupProUI.Constants;
-using HeadSetupProUI.Constants.HCPDeviceConstants;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.PopupWindows;
 using HeadSetupProUI.Properties;
@@ -15,7 +14,6 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
-using static HeadSetupProUI.Constants.GeneralConstants;
 
 namespace HeadSetupProUI.ViewModel
 {
@@ -290,7 +288,7 @@ namespace HeadSetupProUI.ViewModel
                 string data = string.Empty;
                 // The path is built by joining strings, so pathTillNamespace must not end in a
                 // separator, or the result gets a doubled backslash.
-                string dataFile = Path.Combine(pathTillNamespace + Path.Combine(@"\Sennheiser\HeadSetup Pro\Config\"), "LanguagePreferenceDuringInstallation.txt");
+                string dataFile = Path.Combine(pathTillNamespace + Path.Combine(@"\Fenlanix\HeadSetup Pro\Config\"), "LanguagePreferenceDuringInstallation.txt");
                 if (File.Exists(dataFile))
                 {
                     // The file is opened with ReadWrite access even though it is only read.

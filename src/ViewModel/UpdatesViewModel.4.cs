@@ -10,8 +10,6 @@ using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.PopupWindows;
 using System.Windows.Media;
 using HeadSetupProUI.Properties;
-using HeadSetupProUI.Service.Constants;
-using HeadSetupProUI.Service;
 
 namespace HeadSetupProUI.ViewModel
 {

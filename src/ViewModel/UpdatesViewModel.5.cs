@@ -1,7 +1,5 @@
 #region
 using HeadSetupProUI.Model;
-using HeadSetupProUI.Model.Devices;
-using HeadSetupProUI.Model.Localization;
 using HeadSetupProUI.PopupWindows;
 using HeadSetupProUI.ViewModel;
 using Microsoft.Win32;
@@ -51,7 +49,7 @@ namespace HeadSetupProUI.ViewModel
                         // turned into underscores. For example "SP 30 (USB)" becomes "SP_30.png".
                         // A missing file falls back to the default image.
                         productName = device.ProductName.Split(new char[] { '(' }).FirstOrDefault().TrimEnd().Replace(' ', '_');
-                        imgPath = pathTillNamespace + @"\Sennheiser\HeadSetup Pro\Images\UpdatesImages\" + productName + ".png";
+                        imgPath = pathTillNamespace + @"\Fenlanix\HeadSetup Pro\Images\UpdatesImages\" + productName + ".png";
                         device.ProductImage = File.Exists(imgPath) ? new BitmapImage(new Uri(imgPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
 
                         // A device is queued for forced update only while force mode is on and its
@@ -96,7 +94,7 @@ namespace HeadSetupProUI.ViewModel
                         // Unlike the local page, "SP30T" is not given the wide column here.
                         device.ProductNameColumnWidth = device.ProductName.Contains("HeadSetup") || device.ProductName.Contains("SP 30") ? 95 : 65;
                         productName = device.ProductName.Split(new char[] { '(' }).FirstOrDefault().TrimEnd().Replace(' ', '_');
-                        imgPath = pathTillNamespace + @"\Sennheiser\HeadSetup Pro\Images\UpdatesImages\" + productName + ".png";
+                        imgPath = pathTillNamespace + @"\Fenlanix\HeadSetup Pro\Images\UpdatesImages\" + productName + ".png";
                         device.ProductImage = File.Exists(imgPath) ? new BitmapImage(new Uri(imgPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
 
                         if (IsForceUpdate && forceUpdates != null && forceUpdates.Contains(device.DeviceId))
@@ -172,7 +170,7 @@ namespace HeadSetupProUI.ViewModel
                 // Recovery image names use the config's name as it stands, without the underscore
                 // conversion applied to connected devices. The shown name turns underscores back
                 // into spaces.
-                imgPath = pathTillNamespace + @"\Sennheiser\HeadSetup Pro\Images\UpdatesImages\" + product.USB_userfriendly_Name + ".png";
+                imgPath = pathTillNamespace + @"\Fenlanix\HeadSetup Pro\Images\UpdatesImages\" + product.USB_userfriendly_Name + ".png";
                 deviceList.ProductImage = File.Exists(imgPath) ? new BitmapImage(new Uri(imgPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
                 deviceList.ProductName = product.USB_userfriendly_Name.TrimEnd().Replace('_', ' ');
                 _recoveryDeviceList.Add(deviceList);

@@ -1,11 +1,7 @@
 #region Using Directives
 
-using HeadSetupProUI.Cloud;
 using HeadSetupProUI.Model;
-using HeadSetupProUI.Model.Agent;
-using HeadSetupProUI.Model.Canvas;
 using HeadSetupProUI.Model.Device;
-using HeadSetupProUI.ModelNS.Collections;
 using HeadSetupProUI.PopupWindows;
 using HeadSetupProUI.Properties;
 using System;

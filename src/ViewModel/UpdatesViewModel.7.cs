@@ -5,16 +5,13 @@ using System.Text;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using HeadSetupProUI.Device;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Constants;
 using System.Security.Principal;
-using static HeadSetupProUI.Constants.AppConstants;
 using System.IO;
 using System.ComponentModel;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.PopupWindows;
-using HeadSetupProUI.MD5;
 using Newtonsoft.Json;
 using AppResources = HeadSetupProUI.Properties.Resources;
 
@@ -494,7 +491,7 @@ namespace HeadSetupProUI.ViewModel
                                         // Looks for a per-product image named after the normalised
                                         // name. The default image is used when that file is
                                         // missing.
-                                        string modiProductImage = pathTillNamespace + @"\Sennheiser\HeadSetup Pro\Images\UpdatesImages\" + modiProductName + ".png";
+                                        string modiProductImage = pathTillNamespace + @"\Fenlanix\HeadSetup Pro\Images\UpdatesImages\" + modiProductName + ".png";
                                         currentDevice.ProductImage = File.Exists(modiProductImage) ? new BitmapImage(new Uri(modiProductImage)) : new BitmapImage(new Uri(defaultDeviceImagePath));
                                         currentDevice.DeviceIndex = updateDevicesList.FindIndex(x => x.DeviceId == currentDevice.DeviceId);
                                         mainWindowViewModel.StartCloudUpdate(device.deviceId, device.deviceAddress, "Cloud");

@@ -2,8 +2,6 @@ using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.DeviceDetails;
 using HeadSetupProUI.PopupWindows;
 using HeadSetupProUI.Properties;
-using HeadSetupProUI.SubscriberClient;
-using HeadSetupProUI.ViewModel.Events;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
