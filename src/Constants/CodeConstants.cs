@@ -370,7 +370,7 @@ namespace HeadSetupProUI.Constants
     }
 
     /// <summary>
-    /// Values 0 to 3 are implicit; 4 is skipped, so casting an integer 4 gives no named member.
+    /// Values 0 to 3 are implicit; the others are explicit.
     /// </summary>
     public enum DeviceAdapterEnum
     {
@@ -378,6 +378,7 @@ namespace HeadSetupProUI.Constants
         Dect,
         Capricon,
         Connexant,
+        RIG = 4,
         Modi = 5,
         Duplex_BT = 6,
         ABL = 7

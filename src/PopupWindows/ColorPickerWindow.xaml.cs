@@ -170,7 +170,7 @@ namespace HeadSetupProUI.PopupWindows
                 var connectedDevice = connectedDevices.FirstOrDefault(x => x.deviceName.Contains(((SettingsViewModel)ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName));
 
                 // If the device is not connected, nothing is restored and the window just closes.
-                if (connectedDevice != null)
+                if (connectedDevice.deviceName != null)
                 {
                     var deviceConfigurations = ((SettingsViewModel)ViewModelBase.SettingsViewModel).DeserializeConfigValues(connectedDevice.configs);
 

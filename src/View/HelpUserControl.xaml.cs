@@ -6,7 +6,6 @@ using HeadSetupProUI.Properties;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.ViewModel;
-using HeadSetupProUI.Model.DeviceDetails;
 
 namespace HeadSetupProUI.View
 {

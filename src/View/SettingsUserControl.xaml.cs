@@ -76,6 +76,8 @@ namespace HeadSetupProUI.View
                         // The static flag is reset so a later prompt does not read this answer
                         // again.
                         ConfigurationStatusWindow.IsNoButtonClicked = false;
+                        // Handling the click keeps the tab item from selecting itself afterwards.
+                        e.Handled = true;
                     }
                     else
                     {

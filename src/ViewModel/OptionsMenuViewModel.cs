@@ -16,7 +16,7 @@ namespace HeadSetupProUI.ViewModel
    
     using HeadSetupProUI.Common;
     using HeadSetupProUI.Constants;
-    using HeadSetupProUI.Constants.AgentEventMap;
+    using static HeadSetupProUI.Constants.AgentEventMap;
     using HeadSetupProUI.Model;
     using HeadSetupProUI.Model.Device;
     using HeadSetupProUI.PopupWindows;

@@ -51,7 +51,7 @@ namespace HeadSetupProUI.ViewModel
                     // These flags lock the settings grid until the upload finishes; they are not
                     // reset in this method on failure.
                     IsRingtoneUploadStarted = true;
-                    base.DatagridHitTestVisibility = false;
+                    this.DatagridHitTestVisibility = false;
                     // The empty string and false are passed straight to the update call for a
                     // local ringtone upload.
                     IDeviceUpdateAsync(deviceConfigurationFeatures.CustomRingtoneFilePath, currentDevice.DeviceId, string.Empty, "local_ringtone", false);
@@ -418,7 +418,7 @@ namespace HeadSetupProUI.ViewModel
                     deviceSelected = new DeviceConfigurationSettings();
                     deviceSelected.DeviceId = "HeadSetupPro";
                     deviceSelected.DeviceName = Resources.Softphone;
-                    deviceSelected.IfwAdapter = (int)SelectedTab.Softphone_HSUP;
+                    deviceSelected.IfwAdapter = (int)DeviceAdapterEnum.HSUP_SoftPhone;
                     configFeature = new Configuration();
                     configFeature.FeatureName = SP_FeatureName.Default_Headset_HSUP.ToString();
                     configFeature.FeatureValue = device.ProductName;
@@ -426,7 +426,7 @@ namespace HeadSetupProUI.ViewModel
                     configFeature.Preference = ConfigurationPreference.User;
                     configs.Add(configFeature);
                     DeviceInfo softphoneInfo = new DeviceInfo { deviceName = "HeadSetupPro", deviceId = "HeadSetupPro", ifwAdapter = 0 };
-                    Softphone_Integration_HSUP = GetSoftphoneIntegration(GetDeviceConfiguration(ReadDeviceConfigFromFile(), softphoneInfo).GroupConfigurationSettings
+                    GroupConfigurationSettings Softphone_Integration_HSUP = GetSoftphoneIntegration(GetDeviceConfiguration(ReadDeviceConfigFromFile(), softphoneInfo).GroupConfigurationSettings
                         .FirstOrDefault(nme => nme.FeatureGroupName == SoftphoneTabGroups.Softphone_Integration_HSUP.ToString()),
                         langCode, softphoneInfo);
 
@@ -556,11 +556,11 @@ namespace HeadSetupProUI.ViewModel
             ConfigurationStatusWindow configurationStatusWindow = null;
             // Other adapter types show no popup, though the save was already stopped by the
             // caller.
-            if (deviceSelected.IfwAdapter == (int)SelectedTab.Dect_HSUP || deviceSelected.IfwAdapter == (int)SelectedTab.SDK)
+            if (deviceSelected.IfwAdapter == (int)DeviceAdapterEnum.Dect || deviceSelected.IfwAdapter == (int)DeviceAdapterEnum.Modi)
             {
                 configurationStatusWindow = new ConfigurationStatusWindow(Resources.RemoveDectDeviceForConifguration, "RemoveDevice", string.Empty);
             }
-            else if (deviceSelected.IfwAdapter == (int)SelectedTab.Communications_HSUP)
+            else if (deviceSelected.IfwAdapter == (int)DeviceAdapterEnum.Connexant)
             {
                 configurationStatusWindow = new ConfigurationStatusWindow(Resources.RemoveConnexantDeviceForConifguration, "RemoveDevice", string.Empty);
             }

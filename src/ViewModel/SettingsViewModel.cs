@@ -115,6 +115,24 @@ namespace HeadSetupProUI.ViewModel
         private bool isPauseMediaLocked;
         private int configTabSelectedIndex;
         private bool enableSettingsTabControl = false;
+        /// <summary>
+        /// The device settings file as last read, and the softphone template taken from it.
+        /// </summary>
+        private List<DeviceConfiguration> DEVICE_SETTINGS_CONFIGS;
+        private DeviceConfigurationSettings DEVICE_FOR_SI;
+        /// <summary>
+        /// Change message for each voice prompt language option, filled by GetVoicePromptLanguage.
+        /// </summary>
+        private Dictionary<string, string> VpLanguageChangeMsg = new Dictionary<string, string>();
+        /// <summary>
+        /// Static, so the agent's voice prompt events in MainWindowViewModel read and clear them
+        /// through the class.
+        /// </summary>
+        public static bool IsVPLangChangeCallbackOccured;
+        public static string VP_LanguageChange_Success_Msg;
+        private bool isAgentSaveCCConfigSent;
+        private PopupWindows.ManagePairedDeviceWindow managePairedDeviceWindow;
+        private PopupWindows.ColorPickerWindow colorPickerPopupWindow;
 
 
 

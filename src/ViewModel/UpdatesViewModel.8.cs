@@ -1,5 +1,4 @@
 using HeadSetupProUI.Model;
-using HeadSetupProUI.Model.DeviceDetails;
 using HeadSetupProUI.PopupWindows;
 using HeadSetupProUI.Properties;
 using Microsoft.Win32;

@@ -12,6 +12,7 @@ namespace Microsoft.Office.Interop.Outlook
     [ComImport]
     [Guid("0006303C-0000-0000-C000-000000000046")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [DefaultMember("Item")]
     public interface Attachments : System.Collections.IEnumerable
     {

@@ -8,6 +8,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// </summary>
     [ComImport]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [Guid("00063034-0000-0000-C000-000000000046")]
     public interface _MailItem
     {

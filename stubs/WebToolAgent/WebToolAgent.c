@@ -1,0 +1,820 @@
+/*
+ * WebToolAgent stand-in.
+ *
+ * This is NOT the device agent. The real WebToolAgent.dll is a device host (it drives the
+ * headsets, downloads firmware and updates devices) and is not rebuilt here. This plain C file
+ * stands in for it: it exports every function that HeadSetupProUI declares with
+ * [DllImport("WebToolAgent.dll")], with the same signature and the Cdecl calling convention, and
+ * answers through the two callbacks the UI hands it (ISetUICallBack, IStartAgentThread), with the
+ * event codes of src/Constants/AgentEventMap.cs.
+ *
+ * Connected devices: the JSON file named by the environment variable WEBTOOLAGENT_DEVICES,
+ * written by the user. It holds the array that MainWindowViewModel.GetConnectedDevices reads into
+ * List<DeviceInfo>, for example
+ *   [{"deviceName":"Headset A","deviceId":"A1","firmwareVersion":"1.0","deviceNewFwVersion":"1.1",
+ *     "updateAvailable":true,"ifwAdapter":5,"iIsUsb":true,
+ *     "configs":"[{\"FeatureName\":\"Busy_Light\",\"FeatureValue\":\"On\"}]"}]
+ * ("configs" is a string holding a JSON array of Configuration). The file is read at the first
+ * call and again by IInitializeAgentAsync; setters and updates change the copy in memory only.
+ * The softphone settings (IExposeCCSettingstoUI) live in memory and start empty.
+ *
+ * Log: IUILog and IUILogError append to %ProgramData%\Fenlanix\HeadSetup Pro\Logs\HeadSetupPro.log,
+ * the file the options menu opens (elsewhere: $ProgramData/..., else /usr/share/..., as .NET's
+ * CommonApplicationData).
+ *
+ * Build: build.sh (Linux: WebToolAgent.dll.so; --windows: WebToolAgent.dll with mingw-w64).
+ */
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <time.h>
+
+#ifdef _WIN32
+#include <windows.h>
+#include <objbase.h>
+#define API __declspec(dllexport)
+#define CCALL __cdecl
+#define UICALL __stdcall /* delegates without UnmanagedFunctionPointer are Winapi */
+#define SEP "\\"
+#define MKDIR(p) CreateDirectoryA(p, NULL)
+#define RMDIR(p) RemoveDirectoryA(p)
+#define SLEEP_MS(ms) Sleep(ms)
+#define RESULT_ALLOC(n) CoTaskMemAlloc(n) /* the marshaler frees LPStr results with CoTaskMemFree */
+#define DEFAULT_ROOT "C:\\ProgramData"
+static SRWLOCK lock = SRWLOCK_INIT;
+#define LOCK() AcquireSRWLockExclusive(&lock)
+#define UNLOCK() ReleaseSRWLockExclusive(&lock)
+#define JOB_RET DWORD WINAPI
+#else
+#include <pthread.h>
+#include <sys/stat.h>
+#include <unistd.h>
+#define API __attribute__((visibility("default")))
+#define CCALL
+#define UICALL
+#define SEP "/"
+#define MKDIR(p) mkdir(p, 0755)
+#define RMDIR(p) rmdir(p)
+#define SLEEP_MS(ms) usleep((ms) * 1000)
+#define RESULT_ALLOC(n) malloc(n) /* .NET frees LPStr results with free() here */
+#define DEFAULT_ROOT "/usr/share"
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+#define LOCK() pthread_mutex_lock(&lock)
+#define UNLOCK() pthread_mutex_unlock(&lock)
+#define JOB_RET void *
+#endif
+
+/* The AgentEventMap.EventMap codes this stand-in sends. */
+enum EventMap {
+    SHOW_PROGRESS_BAR = 2525,
+    ENABLE_OK_BUTTON = 2524,
+    FW_DOWNLOAD_COMPLETED = 2278,
+    FW_UPLOAD_COMPLETED = 2286,
+    DEVICE_START_DOWNLOAD = 2301,
+    DEVICE_START_UPLOAD = 2305,
+    UPDATE_FAILED = 2291,
+    UPDATE_SUCCESSFUL = 2290,
+    REFRESHUI = 2526,
+    CALLBACK_INIATILIZATION_DONE = 2324,
+    CALLBACK_SHUTDOWN_DONE = 2325,
+    CALLBACK_UPDATE_AVAILABLE_CFU = 2344,
+    CALLBACK_DOWNLOADING_CFU = 2345,
+    CALLBACK_NO_UPDFATES_CFU = 2346,
+    CALLBACK_CONFIG_SUCCESS = 2349,
+    CALLBACK_CONFIG_FAILED = 2350,
+    CALLBACK_LOCK_TOGGLED = 2378
+};
+
+/* MainWindowViewModel.CallbackDelegate(int, IntPtr, IntPtr) and NewCallbackDelegate(string). */
+typedef void (UICALL *ui_callback)(int msg, intptr_t value1, intptr_t value2);
+typedef void (UICALL *generic_callback)(const char *incomingEvent);
+
+#define SOFTPHONE_ID "HeadSetupPro" /* the id the UI saves softphone settings under */
+#define CC_EMPTY "{\"CCConfigs\":[],\"SPDetails\":[]}"
+#define STEP_MS 250                 /* pause between the progress events of an update */
+
+static ui_callback ui_cb;
+static generic_callback generic_cb;
+static char *devices;  /* the device list as changed by setters and updates */
+static char *original; /* the device list as read from the file */
+static char *cc;       /* the softphone settings (SoftPhoneSettings JSON) */
+static volatile int generation; /* a new update, IChangeState and exit stop the running update */
+
+/* ---- log ---- */
+
+/* The log folder, created when missing. */
+static void log_dir(char *path, size_t size)
+{
+    const char *root = getenv("ProgramData");
+    char *s;
+    snprintf(path, size, "%s" SEP "Fenlanix" SEP "HeadSetup Pro" SEP "Logs", root ? root : DEFAULT_ROOT);
+    for (s = path + 1; *s; s++)
+        if (*s == SEP[0]) { *s = 0; MKDIR(path); *s = SEP[0]; }
+    MKDIR(path);
+}
+
+static void log_line(const char *level, const char *msg)
+{
+    char path[1024], stamp[32];
+    time_t now = time(NULL);
+    FILE *f;
+    log_dir(path, sizeof path);
+    strncat(path, SEP "HeadSetupPro.log", sizeof path - strlen(path) - 1);
+    if (!(f = fopen(path, "a")))
+        return;
+    strftime(stamp, sizeof stamp, "%Y-%m-%d %H:%M:%S", localtime(&now));
+    fprintf(f, "%s %s %s\n", stamp, level, msg ? msg : "");
+    fclose(f);
+}
+
+/* ---- minimal JSON text work ---- */
+
+static const char *ws(const char *p)
+{
+    while (*p && strchr(" \t\r\n", *p))
+        p++;
+    return p;
+}
+
+/* The end of the JSON value at p. */
+static const char *skip(const char *p)
+{
+    int depth = 0;
+    p = ws(p);
+    do {
+        if (*p == '"') {
+            for (p++; *p && *p != '"'; p++)
+                if (*p == '\\' && p[1])
+                    p++;
+        } else if (*p == '{' || *p == '[') {
+            depth++;
+        } else if (*p == '}' || *p == ']') {
+            depth--;
+        } else if (depth == 0) {
+            while (*p && !strchr(",:}] \t\r\n", *p))
+                p++;
+            return p;
+        }
+        if (*p)
+            p++;
+    } while (*p && depth > 0);
+    return p;
+}
+
+static char *copy(const char *from, const char *to)
+{
+    char *r = malloc(to - from + 1);
+    memcpy(r, from, to - from);
+    r[to - from] = 0;
+    return r;
+}
+
+/* The value of member key of the object at p, or NULL. */
+static const char *member(const char *p, const char *key)
+{
+    size_t n = strlen(key);
+    if (*(p = ws(p)) != '{')
+        return NULL;
+    for (p = ws(p + 1); *p == '"'; p = ws(p + 1)) {
+        const char *k = p + 1, *v = ws(skip(p));
+        if (*v != ':')
+            return NULL;
+        v = ws(v + 1);
+        if ((size_t)(skip(p) - k) == n + 1 && !strncmp(k, key, n))
+            return v;
+        if (*(p = ws(skip(v))) != ',')
+            return NULL;
+    }
+    return NULL;
+}
+
+/* The element of the array at p whose member key starts with the JSON text raw, or NULL. */
+static const char *find(const char *p, const char *key, const char *raw)
+{
+    size_t n = strlen(raw);
+    if (*(p = ws(p)) != '[')
+        return NULL;
+    for (p = ws(p + 1); *p == '{'; p = ws(p + 1)) {
+        const char *v = member(p, key);
+        if (v && (size_t)(skip(v) - v) >= n && !strncmp(v, raw, n))
+            return p;
+        if (*(p = ws(skip(p))) != ',')
+            return NULL;
+    }
+    return NULL;
+}
+
+/* Replaces the text from a to b of the string *t with s. */
+static void splice(char **t, const char *a, const char *b, const char *s)
+{
+    size_t head = a - *t, n = strlen(s);
+    char *r = malloc(head + n + strlen(b) + 1);
+    memcpy(r, *t, head);
+    memcpy(r + head, s, n);
+    strcpy(r + head + n, b);
+    free(*t);
+    *t = r;
+}
+
+/* Sets member key of the object at obj, inside *t, to the JSON text raw. */
+static void set(char **t, const char *obj, const char *key, const char *raw)
+{
+    const char *v = member(obj, key), *o = ws(obj);
+    char *m;
+    if (v) {
+        splice(t, v, skip(v), raw);
+        return;
+    }
+    m = malloc(strlen(key) + strlen(raw) + 5);
+    sprintf(m, "\"%s\":%s%s", key, raw, *ws(o + 1) == '}' ? "" : ",");
+    splice(t, o + 1, o + 1, m);
+    free(m);
+}
+
+/* The JSON string literal for s. */
+static char *quote(const char *s)
+{
+    char *r = malloc(strlen(s) * 6 + 3), *q = r;
+    *q++ = '"';
+    for (; *s; s++) {
+        if (*s == '"' || *s == '\\')
+            *q++ = '\\';
+        if ((unsigned char)*s < 0x20)
+            q += sprintf(q, "\\u%04x", *s);
+        else
+            *q++ = *s;
+    }
+    strcpy(q, "\"");
+    return r;
+}
+
+/* The text of the JSON string literal at p ("" when p is no string); \uXXXX is kept as it is. */
+static char *unquote(const char *p)
+{
+    const char *e = skip(p);
+    char *r = malloc(e - p + 1), *q = r;
+    if (*(p = ws(p)) == '"')
+        for (p++; p < e - 1; p++) {
+            if (*p != '\\' || p + 1 >= e - 1) {
+                *q++ = *p;
+                continue;
+            }
+            switch (*++p) {
+            case 'n': *q++ = '\n'; break;
+            case 't': *q++ = '\t'; break;
+            case 'r': *q++ = '\r'; break;
+            case 'b': *q++ = '\b'; break;
+            case 'f': *q++ = '\f'; break;
+            case 'u': *q++ = '\\'; *q++ = 'u'; break;
+            default: *q++ = *p; /* \" \\ \/ */
+            }
+        }
+    *q = 0;
+    return r;
+}
+
+/* Merges the Configuration array changes into the array *list: a feature already there takes
+ * the new FeatureValue, a new feature is appended. */
+static void merge(char **list, const char *changes)
+{
+    const char *c = ws(changes);
+    if (*ws(*list) != '[') {
+        free(*list);
+        *list = strdup("[]");
+    }
+    if (*c != '[')
+        return;
+    for (c = ws(c + 1); *c == '{'; c = ws(c + 1)) {
+        const char *name = member(c, "FeatureName"), *value = member(c, "FeatureValue"), *f;
+        if (name && value) {
+            char *n = copy(name, skip(name)), *v = copy(value, skip(value));
+            if ((f = find(*list, "FeatureName", n))) {
+                set(list, f, "FeatureValue", v);
+            } else {
+                char *e = copy(c, skip(c)), *add = malloc(strlen(e) + 2);
+                const char *end = skip(*list) - 1;
+                sprintf(add, "%s%s", *ws(ws(*list) + 1) == ']' ? "" : ",", e);
+                splice(list, end, end, add);
+                free(e);
+                free(add);
+            }
+            free(n);
+            free(v);
+        }
+        if (*(c = ws(skip(c))) != ',')
+            break;
+    }
+}
+
+/* ---- state ---- */
+
+static char *read_file(const char *path)
+{
+    FILE *f = path ? fopen(path, "rb") : NULL;
+    char *r;
+    long n;
+    if (!f)
+        return NULL;
+    fseek(f, 0, SEEK_END);
+    n = ftell(f);
+    fseek(f, 0, SEEK_SET);
+    r = malloc(n + 1);
+    r[fread(r, 1, n, f)] = 0;
+    fclose(f);
+    if (!strncmp(r, "\xEF\xBB\xBF", 3))
+        memmove(r, r + 3, strlen(r + 3) + 1);
+    return r;
+}
+
+/* Reads the device file (again when again is set); the caller holds the lock. */
+static void load(int again)
+{
+    const char *path = getenv("WEBTOOLAGENT_DEVICES");
+    if (devices && !again)
+        return;
+    free(devices);
+    free(original);
+    original = read_file(path);
+    if (!original || *ws(original) != '[') {
+        log_line("ERROR", "WebToolAgent stand-in: WEBTOOLAGENT_DEVICES names no readable JSON array; no devices");
+        free(original);
+        original = strdup("[]");
+    }
+    devices = strdup(original);
+    if (!cc)
+        cc = strdup(CC_EMPTY);
+}
+
+/* The device list key for a device id: the UI cuts ids to 19 characters, so such an id is
+ * matched as a prefix. */
+static char *id_key(const char *id)
+{
+    char *raw = quote(id ? id : "");
+    if (id && strlen(id) == 19)
+        raw[strlen(raw) - 1] = 0;
+    return raw;
+}
+
+static int has_device(const char *key, const char *raw)
+{
+    int found;
+    LOCK();
+    load(0);
+    found = find(devices, key, raw) != NULL;
+    UNLOCK();
+    return found;
+}
+
+/* After an update from the cloud: the new firmware is current and no update is left. */
+static void mark_updated(const char *key, const char *raw)
+{
+    const char *d, *v;
+    LOCK();
+    if ((d = find(devices, key, raw)) && (v = member(d, "deviceNewFwVersion")) && *v == '"') {
+        char *version = copy(v, skip(v));
+        set(&devices, d, "firmwareVersion", version);
+        free(version);
+    }
+    if ((d = find(devices, key, raw)))
+        set(&devices, d, "updateAvailable", "false");
+    if ((d = find(devices, key, raw)) && member(d, "isRecoveryDevice"))
+        set(&devices, d, "isRecoveryDevice", "false");
+    UNLOCK();
+}
+
+/* Merges changes into the configs of the device id, or into the softphone settings; 0 when
+ * there is no such device. */
+static int store_configs(const char *id, const char *changes)
+{
+    const char *d, *v;
+    char *raw = id_key(id), *list, *text;
+    int found = 1;
+    LOCK();
+    load(0);
+    if (id && !strcmp(id, SOFTPHONE_ID)) {
+        v = member(cc, "CCConfigs");
+        list = v ? copy(v, skip(v)) : strdup("[]");
+        merge(&list, changes);
+        set(&cc, cc, "CCConfigs", list);
+        free(list);
+    } else if ((d = find(devices, "deviceId", raw))) {
+        v = member(d, "configs");
+        list = v ? unquote(v) : strdup("[]");
+        merge(&list, changes);
+        text = quote(list);
+        set(&devices, d, "configs", text);
+        free(text);
+        free(list);
+    } else {
+        found = 0;
+    }
+    UNLOCK();
+    free(raw);
+    return found;
+}
+
+/* Puts back the configs of the device file for the device id (one feature, or all when feature
+ * is empty), or empties the softphone settings; 0 when there is no such device. */
+static int reset_configs(const char *id, const char *feature)
+{
+    const char *d, *v, *f;
+    char *raw = id_key(id), *name = quote(feature ? feature : ""), *list = NULL, *changes = NULL;
+    int found = 1;
+    LOCK();
+    load(0);
+    if (id && !strcmp(id, SOFTPHONE_ID)) {
+        free(cc);
+        cc = strdup(CC_EMPTY);
+    } else if ((d = find(original, "deviceId", raw)) && find(devices, "deviceId", raw)) {
+        list = (v = member(d, "configs")) ? unquote(v) : strdup("[]");
+        if (!feature || !*feature) {
+            changes = strdup(list);
+        } else if ((f = find(list, "FeatureName", name))) {
+            changes = malloc(skip(f) - f + 3);
+            sprintf(changes, "[%.*s]", (int)(skip(f) - f), f);
+        }
+    } else {
+        found = 0;
+    }
+    UNLOCK();
+    if (changes)
+        store_configs(id, changes);
+    free(changes);
+    free(list);
+    free(name);
+    free(raw);
+    return found;
+}
+
+/* ---- events, sent from a thread of their own as the agent does ---- */
+
+struct job {
+    int n, step_ms, gen; /* gen: the update generation, 0 when not an update */
+    int ev[8][3];
+    const char *key; /* device to mark updated at UPDATE_SUCCESSFUL */
+    char *raw;
+    char *generic; /* a generic JSON event sent at the end */
+};
+
+static struct job *job(int step_ms)
+{
+    struct job *j = calloc(1, sizeof *j);
+    j->step_ms = step_ms;
+    return j;
+}
+
+static void add(struct job *j, int msg, int value1, int value2)
+{
+    j->ev[j->n][0] = msg;
+    j->ev[j->n][1] = value1;
+    j->ev[j->n++][2] = value2;
+}
+
+static JOB_RET run(void *arg)
+{
+    struct job *j = arg;
+    int i;
+    for (i = 0; i < j->n; i++) {
+        ui_callback cb;
+        SLEEP_MS(j->step_ms);
+        if (j->gen && j->gen != generation)
+            break;
+        if (j->ev[i][0] == UPDATE_SUCCESSFUL && j->key)
+            mark_updated(j->key, j->raw);
+        if ((cb = ui_cb))
+            cb(j->ev[i][0], j->ev[i][1], j->ev[i][2]);
+    }
+    if (j->generic) {
+        generic_callback cb = generic_cb;
+        SLEEP_MS(j->step_ms);
+        if (cb)
+            cb(j->generic);
+    }
+    free(j->raw);
+    free(j->generic);
+    free(j);
+    return 0;
+}
+
+static void post(struct job *j)
+{
+#ifdef _WIN32
+    HANDLE h = CreateThread(NULL, 0, run, j, 0, NULL);
+    if (h)
+        CloseHandle(h);
+#else
+    pthread_t t;
+    if (!pthread_create(&t, NULL, run, j))
+        pthread_detach(t);
+#endif
+}
+
+/* An update of the device whose member key is value: progress, then UPDATE_SUCCESSFUL, or
+ * UPDATE_FAILED when there is no such device or the file cannot be read; then ENABLE_OK_BUTTON. */
+static void update(const char *key, const char *value, const char *file)
+{
+    struct job *j = job(STEP_MS);
+    int cloud = !file || !*file;
+    FILE *f = cloud ? NULL : fopen(file, "rb");
+    char msg[1200];
+    j->raw = strcmp(key, "deviceId") ? quote(value ? value : "") : id_key(value);
+    j->gen = ++generation;
+    if (has_device(key, j->raw) && (cloud || f)) {
+        add(j, SHOW_PROGRESS_BAR, 0, 0);
+        if (cloud) {
+            add(j, DEVICE_START_DOWNLOAD, 0, 10);
+            add(j, FW_DOWNLOAD_COMPLETED, 0, 40);
+            j->key = key;
+        }
+        add(j, DEVICE_START_UPLOAD, 0, 50);
+        add(j, FW_UPLOAD_COMPLETED, 0, 90);
+        add(j, UPDATE_SUCCESSFUL, 0, 100);
+    } else {
+        add(j, UPDATE_FAILED, 0, 100);
+    }
+    add(j, ENABLE_OK_BUTTON, 0, 0);
+    if (f)
+        fclose(f);
+    snprintf(msg, sizeof msg, "WebToolAgent stand-in: update of %s %s from %s: %s", key, value ? value : "",
+             cloud ? "the cloud" : file, j->ev[0][0] == UPDATE_FAILED ? "failed" : "started");
+    log_line("INFO", msg);
+    post(j);
+}
+
+/* The answer to a configuration call: success and a refreshed device list, or failure. */
+static void config_done(int ok)
+{
+    struct job *j = job(0);
+    add(j, ok ? CALLBACK_CONFIG_SUCCESS : CALLBACK_CONFIG_FAILED, 0, 0);
+    if (ok)
+        add(j, REFRESHUI, 0, 0);
+    post(j);
+}
+
+/* Copies s into the caller's StringBuilder buffer (the callers give 4096). */
+static void fill(char *buf, const char *s)
+{
+    if (buf)
+        snprintf(buf, 4096, "%s", s);
+}
+
+static char *result(const char *s)
+{
+    char *r = RESULT_ALLOC(strlen(s) + 1);
+    if (r)
+        strcpy(r, s);
+    return r;
+}
+
+/* ---- exports ---- */
+
+API void CCALL ISetUICallBack(ui_callback fp) { ui_cb = fp; }
+
+API void CCALL IStartAgentThread(generic_callback fp) { generic_cb = fp; }
+
+/* Reads the device file again, then reports initialisation done (call control available) and
+ * asks the UI to read the devices. */
+API void CCALL IInitializeAgentAsync(void)
+{
+    struct job *j = job(0);
+    LOCK();
+    load(1);
+    UNLOCK();
+    add(j, CALLBACK_INIATILIZATION_DONE, 1, 0);
+    add(j, REFRESHUI, 0, 0);
+    post(j);
+}
+
+/* The connected devices as JSON. CommonService also declares it as IntPtr(ref int); that form
+ * is never called, and the count it would take is not touched. */
+API char *CCALL IExposeDatatoUI(void)
+{
+    char *r;
+    LOCK();
+    load(0);
+    r = result(devices);
+    UNLOCK();
+    return r;
+}
+
+API char *CCALL IExposeCCSettingstoUI(void)
+{
+    char *r;
+    LOCK();
+    load(0);
+    r = result(cc);
+    UNLOCK();
+    return r;
+}
+
+API void CCALL IUILog(const char *msg) { log_line("INFO", msg); }
+
+API void CCALL IUILogError(const char *msg) { log_line("ERROR", msg); }
+
+API void CCALL IDeviceUpdateAsync(const char *filePath, const char *deviceId, const char *deviceAddress,
+                                  const char *mode, int autoUpdate)
+{
+    (void)deviceAddress, (void)mode, (void)autoUpdate;
+    update("deviceId", deviceId, filePath);
+}
+
+API void CCALL IRecoverDeviceAsync(const char *filePath, const char *productName, const char *mode)
+{
+    (void)mode;
+    update("deviceName", productName, filePath);
+}
+
+/* Cancels the running update: it sends no more events. */
+API void CCALL IChangeState(void) { generation++; }
+
+API void CCALL ICheckForUpdates(void)
+{
+    struct job *j = job(STEP_MS);
+    add(j, CALLBACK_DOWNLOADING_CFU, 0, 0);
+    add(j, has_device("updateAvailable", "true") ? CALLBACK_UPDATE_AVAILABLE_CFU : CALLBACK_NO_UPDFATES_CFU, 0, 0);
+    post(j);
+}
+
+API void CCALL ISetChangedConfigs(const char *deviceId, const char *newConfig)
+{
+    config_done(store_configs(deviceId, newConfig ? newConfig : ""));
+}
+
+/* The softphone settings: a whole SoftPhoneSettings object replaces them, a Configuration array
+ * is merged into CCConfigs. CommonService declares it without softPhoneId, so that is not read. */
+API void CCALL ISetCCConfigSettings(const char *softphoneSettingsData, const char *softPhoneId)
+{
+    const char *data = softphoneSettingsData ? softphoneSettingsData : "";
+    (void)softPhoneId;
+    if (*ws(data) == '{') {
+        LOCK();
+        load(0);
+        free(cc);
+        cc = strdup(data);
+        UNLOCK();
+    } else {
+        store_configs(SOFTPHONE_ID, data);
+    }
+}
+
+API void CCALL IResetUserConfig(const char *deviceId, const char *featureName)
+{
+    config_done(reset_configs(deviceId, featureName));
+}
+
+API void CCALL IResetCCUserConfig(void) { reset_configs(SOFTPHONE_ID, ""); }
+
+/* A device command: a paired device lock toggles, a factory reset puts back the file's configs,
+ * anything else is acknowledged. */
+API void CCALL IServiceIntfApplyConfig(const char *deviceId, const char *configName, const char *payload)
+{
+    char *raw = id_key(deviceId);
+    int known = has_device("deviceId", raw);
+    free(raw);
+    if (known && payload && strstr(payload, "\"DeviceFeature\":\"Lock\"")) {
+        struct job *j = job(0);
+        add(j, CALLBACK_LOCK_TOGGLED, 0, 0);
+        post(j);
+    } else if (known && configName && strstr(configName, "Factory_Reset")) {
+        config_done(reset_configs(deviceId, ""));
+    } else {
+        config_done(known);
+    }
+}
+
+/* Sends the saved voice prompt language to the device. */
+API void CCALL IConfigVPupdate(const char *deviceId)
+{
+    struct job *j = job(STEP_MS);
+    char *raw = id_key(deviceId);
+    int known = has_device("deviceId", raw);
+    free(raw);
+    j->generic = strdup(known ? "{\"EventType\":\"Notification\",\"EventSubType\":\"Voice_Prompt_Change_Success\",\"EventMsg\":\"\",\"Payload\":\"\"}"
+                              : "{\"EventType\":\"Notification\",\"EventSubType\":\"Voice_Prompt_Change_Failed\",\"EventMsg\":\"\",\"Payload\":\"\"}");
+    post(j);
+}
+
+/* No forced update is ever scheduled here: no device ids, schedule 0. */
+API void *CCALL IUpdatesForDevices(char *deviceIds, int *postponeAttempts, int *scheduleId)
+{
+    (void)postponeAttempts;
+    fill(deviceIds, "");
+    if (scheduleId)
+        *scheduleId = 0;
+    return NULL;
+}
+
+API void CCALL IWaitforPostponeUpdates(const char *deviceId, const char *deviceNames, int attempt)
+{
+    char msg[1200];
+    snprintf(msg, sizeof msg, "WebToolAgent stand-in: update postponed for %s (%s), attempt %d",
+             deviceNames ? deviceNames : "", deviceId ? deviceId : "", attempt);
+    log_line("INFO", msg);
+}
+
+/* No forced update is pending here; the discard is only logged. */
+API void CCALL IDiscardForceUpdate(void) { log_line("INFO", "WebToolAgent stand-in: forced update discarded"); }
+
+/* Declared by the UI but never called; nothing to report. */
+API void CCALL IGetDeviceUpdateStatus(int msg) { (void)msg; }
+
+/* Update from file is offered. */
+API unsigned char CCALL IGetUpdateFromFile(void) { return 1; }
+
+/* No newer agent, no agent release notes and no redial history here: empty answers. The caller
+ * of IGetNewAgentVersion gives a StringBuilder of the default capacity (16). */
+API void CCALL IGetNewAgentVersion(char *version) { fill(version, ""); }
+
+API void CCALL IGetNewAgentExe(char *path) { fill(path, ""); }
+
+API void CCALL ICfgMgrGetAgentReleaseNotesPath(char *path) { fill(path, ""); }
+
+API void CCALL IExposeRedialDatatoUI(char *spName) { fill(spName, ""); }
+
+API void CCALL IExportSupportEmail(char *mail) { fill(mail, ""); }
+
+static void send_dir(char *path, size_t size)
+{
+    log_dir(path, size);
+    strncat(path, SEP "SendLogs", size - strlen(path) - 1);
+    MKDIR(path);
+}
+
+static void put(FILE *f, unsigned long v, int bytes)
+{
+    while (bytes--) {
+        fputc((int)(v & 0xff), f);
+        v >>= 8;
+    }
+}
+
+/* A zip file header, local or central, for one stored (uncompressed) entry at offset 0. */
+static void zip_header(FILE *f, int central, unsigned long crc, unsigned long n, const char *name)
+{
+    unsigned long len = (unsigned long)strlen(name);
+    put(f, central ? 0x02014b50 : 0x04034b50, 4);
+    if (central)
+        put(f, 20, 2);                      /* made by */
+    put(f, 20, 2), put(f, 0, 2), put(f, 0, 2); /* version needed, flags, stored */
+    put(f, 0, 2), put(f, 0x21, 2);          /* 1980-01-01 00:00 */
+    put(f, crc, 4), put(f, n, 4), put(f, n, 4), put(f, len, 2), put(f, 0, 2);
+    if (central)                            /* comment, disk, attributes, offset */
+        put(f, 0, 2), put(f, 0, 2), put(f, 0, 2), put(f, 0, 4), put(f, 0, 4);
+    fwrite(name, 1, len, f);
+}
+
+/* The log packed into SendLogs/HeadSetupProLogs.zip; its path goes to str. */
+API void CCALL IExportAttachment(char *str)
+{
+    const char *name = "HeadSetupPro.log";
+    char log[1024], zip[1024], *data;
+    unsigned long crc = 0xffffffff, n, i, k, len = (unsigned long)strlen(name);
+    FILE *f;
+    log_dir(log, sizeof log);
+    strncat(log, SEP "HeadSetupPro.log", sizeof log - strlen(log) - 1);
+    send_dir(zip, sizeof zip);
+    strncat(zip, SEP "HeadSetupProLogs.zip", sizeof zip - strlen(zip) - 1);
+    if (!(data = read_file(log)))
+        data = strdup("");
+    n = (unsigned long)strlen(data);
+    for (i = 0; i < n; i++)
+        for (crc ^= (unsigned char)data[i], k = 0; k < 8; k++)
+            crc = (crc >> 1) ^ (0xEDB88320UL & (0UL - (crc & 1)));
+    crc = ~crc & 0xffffffff;
+    if ((f = fopen(zip, "wb"))) {
+        zip_header(f, 0, crc, n, name);
+        fwrite(data, 1, n, f);
+        zip_header(f, 1, crc, n, name);
+        put(f, 0x06054b50, 4), put(f, 0, 2), put(f, 0, 2), put(f, 1, 2), put(f, 1, 2); /* end record */
+        put(f, 46 + len, 4), put(f, 30 + len + n, 4), put(f, 0, 2);
+        fclose(f);
+        fill(str, zip);
+    }
+    free(data);
+}
+
+API void CCALL IDeleteSendLogFolder(void)
+{
+    char dir[1024], zip[1024];
+    send_dir(dir, sizeof dir);
+    snprintf(zip, sizeof zip, "%s" SEP "HeadSetupProLogs.zip", dir);
+    remove(zip);
+    RMDIR(dir);
+}
+
+/* Stops the running update and answers that the agent has shut down. */
+API void CCALL IOnExitAgentAsync(void)
+{
+    struct job *j = job(0);
+    generation++;
+    add(j, CALLBACK_SHUTDOWN_DONE, 0, 0);
+    post(j);
+}
+
+/* The UI lets go of the agent: no more events. */
+API void CCALL IServiceIntfReleaseInstance(void)
+{
+    ui_cb = NULL;
+    generic_cb = NULL;
+}
