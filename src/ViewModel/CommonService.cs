@@ -294,9 +294,8 @@ namespace HeadSetupProUI.ViewModel
                         var deviceInfo = new UpdateInfo();
                         if (!String.IsNullOrEmpty(device.deviceId))
                         {
-                            // The shown ID is cut to at most 19 characters. GetPairedDevices below
-                            // then compares this shortened value with the full baseDeviceId of the
-                            // other devices.
+                            // The shown ID is cut to at most 19 characters; GetPairedDevices below
+                            // gets the full ID.
                             if (device.deviceId.Length >= 19)
                             {
                                 deviceInfo.DeviceId = device.deviceId.Substring(0, 19);
@@ -364,9 +363,7 @@ namespace HeadSetupProUI.ViewModel
                             deviceInfo.IsUpdateButtonVisible = Visibility.Visible;
                         }
                         
-                        // deviceInfo.DeviceId here is the shortened ID. A base ID longer than 19
-                        // characters will not match it, so the pairing for that device is missed.
-                        var connectedTo = GetPairedDevices(deviceInfo.BaseDeviceId, deviceInfo.DeviceId, connectedDevicesList);
+                        var connectedTo = GetPairedDevices(deviceInfo.BaseDeviceId, device.deviceId, connectedDevicesList);
                         if (connectedTo != null && connectedTo.Count > 0)
                         {
                             deviceInfo.IsPairedToAnyDevice = Visibility.Visible;
@@ -521,7 +518,7 @@ namespace HeadSetupProUI.ViewModel
 								? new BitmapImage(new Uri(localFolderPath + "\\Logos\\checkmark.png"))
 								: new BitmapImage(new Uri(localFolderPath + "\\Logos\\uncheckmark.png"));
 						}
-                        var connectedTo = GetPairedDevices(deviceInfo.BaseDeviceId, deviceInfo.DeviceId, connectedDevicesList);
+                        var connectedTo = GetPairedDevices(deviceInfo.BaseDeviceId, device.deviceId, connectedDevicesList);
                         if (connectedTo != null && connectedTo.Count > 0)
                         {
                             deviceInfo.IsPairedToAnyDevice = Visibility.Visible;
