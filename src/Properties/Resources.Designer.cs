@@ -2095,7 +2095,7 @@ namespace HeadSetupProUI.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Select a firmware file.
+        ///   Looks up a localized string similar to Select a firmware file....
         /// </summary>
         public static string SelectFirmware {
             get {

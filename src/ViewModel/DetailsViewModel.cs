@@ -281,7 +281,7 @@ namespace HeadSetupProUI.ViewModel
                     }
                     catch
                     {
-                        DeviceDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\Fenlanix\\HeadSetup Pro\\Images\\DetailsImages\\" + "SennCom_S.png"));
+                        DeviceDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\Fenlanix\\HeadSetup Pro\\Images\\DetailsImages\\" + "AldeZa_S.png"));
                     }
 
                     // The loop only checks for extra images with suffixes _1 to _3. TotalImage
@@ -316,7 +316,7 @@ namespace HeadSetupProUI.ViewModel
                     DeviceDetails.IsRightArrowEnabled = Visibility.Hidden;
                     DeviceDetails.IsLeftArrowEnabled = Visibility.Hidden;
                     DeviceDetails.FirstEllipseVisible = Visibility.Hidden;
-                    DeviceDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\Fenlanix\\HeadSetup Pro\\Images\\DetailsImages\\" + "SennCom_S.png"));
+                    DeviceDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\Fenlanix\\HeadSetup Pro\\Images\\DetailsImages\\" + "AldeZa_S.png"));
 
                     // For the application's own entry, the update button only appears when a
                     // NewVersion is known.
@@ -849,7 +849,7 @@ namespace HeadSetupProUI.ViewModel
                     }
                     else
                     {
-                        DeviceDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\Fenlanix\\HeadSetup Pro\\Images\\DetailsImages\\" + "SennCom_S.png"));
+                        DeviceDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\Fenlanix\\HeadSetup Pro\\Images\\DetailsImages\\" + "AldeZa_S.png"));
                     }
 
 
@@ -887,7 +887,7 @@ namespace HeadSetupProUI.ViewModel
                         DeviceDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\Fenlanix\\HeadSetup Pro\\Images\\DetailsImages\\" + DeviceDetails.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_') + "_" + (PictureCount - 1) + ".png"));
                     } else
                     {
-                        DeviceDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\Fenlanix\\HeadSetup Pro\\Images\\DetailsImages\\SennCom_S.png"));
+                        DeviceDetails.ProductImage = new BitmapImage(new Uri(pathTillNamespace + "\\Fenlanix\\HeadSetup Pro\\Images\\DetailsImages\\AldeZa_S.png"));
                     }
 
                 }
@@ -1104,7 +1104,7 @@ namespace HeadSetupProUI.ViewModel
         /// </summary>
         private static string pathTillNamespace = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
         private static string localAppDataFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-        private string defaultDeviceImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Fenlanix\\HeadSetup Pro\\Images\\UpdatesImages\\SennCom_S.png";
+        private string defaultDeviceImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Fenlanix\\HeadSetup Pro\\Images\\UpdatesImages\\AldeZa_S.png";
 
         #region Button Commands for Navigation
         private ICommand BackKeyCmd;

@@ -259,6 +259,22 @@ namespace HeadSetupProUI.ViewModel
 
                 menu.Items.Add(advancedBusyLight);
 
+                //Language menu: UncheckRemainingLanguages finds it by its Name, and Language_Click
+                //reads the language key from each item's Name.
+                subMenu = new ToolStripMenuItem();
+                subMenu.Name = "Language";
+                subMenu.Text = CSTrans.Language;
+                foreach (Language language in ((OptionsMenuViewModel)OptionsMenuViewModel).LanguageItems)
+                {
+                    menuItem = new ToolStripMenuItem();
+                    menuItem.Name = language.LanguageName;
+                    menuItem.Text = CSTrans.ResourceManager.GetString(language.LanguageName, CSTrans.Culture);
+                    menuItem.Checked = language.LanguageName == selectedProfile;
+                    menuItem.Click += new EventHandler(Language_Click);
+                    subMenu.DropDownItems.Add(menuItem);
+                }
+                menu.Items.Add(subMenu);
+
                 subMenu = new ToolStripMenuItem();
                 subMenu.Text = CSTrans.TrayHelp;
                 subMenu.Image = Image.FromFile(localFolderPath + "\\Logos\\Help.bmp");

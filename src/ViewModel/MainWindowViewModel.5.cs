@@ -247,13 +247,14 @@ namespace HeadSetupProUI.ViewModel
         }
 
         /// <summary>
-        /// Closes popups tied to the unplugged device and keeps the update queues consistent with
-        /// the shorter device list. Despite its name, it shows no balloon.
+        /// Announces the unplugged device, closes popups tied to it and keeps the update queues
+        /// consistent with the shorter device list.
         /// </summary>
         public void DisplayDisconnectedDevicesBallonPopup(DeviceInfo device)
         {
             try
             {
+                DisplayBallonPopup(device.deviceName + " " + Resources.DeviceDisconnectedMessage);
                 CloseExistingPopupWindows(device);
                 var currentDevice = UpdatesViewModel.currentDevice;
                 // With no update device selected, nothing is done beyond closing popups.
@@ -432,6 +433,7 @@ namespace HeadSetupProUI.ViewModel
                         }
                     }
                 }
+                DisplayBallonPopup(device.deviceName + " " + Resources.DeviceConnectedMessage);
             }
             catch (Exception ex)
             {

@@ -246,7 +246,7 @@ namespace HeadSetupProUI.ViewModel
                             mailItem.To = mail.ToString() == "null" || mail.Length <= 0 ? "" : mail.ToString();
                             // The exported archive path that IExportAttachment wrote into str is
                             // attached to the new mail.
-                            mailItem.Attachments.Add(str.ToString(), Microsoft.Office.Interop.Outlook.OlAttachmentType.olEmbeddeditem, 1, "Attachment");
+                            mailItem.Attachments.Add(str.ToString(), Microsoft.Office.Interop.Outlook.OlAttachmentType.olByValue, 1, "Attachment");
                             mailItem.Display(false);
                             // The exported log folder is deleted once the mail window is shown.
                             // Display(false) does not wait for the mail to be sent.

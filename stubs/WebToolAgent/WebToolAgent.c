@@ -16,7 +16,8 @@
  *     "configs":"[{\"FeatureName\":\"Busy_Light\",\"FeatureValue\":\"On\"}]"}]
  * ("configs" is a string holding a JSON array of Configuration). The file is read at the first
  * call and again by IInitializeAgentAsync; setters and updates change the copy in memory only.
- * The softphone settings (IExposeCCSettingstoUI) live in memory and start empty.
+ * The softphone settings (IExposeCCSettingstoUI) live in memory and start as CC_DEFAULT; saving
+ * a default headset there marks that device isDefault in the list.
  *
  * Log: IUILog and IUILogError append to %ProgramData%\Fenlanix\HeadSetup Pro\Logs\HeadSetupPro.log,
  * the file the options menu opens (elsewhere: $ProgramData/..., else /usr/share/..., as .NET's
@@ -91,7 +92,17 @@ typedef void (UICALL *ui_callback)(int msg, intptr_t value1, intptr_t value2);
 typedef void (UICALL *generic_callback)(const char *incomingEvent);
 
 #define SOFTPHONE_ID "HeadSetupPro" /* the id the UI saves softphone settings under */
-#define CC_EMPTY "{\"CCConfigs\":[],\"SPDetails\":[]}"
+/* Every call control feature the softphone tab reads, and two softphones of MapSoftphoneNames.txt. */
+#define CC_DEFAULT "{\"CCConfigs\":[{\"FeatureName\":\"Default_Headset_HSUP\",\"FeatureValue\":\"\"}," \
+    "{\"FeatureName\":\"Default_Softphone_HSUP\",\"FeatureValue\":\"ZelvoraCall\"}," \
+    "{\"FeatureName\":\"Pause_Media_HSUP\",\"FeatureValue\":\"Pause_Media_Disabled_HSUP\"}," \
+    "{\"FeatureName\":\"Disable_Call_Control_HSUP\",\"FeatureValue\":\"Disable_Call_Control_Disabled_HSUP\"}," \
+    "{\"FeatureName\":\"Always_Audio_HSUP\",\"FeatureValue\":\"Always_Audio_OFF_HSUP\"}," \
+    "{\"FeatureName\":\"Busy_Light_Integration_Level_HSUP\",\"FeatureValue\":\"Automatic_Busy_Light_HSUP\"}," \
+    "{\"FeatureName\":\"Transfer_Call_HSUP\",\"FeatureValue\":\"Transfer_Call_Enabled_HSUP\"}," \
+    "{\"FeatureName\":\"Busy_Light_HSUP\",\"FeatureValue\":\"\"},{\"FeatureName\":\"Headset_Status_Sync_HSUP\",\"FeatureValue\":\"\"}," \
+    "{\"FeatureName\":\"Mute_Notification_HSUP\",\"FeatureValue\":\"\"}],\"SPDetails\":[" \
+    "{\"SPName\":\"ZelvoraCall\",\"IsCallTransferable\":true},{\"SPName\":\"TallinoMeet\",\"IsCallTransferable\":false}]}"
 #define STEP_MS 250                 /* pause between the progress events of an update */
 
 static ui_callback ui_cb;
@@ -275,7 +286,7 @@ static char *unquote(const char *p)
 }
 
 /* Merges the Configuration array changes into the array *list: a feature already there takes
- * the new FeatureValue, a new feature is appended. */
+ * the new FeatureValue (and the Options sent with it), a new feature is appended. */
 static void merge(char **list, const char *changes)
 {
     const char *c = ws(changes);
@@ -286,11 +297,17 @@ static void merge(char **list, const char *changes)
     if (*c != '[')
         return;
     for (c = ws(c + 1); *c == '{'; c = ws(c + 1)) {
-        const char *name = member(c, "FeatureName"), *value = member(c, "FeatureValue"), *f;
-        if (name && value) {
+        const char *name = member(c, "FeatureName"), *value = member(c, "FeatureValue"), *options = member(c, "Options"), *f;
+        /* A null value (the UI sends the paired device list so) keeps the feature as it is. */
+        if (name && value && strncmp(value, "null", 4)) {
             char *n = copy(name, skip(name)), *v = copy(value, skip(value));
             if ((f = find(*list, "FeatureName", n))) {
                 set(list, f, "FeatureValue", v);
+                if (options && *options == '[') { /* e.g. a new custom LED colour among them */
+                    char *o = copy(options, skip(options));
+                    set(list, find(*list, "FeatureName", n), "Options", o);
+                    free(o);
+                }
             } else {
                 char *e = copy(c, skip(c)), *add = malloc(strlen(e) + 2);
                 const char *end = skip(*list) - 1;
@@ -343,7 +360,7 @@ static void load(int again)
     }
     devices = strdup(original);
     if (!cc)
-        cc = strdup(CC_EMPTY);
+        cc = strdup(CC_DEFAULT);
 }
 
 /* The device list key for a device id: the UI cuts ids to 19 characters, so such an id is
@@ -383,6 +400,23 @@ static void mark_updated(const char *key, const char *raw)
     UNLOCK();
 }
 
+/* Marks the device whose deviceName is the JSON string name as the default headset (isDefault),
+ * and no other; the caller holds the lock. */
+static void set_default(const char *name)
+{
+    size_t n = skip(name) - name;
+    const char *d, *v;
+    int i, k;
+    for (i = 0;; i++) {
+        for (d = ws(ws(devices) + 1), k = 0; k < i && *d == '{'; k++)
+            d = ws(ws(skip(d)) + 1);
+        if (*d != '{')
+            break;
+        v = member(d, "deviceName");
+        set(&devices, d, "isDefault", v && (size_t)(skip(v) - v) == n && !strncmp(v, name, n) ? "true" : "false");
+    }
+}
+
 /* Merges changes into the configs of the device id, or into the softphone settings; 0 when
  * there is no such device. */
 static int store_configs(const char *id, const char *changes)
@@ -398,6 +432,8 @@ static int store_configs(const char *id, const char *changes)
         merge(&list, changes);
         set(&cc, cc, "CCConfigs", list);
         free(list);
+        if ((d = find(changes, "FeatureName", "\"Default_Headset_HSUP\"")) && (v = member(d, "FeatureValue")))
+            set_default(v);
     } else if ((d = find(devices, "deviceId", raw))) {
         v = member(d, "configs");
         list = v ? unquote(v) : strdup("[]");
@@ -415,7 +451,7 @@ static int store_configs(const char *id, const char *changes)
 }
 
 /* Puts back the configs of the device file for the device id (one feature, or all when feature
- * is empty), or empties the softphone settings; 0 when there is no such device. */
+ * is empty), or puts back the default softphone settings; 0 when there is no such device. */
 static int reset_configs(const char *id, const char *feature)
 {
     const char *d, *v, *f;
@@ -425,7 +461,7 @@ static int reset_configs(const char *id, const char *feature)
     load(0);
     if (id && !strcmp(id, SOFTPHONE_ID)) {
         free(cc);
-        cc = strdup(CC_EMPTY);
+        cc = strdup(CC_DEFAULT);
     } else if ((d = find(original, "deviceId", raw)) && find(devices, "deviceId", raw)) {
         list = (v = member(d, "configs")) ? unquote(v) : strdup("[]");
         if (!feature || !*feature) {
@@ -510,15 +546,16 @@ static void post(struct job *j)
 #endif
 }
 
-/* An update of the device whose member key is value: progress, then UPDATE_SUCCESSFUL, or
- * UPDATE_FAILED when there is no such device or the file cannot be read; then ENABLE_OK_BUTTON. */
+/* An update of the device whose member key is value (true when NULL): progress, then
+ * UPDATE_SUCCESSFUL, or UPDATE_FAILED when there is no such device or the file cannot be read;
+ * then ENABLE_OK_BUTTON. */
 static void update(const char *key, const char *value, const char *file)
 {
     struct job *j = job(STEP_MS);
     int cloud = !file || !*file;
     FILE *f = cloud ? NULL : fopen(file, "rb");
     char msg[1200];
-    j->raw = strcmp(key, "deviceId") ? quote(value ? value : "") : id_key(value);
+    j->raw = !strcmp(key, "deviceId") ? id_key(value) : value ? quote(value) : strdup("true");
     j->gen = ++generation;
     if (has_device(key, j->raw) && (cloud || f)) {
         add(j, SHOW_PROGRESS_BAR, 0, 0);
@@ -622,7 +659,10 @@ API void CCALL IDeviceUpdateAsync(const char *filePath, const char *deviceId, co
 API void CCALL IRecoverDeviceAsync(const char *filePath, const char *productName, const char *mode)
 {
     (void)mode;
-    update("deviceName", productName, filePath);
+    if (productName && *productName)
+        update("deviceName", productName, filePath);
+    else /* a recovery from a file names no product: the connected recovery device is meant */
+        update("isRecoveryDevice", NULL, filePath);
 }
 
 /* Cancels the running update: it sends no more events. */
@@ -636,9 +676,38 @@ API void CCALL ICheckForUpdates(void)
     post(j);
 }
 
+/* A copy of the FeatureValue JSON text the device id keeps for feature (a JSON string), or NULL. */
+static char *kept_value(const char *id, const char *feature)
+{
+    const char *d, *v, *f;
+    char *raw = id_key(id), *list = NULL, *r = NULL;
+    LOCK();
+    load(0);
+    if ((d = find(devices, "deviceId", raw)) && (v = member(d, "configs"))) {
+        list = unquote(v);
+        if ((f = find(list, "FeatureName", feature)) && (v = member(f, "FeatureValue")))
+            r = copy(v, skip(v));
+    }
+    UNLOCK();
+    free(list);
+    free(raw);
+    return r;
+}
+
+/* A changed voice prompt language is then asked about (Voice_Prompt_Activation); the UI sends it
+ * to the device with IConfigVPupdate, or puts it back with IResetUserConfig. */
 API void CCALL ISetChangedConfigs(const char *deviceId, const char *newConfig)
 {
+    const char *vp = "\"Voice_Prompt_Language_Duplex_BT\"";
+    char *before = kept_value(deviceId, vp), *after = NULL;
     config_done(store_configs(deviceId, newConfig ? newConfig : ""));
+    if (before && (after = kept_value(deviceId, vp)) && strcmp(before, after)) {
+        struct job *j = job(STEP_MS);
+        j->generic = strdup("{\"EventType\":\"Notification\",\"EventSubType\":\"Voice_Prompt_Activation\",\"EventMsg\":\"\",\"Payload\":\"\"}");
+        post(j);
+    }
+    free(after);
+    free(before);
 }
 
 /* The softphone settings: a whole SoftPhoneSettings object replaces them, a Configuration array
@@ -665,13 +734,58 @@ API void CCALL IResetUserConfig(const char *deviceId, const char *featureName)
 
 API void CCALL IResetCCUserConfig(void) { reset_configs(SOFTPHONE_ID, ""); }
 
-/* A device command: a paired device lock toggles, a factory reset puts back the file's configs,
- * anything else is acknowledged. */
+/* In the paired device list of the device id, the device at the payload's Port ({"Port":2,
+ * "DeviceFeature":"Lock" or "Remove"}) has its LockedStatus ("1" locked, "0" not) toggled, or is
+ * removed. */
+static void change_paired(const char *id, const char *payload)
+{
+    const char *name = "\"Pairing_List_Handling_Duplex_BT\"", *port = member(payload, "Port"), *d, *v, *f, *e, *end;
+    char *raw = id_key(id), *list, *paired, *p, *q;
+    LOCK();
+    load(0);
+    if (port && (d = find(devices, "deviceId", raw)) && (v = member(d, "configs"))) {
+        list = unquote(v);
+        if ((f = find(list, "FeatureName", name)) && (v = member(f, "FeatureValue"))) {
+            paired = unquote(v);
+            p = copy(port, skip(port));
+            if ((e = find(paired, "Data", p)) && strstr(payload, "\"Lock\"")) {
+                v = member(e, "LockedStatus");
+                set(&paired, e, "LockedStatus", v && !strncmp(v, "\"1\"", 3) ? "\"0\"" : "\"1\"");
+            } else if (e && strstr(payload, "\"Remove\"")) { /* with the comma after it, else before it */
+                if (*(end = ws(skip(e))) == ',') {
+                    end = ws(end + 1);
+                } else {
+                    end = skip(e);
+                    while (strchr(" \t\r\n", e[-1]))
+                        e--;
+                    e -= e[-1] == ',';
+                }
+                splice(&paired, e, end, "");
+            }
+            q = quote(paired);
+            set(&list, find(list, "FeatureName", name), "FeatureValue", q);
+            free(q);
+            q = quote(list);
+            set(&devices, d, "configs", q);
+            free(q);
+            free(p);
+            free(paired);
+        }
+        free(list);
+    }
+    UNLOCK();
+    free(raw);
+}
+
+/* A device command: a paired device is locked, unlocked or removed, a factory reset puts back the
+ * file's configs, anything else is acknowledged. */
 API void CCALL IServiceIntfApplyConfig(const char *deviceId, const char *configName, const char *payload)
 {
     char *raw = id_key(deviceId);
     int known = has_device("deviceId", raw);
     free(raw);
+    if (known && payload && strstr(payload, "\"DeviceFeature\""))
+        change_paired(deviceId, payload);
     if (known && payload && strstr(payload, "\"DeviceFeature\":\"Lock\"")) {
         struct job *j = job(0);
         add(j, CALLBACK_LOCK_TOGGLED, 0, 0);

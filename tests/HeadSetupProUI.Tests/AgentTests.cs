@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using HeadSetupProUI.Constants;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
@@ -143,13 +144,17 @@ namespace HeadSetupProUI.Tests
         [Fact] // Job 11: the paired device list a device's config holds (SettingsViewModel -> ManagePairedDeviceWindow).
         public void PairedDevices_ListFromTheDeviceConfig()
         {
-            var configs = JsonConvert.DeserializeObject<List<Configuration>>(ConnectedDevices().Single(d => d.deviceId == "A1").configs);
-            var pairing = configs.Single(c => c.FeatureName == SelectedFeatureName.Pairing_List_Handling_Duplex_BT.ToString());
+            var paired = PairedDevices("C1").Single();
 
-            var paired = JsonConvert.DeserializeObject<List<PairedDeviceData>>(pairing.FeatureValue).Single();
-
-            Assert.Equal(("Phone", "Locked", 2), (paired.DeviceName, paired.LockedStatus, paired.Data));
+            // DeviceSetting.GetPairingList: the name is hex UTF-8, "1" shows the lock.
+            Assert.Equal(("Phone", "1", 2), (CommonService.ConvertHexToString(paired.DeviceName, Encoding.UTF8), paired.LockedStatus, paired.Data));
         }
+
+        static List<Configuration> Configs(string deviceId) =>
+            JsonConvert.DeserializeObject<List<Configuration>>(ConnectedDevices().Single(d => d.deviceId == deviceId).configs);
+
+        static List<PairedDeviceData> PairedDevices(string deviceId) => JsonConvert.DeserializeObject<List<PairedDeviceData>>(
+            Configs(deviceId).Single(c => c.FeatureName == SelectedFeatureName.Pairing_List_Handling_Duplex_BT.ToString()).FeatureValue);
 
         [Fact] // Job 14: the agent logs where LogFileKeyCmd opens %ProgramData%\Fenlanix\HeadSetup Pro\Logs\HeadSetupPro.log.
         public void Logs_LogLinesGoToTheFileTheOptionsMenuOpens()
