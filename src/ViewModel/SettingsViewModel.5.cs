@@ -73,7 +73,7 @@ namespace HeadSetupProUI.ViewModel
 
                             }
                         }
-                        else if (deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.USB_HID || deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.JABRA_HID && configuration.DeviceType.Contains("Wired USB"))
+                        else if ((deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.USB_HID || deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.JABRA_HID) && configuration.DeviceType.Contains("Wired USB"))
                         {
                             foreach (Model.DeviceFamily family in configuration.DeviceFamily)
                             {
