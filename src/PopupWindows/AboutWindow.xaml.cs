@@ -41,7 +41,7 @@ namespace HeadSetupProUI.PopupWindows
         {
             try
             {
-                EndUserLicenseWindow endUserLicenseWindow = new EndUserLicenseWindow { Title = "EndUserLicenseWindow", Owner = this };
+                EndUserLicenseWindow endUserLicenseWindow = new EndUserLicenseWindow { Owner = this };
                 string licenseFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + CodeConstants.EndUserLicenseFolderPath;
                 string licenseFile = Directory.Exists(licenseFolder) ? Directory.GetFiles(licenseFolder).FirstOrDefault() : null;
                 if (licenseFile != null)

@@ -1,3 +1,4 @@
+using HeadSetupProUI.Constants;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.ViewModel;
 using Newtonsoft.Json;
@@ -109,7 +110,7 @@ namespace HeadSetupProUI.PopupWindows
         /// </summary>
         private static string GetNewFirmwareVersion(string productName)
         {
-            string updateFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Fenlanix", "HeadSetup Pro", "UpdateDetails", "Update.txt");
+            string updateFilePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + CodeConstants.UpdateFilePath + CodeConstants.UpdateFile;
             List<UpdateDetails> updateDetailsList = File.Exists(updateFilePath) ? JsonConvert.DeserializeObject<List<UpdateDetails>>(File.ReadAllText(updateFilePath, Encoding.UTF8)) : null;
             return updateDetailsList?.Where(x => x.IProduct != null && x.IProduct.Replace('_', ' ').Trim() == productName).Select(x => x.Version).FirstOrDefault()
                 ?? MainWindowViewModel.connectedDevices?.FirstOrDefault(x => x.isRecoveryDevice).deviceNewFwVersion;

@@ -623,27 +623,22 @@ API void CCALL IInitializeAgentAsync(void)
     post(j);
 }
 
-/* The connected devices as JSON. CommonService also declares it as IntPtr(ref int); that form
- * is never called, and the count it would take is not touched. */
-API char *CCALL IExposeDatatoUI(void)
+/* A copy of *text (the device list or the softphone settings) for the caller. */
+static char *expose(char *const *text)
 {
     char *r;
     LOCK();
     load(0);
-    r = result(devices);
+    r = result(*text);
     UNLOCK();
     return r;
 }
 
-API char *CCALL IExposeCCSettingstoUI(void)
-{
-    char *r;
-    LOCK();
-    load(0);
-    r = result(cc);
-    UNLOCK();
-    return r;
-}
+/* The connected devices as JSON. CommonService also declares it as IntPtr(ref int); that form
+ * is never called, and the count it would take is not touched. */
+API char *CCALL IExposeDatatoUI(void) { return expose(&devices); }
+
+API char *CCALL IExposeCCSettingstoUI(void) { return expose(&cc); }
 
 API void CCALL IUILog(const char *msg) { log_line("INFO", msg); }
 
@@ -830,7 +825,7 @@ API void CCALL IWaitforPostponeUpdates(const char *deviceId, const char *deviceN
 /* No forced update is pending here; the discard is only logged. */
 API void CCALL IDiscardForceUpdate(void) { log_line("INFO", "WebToolAgent stand-in: forced update discarded"); }
 
-/* Declared by the UI but never called; nothing to report. */
+/* The Continue of the connect device prompt; no update here waits for it, so nothing follows. */
 API void CCALL IGetDeviceUpdateStatus(int msg) { (void)msg; }
 
 /* Update from file is offered. */
