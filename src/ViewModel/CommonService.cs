@@ -96,6 +96,7 @@ namespace HeadSetupProUI.ViewModel
                     if (new System.Version(agent.CurrentVersion) < new System.Version(agent.NewVersion) && IsControlEnabled)
                     {
                         agent.IsButtonEnabled = true;
+                        agent.IsUpdateButtonVisible = Visibility.Visible;
                         agent.NewVersionImage = new BitmapImage(new Uri(localFolderPath + "\\Logos\\NewVersionImage.png"));
                         var brushConverter = new BrushConverter();
                         agent.NewVersionColor = (Brush)brushConverter.ConvertFrom("#62B8E8");

@@ -307,7 +307,6 @@ namespace HeadSetupProUI.ViewModel
                 // The menu is attached only after it is fully built. Any earlier exception leaves
                 // the tray without the new menu, and the tab labels are not updated.
                 ni.ContextMenuStrip = menu;                
-                ni.BalloonTipClicked += new EventHandler(NotifyIcon_BalloonTipClicked);
                 ((MainWindow)MainWindow).UpdateTabItemsLanguages();
             }
             catch (Exception ex)

@@ -805,11 +805,11 @@ namespace HeadSetupProUI.ViewModel
                 if (muteIcontimer == null)
                 {
                     muteIcontimer = new DispatcherTimer();
+                    // The one-second interval means the muted icon alternates between its two frames
+                    // once per second.
+                    muteIcontimer.Interval = new TimeSpan(0, 0, 0, 1);
+                    muteIcontimer.Tick += muteIcontimer_Tick;
                 }
-                // The one-second interval means the muted icon alternates between its two frames
-                // once per second.
-                muteIcontimer.Interval = new TimeSpan(0, 0, 0, 1);
-                muteIcontimer.Tick += muteIcontimer_Tick;
                 muteIcontimer.Start();
             }
             catch (Exception ex)

@@ -171,6 +171,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     ni = new NotifyIcon();
                     ni.Icon = GetIconFromEmbeddedResource("TrayIcon.ico", new System.Drawing.Size(16, 16));
+                    ni.BalloonTipClicked += new EventHandler(NotifyIcon_BalloonTipClicked);
                     string HeadSetupProVersion = GetAgentCurrentVersion();
                     CommonService.LogMsg("HeadSetup Pro Current Version: " + HeadSetupProVersion);
                     CommonService commonService = new CommonService();

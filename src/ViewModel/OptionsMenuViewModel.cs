@@ -282,7 +282,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     string fullPath = sfd.FileName;
                     if (fullPath != null)
-                        File.Move(str.ToString(),Path.GetFullPath(fullPath));
+                        File.Copy(str.ToString(),Path.GetFullPath(fullPath), true);
                     IDeleteSendLogFolder();
                 }
                 else

@@ -59,6 +59,15 @@ namespace HeadSetupProUI.Tests
             Assert.Equal(texts.Length, texts.Distinct().Count());
         }
 
+        [Fact] // Job 9: the ringtone upload's progress (UpdatesViewModel.StartProgressBar) is shown in the group named Ringtone.
+        public void Settings_RingtoneUploadIsInTheRingtoneGroup()
+        {
+            var upload = JArray.Parse(File.ReadAllText(Installed(CodeConstants.DeviceSettingsFile))).SelectTokens("$..Settings[*]")
+                .Single(s => (string)s["ControlType"] == "Upload");
+
+            Assert.Equal(CodeConstants.RingtoneFeatureName, Resources.ResourceManager.GetString((string)upload["FeatureGroupName"]));
+        }
+
         [Fact] // Job 12: the busy light values the tray and options menu send are the ones the settings offer.
         public void BusyLight_MenuValuesAreTheSettingsFeatureValues()
         {
