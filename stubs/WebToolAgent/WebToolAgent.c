@@ -14,10 +14,30 @@
  *   [{"deviceName":"Headset A","deviceId":"A1","firmwareVersion":"1.0","deviceNewFwVersion":"1.1",
  *     "updateAvailable":true,"ifwAdapter":5,"iIsUsb":true,
  *     "configs":"[{\"FeatureName\":\"Busy_Light\",\"FeatureValue\":\"On\"}]"}]
- * ("configs" is a string holding a JSON array of Configuration). The file is read at the first
- * call and again by IInitializeAgentAsync; setters and updates change the copy in memory only.
+ * ("configs" is a string holding a JSON array of Configuration). A device without a devicePath
+ * gets "WebToolAgent#" and its deviceId (or its place in the list). The file is read at the first
+ * call and again by IInitializeAgentAsync, which answers CALLBACK_INIATILIZATION_FAILED when the
+ * file named does not exist; setters and updates change the copy in memory only. While the agent
+ * runs, the file is checked about once a second: when its text changed, its devices replace the
+ * list (a device whose entry is unchanged keeps what was changed in memory), as when a headset is
+ * plugged in or out, and REFRESHUI follows. At start and after each change the stand-in sends what
+ * the list implies: the call state (idle, or not connected when no device is listed), updates
+ * available (a device with "updateAvailable": true), one or several recovery devices
+ * ("isRecoveryDevice": true) and a forced update ("forceUpdate": true; IUpdatesForDevices gives
+ * those device ids, schedule 1, and as postpone attempt 1 + the postpones so far).
  * The softphone settings (IExposeCCSettingstoUI) live in memory and start as CC_DEFAULT; saving
- * a default headset there marks that device isDefault in the list.
+ * a default headset there marks that device isDefault in the list, and a busy light level saved
+ * there becomes that of each device that has one.
+ *
+ * Events that a person causes at the headset or that come from the cloud: each line added to the
+ * file named by WEBTOOLAGENT_EVENTS while the program runs is sent once, in order: "CODE VALUE1
+ * VALUE2" (numbers; the values default to 0) through the UI callback, a line that starts with '{'
+ * (a generic JSON event) through the generic one; after a SilentUpdate event the stand-in updates
+ * the device its payload names, as the agent does.
+ *
+ * A newer HeadSetup Pro: WEBTOOLAGENT_NEW_VERSION, WEBTOOLAGENT_NEW_EXE (its installer) and
+ * WEBTOOLAGENT_RELEASE_NOTES (a file) answer IGetNewAgentVersion, IGetNewAgentExe and
+ * ICfgMgrGetAgentReleaseNotesPath when set.
  *
  * Log: IUILog and IUILogError append to %ProgramData%\Fenlanix\HeadSetup Pro\Logs\HeadSetupPro.log,
  * the file the options menu opens (elsewhere: $ProgramData/..., else /usr/share/..., as .NET's
@@ -47,6 +67,7 @@ static SRWLOCK lock = SRWLOCK_INIT;
 #define LOCK() AcquireSRWLockExclusive(&lock)
 #define UNLOCK() ReleaseSRWLockExclusive(&lock)
 #define JOB_RET DWORD WINAPI
+typedef LPTHREAD_START_ROUTINE thread_fn;
 #else
 #include <pthread.h>
 #include <sys/stat.h>
@@ -64,6 +85,7 @@ static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 #define LOCK() pthread_mutex_lock(&lock)
 #define UNLOCK() pthread_mutex_unlock(&lock)
 #define JOB_RET void *
+typedef void *(*thread_fn)(void *);
 #endif
 
 /* The AgentEventMap.EventMap codes this stand-in sends. */
@@ -84,8 +106,17 @@ enum EventMap {
     CALLBACK_NO_UPDFATES_CFU = 2346,
     CALLBACK_CONFIG_SUCCESS = 2349,
     CALLBACK_CONFIG_FAILED = 2350,
-    CALLBACK_LOCK_TOGGLED = 2378
+    CALLBACK_LOCK_TOGGLED = 2378,
+    CALLBACK_INIATILIZATION_FAILED = 2379,
+    CALLBACK_CC_STATE_CHANGE = 2358, /* value1: an IconState */
+    UPDATES_AVAILABLE = 2328,
+    UPDATE_AVAILABLE_FORCE = 2329,
+    CALLBACK_MULTIPLE_RECOVERY_FOUND = 2367,
+    CALLBACK_RECOVERY_DEV_IN_DFU = 2368
 };
+
+/* The AgentEventMap.IconState values the device list implies. */
+enum IconState { HS_NOT_CONNECTED = 0, HS_IDLE = 1 };
 
 /* MainWindowViewModel.CallbackDelegate(int, IntPtr, IntPtr) and NewCallbackDelegate(string). */
 typedef void (UICALL *ui_callback)(int msg, intptr_t value1, intptr_t value2);
@@ -110,6 +141,10 @@ static generic_callback generic_cb;
 static char *devices;  /* the device list as changed by setters and updates */
 static char *original; /* the device list as read from the file */
 static char *cc;       /* the softphone settings (SoftPhoneSettings JSON) */
+static char *seen;     /* the device file's text as last read, to notice a change */
+static int running;    /* started (IInitializeAgentAsync) and not shut down: the device file is watched */
+static int postponed;  /* the postpones of the forced update so far (IWaitforPostponeUpdates) */
+static long events_at = -1; /* how much of the events file has been sent */
 static volatile int generation; /* a new update, IChangeState and exit stop the running update */
 
 /* ---- log ---- */
@@ -344,23 +379,141 @@ static char *read_file(const char *path)
     return r;
 }
 
-/* Reads the device file (again when again is set); the caller holds the lock. */
-static void load(int again)
+/* Whether the JSON values at a and b are the same but for the white space between their parts. */
+static int same(const char *a, const char *b)
+{
+    const char *ea = skip(a), *eb = skip(b);
+    int text = 0;
+    for (;; a++, b++) {
+        if (!text) {
+            while (a < ea && strchr(" \t\r\n", *a))
+                a++;
+            while (b < eb && strchr(" \t\r\n", *b))
+                b++;
+        }
+        if (a == ea || b == eb)
+            return a == ea && b == eb;
+        if (*a != *b)
+            return 0;
+        if (*a == '"')
+            text = !text;
+        else if (text && *a == '\\' && (++a == ea || ++b == eb || *a != *b))
+            return 0;
+    }
+}
+
+/* The element i of the JSON array list, or, past its end, the text after the last one. */
+static const char *nth(const char *list, int i)
+{
+    const char *d = ws(ws(list) + 1);
+    while (i-- > 0 && *d == '{')
+        d = ws(ws(skip(d)) + 1);
+    return d;
+}
+
+/* Gives each device of the list *t that has no devicePath one of its own: "WebToolAgent#" and its
+ * deviceId, or its place in the list; a relative releaseNotesPath is taken as beside the file. */
+static void add_paths(char **t, const char *file)
+{
+    const char *d, *v, *dir_end = file ? file + strlen(file) : NULL;
+    char path[64], *text, *raw;
+    int i;
+    while (dir_end && dir_end > file && !strchr("/\\", dir_end[-1]))
+        dir_end--;
+    for (i = 0; *(d = nth(*t, i)) == '{'; i++) {
+        if ((v = member(d, "releaseNotesPath")) && *v == '"' && dir_end > file) {
+            text = unquote(v);
+            if (*text && !strchr("/\\", *text) && text[1] != ':') {
+                raw = malloc(dir_end - file + strlen(text) + 1);
+                sprintf(raw, "%.*s%s", (int)(dir_end - file), file, text);
+                free(text);
+                text = quote(raw);
+                free(raw);
+                set(t, d, "releaseNotesPath", text);
+                d = nth(*t, i);
+            }
+            free(text);
+        }
+        if (member(d, "devicePath"))
+            continue;
+        text = (v = member(d, "deviceId")) ? unquote(v) : strdup("");
+        if (*text)
+            snprintf(path, sizeof path, "WebToolAgent#%.48s", text);
+        else
+            snprintf(path, sizeof path, "WebToolAgent#%d", i);
+        raw = quote(path);
+        set(t, d, "devicePath", raw);
+        free(raw);
+        free(text);
+    }
+}
+
+/* Reads the device file (again when again is set); the caller holds the lock. Returns 0 when the
+ * file named by WEBTOOLAGENT_DEVICES cannot be read. */
+static int load(int again)
 {
     const char *path = getenv("WEBTOOLAGENT_DEVICES");
     if (devices && !again)
-        return;
+        return 1;
     free(devices);
     free(original);
-    original = read_file(path);
+    free(seen);
+    seen = read_file(path);
+    original = seen ? strdup(seen) : NULL;
     if (!original || *ws(original) != '[') {
         log_line("ERROR", "WebToolAgent stand-in: WEBTOOLAGENT_DEVICES names no readable JSON array; no devices");
         free(original);
         original = strdup("[]");
     }
+    add_paths(&original, path);
     devices = strdup(original);
     if (!cc)
         cc = strdup(CC_DEFAULT);
+    return seen || !path;
+}
+
+/* The device file changed: its devices replace the list, and a device whose entry is as before
+ * keeps what setters and updates changed; the caller holds the lock. */
+static void reload(void)
+{
+    char *old = original, *kept = devices, *raw, *entry;
+    const char *d, *id, *before, *now;
+    int i;
+    original = devices = NULL;
+    load(1);
+    for (i = 0; *(d = nth(original, i)) == '{'; i++) {
+        if (!(id = member(d, "deviceId")))
+            continue;
+        raw = copy(id, skip(id));
+        before = find(old, "deviceId", raw);
+        now = find(kept, "deviceId", raw);
+        if (before && now && same(before, d)) {
+            entry = copy(now, skip(now));
+            d = nth(devices, i);
+            splice(&devices, d, skip(d), entry);
+            free(entry);
+        }
+        free(raw);
+    }
+    free(old);
+    free(kept);
+}
+
+/* The device ids marked for a forced update ("forceUpdate": true), joined by '/', into buf
+ * (size bytes); the caller holds the lock. Returns their number. */
+static int forced_ids(char *buf, size_t size)
+{
+    const char *d, *id;
+    char *text;
+    int i, n = 0;
+    *buf = 0;
+    for (i = 0; *(d = nth(devices, i)) == '{'; i++)
+        if ((id = member(d, "forceUpdate")) && !strncmp(id, "true", 4) && (id = member(d, "deviceId"))) {
+            text = unquote(id);
+            snprintf(buf + strlen(buf), size - strlen(buf), "%s%s", n++ ? "/" : "", text);
+            free(text);
+        }
+    return n;
 }
 
 /* The device list key for a device id: the UI cuts ids to 19 characters, so such an id is
@@ -383,18 +536,21 @@ static int has_device(const char *key, const char *raw)
     return found;
 }
 
-/* After an update from the cloud: the new firmware is current and no update is left. */
-static void mark_updated(const char *key, const char *raw)
+/* After an update: no forced update is left and the device is no longer a recovery device; after
+ * one from the cloud, the new firmware is current and no update is left. */
+static void mark_updated(const char *key, const char *raw, int cloud)
 {
     const char *d, *v;
     LOCK();
-    if ((d = find(devices, key, raw)) && (v = member(d, "deviceNewFwVersion")) && *v == '"') {
+    if (cloud && (d = find(devices, key, raw)) && (v = member(d, "deviceNewFwVersion")) && *v == '"') {
         char *version = copy(v, skip(v));
         set(&devices, d, "firmwareVersion", version);
         free(version);
     }
-    if ((d = find(devices, key, raw)))
+    if (cloud && (d = find(devices, key, raw)))
         set(&devices, d, "updateAvailable", "false");
+    if ((d = find(devices, key, raw)) && member(d, "forceUpdate"))
+        set(&devices, d, "forceUpdate", "false");
     if ((d = find(devices, key, raw)) && member(d, "isRecoveryDevice"))
         set(&devices, d, "isRecoveryDevice", "false");
     UNLOCK();
@@ -406,15 +562,33 @@ static void set_default(const char *name)
 {
     size_t n = skip(name) - name;
     const char *d, *v;
-    int i, k;
-    for (i = 0;; i++) {
-        for (d = ws(ws(devices) + 1), k = 0; k < i && *d == '{'; k++)
-            d = ws(ws(skip(d)) + 1);
-        if (*d != '{')
-            break;
+    int i;
+    for (i = 0; *(d = nth(devices, i)) == '{'; i++) {
         v = member(d, "deviceName");
         set(&devices, d, "isDefault", v && (size_t)(skip(v) - v) == n && !strncmp(v, name, n) ? "true" : "false");
     }
+}
+
+/* Merges the Configuration entry into the configs of each device that has its feature; the caller
+ * holds the lock. */
+static void spread(const char *entry)
+{
+    const char *d, *v, *name = member(entry, "FeatureName");
+    char *feature = copy(name, skip(name)), *change = malloc(skip(entry) - entry + 3), *list, *text;
+    int i;
+    sprintf(change, "[%.*s]", (int)(skip(entry) - entry), entry);
+    for (i = 0; *(d = nth(devices, i)) == '{'; i++) {
+        list = (v = member(d, "configs")) ? unquote(v) : strdup("[]");
+        if (find(list, "FeatureName", feature)) {
+            merge(&list, change);
+            text = quote(list);
+            set(&devices, d, "configs", text);
+            free(text);
+        }
+        free(list);
+    }
+    free(change);
+    free(feature);
 }
 
 /* Merges changes into the configs of the device id, or into the softphone settings; 0 when
@@ -434,6 +608,8 @@ static int store_configs(const char *id, const char *changes)
         free(list);
         if ((d = find(changes, "FeatureName", "\"Default_Headset_HSUP\"")) && (v = member(d, "FeatureValue")))
             set_default(v);
+        if ((d = find(changes, "FeatureName", "\"Busy_Light_Integration_Level_HSUP\"")))
+            spread(d);
     } else if ((d = find(devices, "deviceId", raw))) {
         v = member(d, "configs");
         list = v ? unquote(v) : strdup("[]");
@@ -462,6 +638,7 @@ static int reset_configs(const char *id, const char *feature)
     if (id && !strcmp(id, SOFTPHONE_ID)) {
         free(cc);
         cc = strdup(CC_DEFAULT);
+        set_default("\"\""); /* no default headset */
     } else if ((d = find(original, "deviceId", raw)) && find(devices, "deviceId", raw)) {
         list = (v = member(d, "configs")) ? unquote(v) : strdup("[]");
         if (!feature || !*feature) {
@@ -489,6 +666,7 @@ struct job {
     int n, step_ms, gen; /* gen: the update generation, 0 when not an update */
     int ev[8][3];
     const char *key; /* device to mark updated at UPDATE_SUCCESSFUL */
+    int cloud;       /* the update came from the cloud */
     char *raw;
     char *generic; /* a generic JSON event sent at the end */
 };
@@ -517,7 +695,7 @@ static JOB_RET run(void *arg)
         if (j->gen && j->gen != generation)
             break;
         if (j->ev[i][0] == UPDATE_SUCCESSFUL && j->key)
-            mark_updated(j->key, j->raw);
+            mark_updated(j->key, j->raw, j->cloud);
         if ((cb = ui_cb))
             cb(j->ev[i][0], j->ev[i][1], j->ev[i][2]);
     }
@@ -533,17 +711,37 @@ static JOB_RET run(void *arg)
     return 0;
 }
 
-static void post(struct job *j)
+static void start(thread_fn fn, void *arg)
 {
 #ifdef _WIN32
-    HANDLE h = CreateThread(NULL, 0, run, j, 0, NULL);
+    HANDLE h = CreateThread(NULL, 0, fn, arg, 0, NULL);
     if (h)
         CloseHandle(h);
 #else
     pthread_t t;
-    if (!pthread_create(&t, NULL, run, j))
+    if (!pthread_create(&t, NULL, fn, arg))
         pthread_detach(t);
 #endif
+}
+
+static void post(struct job *j) { start(run, j); }
+
+/* Adds the events the device list implies: the call state, updates available, one or several
+ * recovery devices, a forced update; the caller holds the lock. */
+static void implied(struct job *j)
+{
+    const char *d, *v;
+    char ids[4096];
+    int i, recovery = 0;
+    for (i = 0; *(d = nth(devices, i)) == '{'; i++)
+        recovery += (v = member(d, "isRecoveryDevice")) && !strncmp(v, "true", 4);
+    add(j, CALLBACK_CC_STATE_CHANGE, i ? HS_IDLE : HS_NOT_CONNECTED, 0);
+    if (find(devices, "updateAvailable", "true"))
+        add(j, UPDATES_AVAILABLE, 0, 0);
+    if (recovery)
+        add(j, recovery == 1 ? CALLBACK_RECOVERY_DEV_IN_DFU : CALLBACK_MULTIPLE_RECOVERY_FOUND, 0, 0);
+    if (forced_ids(ids, sizeof ids))
+        add(j, UPDATE_AVAILABLE_FORCE, 0, 0);
 }
 
 /* An update of the device whose member key is value (true when NULL): progress, then
@@ -562,8 +760,9 @@ static void update(const char *key, const char *value, const char *file)
         if (cloud) {
             add(j, DEVICE_START_DOWNLOAD, 0, 10);
             add(j, FW_DOWNLOAD_COMPLETED, 0, 40);
-            j->key = key;
         }
+        j->key = key;
+        j->cloud = cloud;
         add(j, DEVICE_START_UPLOAD, 0, 50);
         add(j, FW_UPLOAD_COMPLETED, 0, 90);
         add(j, UPDATE_SUCCESSFUL, 0, 100);
@@ -589,6 +788,77 @@ static void config_done(int ok)
     post(j);
 }
 
+/* A SilentUpdate event: the agent updates the device its payload names first, from the cloud. */
+static void silent(const char *event)
+{
+    const char *v = member(event, "Payload"), *e;
+    char *payload = v ? unquote(v) : NULL, *details = NULL, *id = NULL;
+    if (payload && *ws(payload) == '[' && *(e = nth(payload, 0)) == '{' && (v = member(e, "Value")))
+        details = unquote(v);
+    if (details && *ws(details) == '[' && *(e = nth(details, 0)) == '{' && (v = member(e, "DeviceID")))
+        id = unquote(v);
+    if (id)
+        update("deviceId", id, NULL);
+    free(id);
+    free(details);
+    free(payload);
+}
+
+/* Sends each whole line added to the events file since the last look (all of it when the file
+ * was emptied); the first look only notes where the file ends. */
+static void send_events(void)
+{
+    char *text = read_file(getenv("WEBTOOLAGENT_EVENTS")), *line, *end;
+    long n = text ? (long)strlen(text) : 0;
+    int msg, value1, value2;
+    if (events_at < 0 || events_at > n)
+        events_at = events_at < 0 ? n : 0;
+    for (line = text ? text + events_at : NULL; line && (end = strchr(line, '\n')); line = end + 1) {
+        ui_callback cb = ui_cb;
+        generic_callback gcb = generic_cb;
+        *end = 0;
+        if (end > line && end[-1] == '\r')
+            end[-1] = 0;
+        events_at = (long)(end + 1 - text);
+        value1 = value2 = 0;
+        if (*ws(line) == '{') {
+            if (gcb)
+                gcb(ws(line));
+            if (strstr(line, "\"SilentUpdate\""))
+                silent(ws(line));
+        } else if (sscanf(line, "%d %d %d", &msg, &value1, &value2) >= 1 && cb) {
+            cb(msg, value1, value2);
+        }
+    }
+    free(text);
+}
+
+/* About once a second: the events file's new lines are sent, and while the agent runs a changed
+ * device file replaces the device list, followed by REFRESHUI and what the list implies. */
+static JOB_RET watch(void *arg)
+{
+    char *text;
+    (void)arg;
+    for (;; SLEEP_MS(1000)) {
+        struct job *j = NULL;
+        send_events();
+        LOCK();
+        text = read_file(getenv("WEBTOOLAGENT_DEVICES"));
+        /* A file that cannot be read or is not a whole array yet (being saved) waits for the next look. */
+        if (running && devices && text && *ws(text) == '[' && skip(text)[-1] == ']' && (!seen || strcmp(text, seen))) {
+            reload();
+            j = job(0);
+            add(j, REFRESHUI, 0, 0);
+            implied(j);
+        }
+        UNLOCK();
+        free(text);
+        if (j)
+            run(j);
+    }
+    return 0;
+}
+
 /* Copies s into the caller's StringBuilder buffer (the callers give 4096). */
 static void fill(char *buf, const char *s)
 {
@@ -606,20 +876,32 @@ static char *result(const char *s)
 
 /* ---- exports ---- */
 
-API void CCALL ISetUICallBack(ui_callback fp) { ui_cb = fp; }
+/* Takes the UI callback; the first call starts watching the device and events files. */
+API void CCALL ISetUICallBack(ui_callback fp)
+{
+    static int watching;
+    ui_cb = fp;
+    if (!watching++)
+        start(watch, NULL);
+}
 
 API void CCALL IStartAgentThread(generic_callback fp) { generic_cb = fp; }
 
-/* Reads the device file again, then reports initialisation done (call control available) and
- * asks the UI to read the devices. */
+/* Reads the device file again, then reports initialisation done (call control available), asks
+ * the UI to read the devices and sends what they imply; or, when the file named does not exist,
+ * reports that initialisation failed. */
 API void CCALL IInitializeAgentAsync(void)
 {
     struct job *j = job(0);
     LOCK();
-    load(1);
+    if ((running = load(1))) {
+        add(j, CALLBACK_INIATILIZATION_DONE, 1, 0);
+        add(j, REFRESHUI, 0, 0);
+        implied(j);
+    } else {
+        add(j, CALLBACK_INIATILIZATION_FAILED, 0, 0);
+    }
     UNLOCK();
-    add(j, CALLBACK_INIATILIZATION_DONE, 1, 0);
-    add(j, REFRESHUI, 0, 0);
     post(j);
 }
 
@@ -651,13 +933,12 @@ API void CCALL IDeviceUpdateAsync(const char *filePath, const char *deviceId, co
     update("deviceId", deviceId, filePath);
 }
 
+/* Recovers the connected recovery device, whatever product was chosen for it (it reports no name
+ * of its own). */
 API void CCALL IRecoverDeviceAsync(const char *filePath, const char *productName, const char *mode)
 {
-    (void)mode;
-    if (productName && *productName)
-        update("deviceName", productName, filePath);
-    else /* a recovery from a file names no product: the connected recovery device is meant */
-        update("isRecoveryDevice", NULL, filePath);
+    (void)productName, (void)mode;
+    update("isRecoveryDevice", NULL, filePath);
 }
 
 /* Cancels the running update: it sends no more events. */
@@ -772,12 +1053,12 @@ static void change_paired(const char *id, const char *payload)
     free(raw);
 }
 
-/* A device command: a paired device is locked, unlocked or removed, a factory reset puts back the
- * file's configs, anything else is acknowledged. */
+/* A device or softphone command: a paired device is locked, unlocked or removed, a factory reset
+ * puts back the file's configs, anything else is acknowledged. */
 API void CCALL IServiceIntfApplyConfig(const char *deviceId, const char *configName, const char *payload)
 {
     char *raw = id_key(deviceId);
-    int known = has_device("deviceId", raw);
+    int known = has_device("deviceId", raw) || (deviceId && !strcmp(deviceId, SOFTPHONE_ID));
     free(raw);
     if (known && payload && strstr(payload, "\"DeviceFeature\""))
         change_paired(deviceId, payload);
@@ -804,19 +1085,33 @@ API void CCALL IConfigVPupdate(const char *deviceId)
     post(j);
 }
 
-/* No forced update is ever scheduled here: no device ids, schedule 0. */
+/* The devices marked for a forced update, schedule 1 and the postpone attempt now offered (1 + the
+ * postpones so far; 4, after the third, makes the UI update at once); none, schedule 0 and 0
+ * when no device is marked. */
 API void *CCALL IUpdatesForDevices(char *deviceIds, int *postponeAttempts, int *scheduleId)
 {
-    (void)postponeAttempts;
-    fill(deviceIds, "");
+    char ids[4096];
+    int n;
+    LOCK();
+    load(0);
+    if (!(n = forced_ids(ids, sizeof ids)))
+        postponed = 0;
+    if (postponeAttempts)
+        *postponeAttempts = n ? postponed + 1 : 0;
+    UNLOCK();
+    fill(deviceIds, ids);
     if (scheduleId)
-        *scheduleId = 0;
+        *scheduleId = n ? 1 : 0;
     return NULL;
 }
 
+/* Counts a postpone of the forced update. */
 API void CCALL IWaitforPostponeUpdates(const char *deviceId, const char *deviceNames, int attempt)
 {
     char msg[1200];
+    LOCK();
+    postponed++;
+    UNLOCK();
     snprintf(msg, sizeof msg, "WebToolAgent stand-in: update postponed for %s (%s), attempt %d",
              deviceNames ? deviceNames : "", deviceId ? deviceId : "", attempt);
     log_line("INFO", msg);
@@ -831,15 +1126,33 @@ API void CCALL IGetDeviceUpdateStatus(int msg) { (void)msg; }
 /* Update from file is offered. */
 API unsigned char CCALL IGetUpdateFromFile(void) { return 1; }
 
-/* No newer agent, no agent release notes and no redial history here: empty answers. The caller
- * of IGetNewAgentVersion gives a StringBuilder of the default capacity (16). */
-API void CCALL IGetNewAgentVersion(char *version) { fill(version, ""); }
+/* A newer HeadSetup Pro, as the settings name it (empty when unset). The caller of
+ * IGetNewAgentVersion gives a StringBuilder of the default capacity (16). */
+static const char *setting(const char *name) { return getenv(name) ? getenv(name) : ""; }
 
-API void CCALL IGetNewAgentExe(char *path) { fill(path, ""); }
+API void CCALL IGetNewAgentVersion(char *version)
+{
+    if (version)
+        snprintf(version, 16, "%s", setting("WEBTOOLAGENT_NEW_VERSION"));
+}
 
-API void CCALL ICfgMgrGetAgentReleaseNotesPath(char *path) { fill(path, ""); }
+API void CCALL IGetNewAgentExe(char *path) { fill(path, setting("WEBTOOLAGENT_NEW_EXE")); }
 
-API void CCALL IExposeRedialDatatoUI(char *spName) { fill(spName, ""); }
+API void CCALL ICfgMgrGetAgentReleaseNotesPath(char *path) { fill(path, setting("WEBTOOLAGENT_RELEASE_NOTES")); }
+
+/* The softphone to redial from: the default softphone of the softphone settings. */
+API void CCALL IExposeRedialDatatoUI(char *spName)
+{
+    const char *v, *f;
+    char *name = NULL;
+    LOCK();
+    load(0);
+    if ((v = member(cc, "CCConfigs")) && (f = find(v, "FeatureName", "\"Default_Softphone_HSUP\"")) && (v = member(f, "FeatureValue")))
+        name = unquote(v);
+    UNLOCK();
+    fill(spName, name ? name : "");
+    free(name);
+}
 
 API void CCALL IExportSupportEmail(char *mail) { fill(mail, ""); }
 
@@ -917,6 +1230,9 @@ API void CCALL IOnExitAgentAsync(void)
 {
     struct job *j = job(0);
     generation++;
+    LOCK();
+    running = 0;
+    UNLOCK();
     add(j, CALLBACK_SHUTDOWN_DONE, 0, 0);
     post(j);
 }

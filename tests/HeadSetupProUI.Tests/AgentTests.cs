@@ -9,6 +9,7 @@ using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.ViewModel;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static HeadSetupProUI.Constants.AgentEventMap;
 
@@ -23,21 +24,24 @@ namespace HeadSetupProUI.Tests
     {
         static readonly BlockingCollection<EventMap> events = new BlockingCollection<EventMap>();
         static readonly BlockingCollection<string> genericEvents = new BlockingCollection<string>();
-        static int initValue1 = -1;
+        static readonly ConcurrentDictionary<EventMap, int> lastValue1 = new ConcurrentDictionary<EventMap, int>();
         // Kept in static fields, as MainWindowViewModel keeps its own, while the agent may call them.
         static readonly MainWindowViewModel.CallbackDelegate callback = (msg, value1, value2) =>
         {
-            if ((EventMap)msg == EventMap.CALLBACK_INIATILIZATION_DONE)
-                initValue1 = (int)value1;
+            lastValue1[(EventMap)msg] = (int)value1;
             events.Add((EventMap)msg);
         };
         static readonly MainWindowViewModel.NewCallbackDelegate callbackNew = incomingEvent => genericEvents.Add(incomingEvent);
+        static readonly string deviceFile = Environment.GetEnvironmentVariable("WEBTOOLAGENT_DEVICES");
 
+        /// <summary>As SetWndProc: callbacks, then the agent started, which reads the device file afresh.</summary>
         public AgentTests()
         {
-            while (events.TryTake(out _) || genericEvents.TryTake(out _)) { }
             MainWindowViewModel.ISetUICallBack(callback);
             MainWindowViewModel.IStartAgentThread(callbackNew);
+            MainWindowViewModel.IInitializeAgentAsync();
+            // Its events, and what an earlier test started, end first.
+            while (events.TryTake(out _, 300) || genericEvents.TryTake(out _)) { }
         }
 
         /// <summary>The agent's events up to and including last (or all that came within 5 s).</summary>
@@ -56,25 +60,73 @@ namespace HeadSetupProUI.Tests
         static List<DeviceInfo> ConnectedDevices() =>
             JsonConvert.DeserializeObject<List<DeviceInfo>>(MainWindowViewModel.IExposeDatatoUI());
 
-        [Fact] // Job 1: SetWndProc hands the agent its callbacks and starts it.
-        public void Start_AgentReportsInitializationWithCallControlThenRefresh()
+        [Fact] // Job 1: SetWndProc hands the agent its callbacks and starts it; then what the device list implies.
+        public void Start_AgentReportsInitializationWithCallControlThenRefreshAndListState()
         {
             MainWindowViewModel.IInitializeAgentAsync();
 
-            Assert.Equal(new[] { EventMap.CALLBACK_INIATILIZATION_DONE, EventMap.REFRESHUI }, EventsUntil(EventMap.REFRESHUI));
-            Assert.Equal(1, initValue1); // CallbackUI: value1 == 1 means call control is available
+            Assert.Equal(new[] { EventMap.CALLBACK_INIATILIZATION_DONE, EventMap.REFRESHUI, EventMap.CALLBACK_CC_STATE_CHANGE, EventMap.UPDATES_AVAILABLE,
+                EventMap.CALLBACK_MULTIPLE_RECOVERY_FOUND, EventMap.UPDATE_AVAILABLE_FORCE }, EventsUntil(EventMap.UPDATE_AVAILABLE_FORCE));
+            Assert.Equal(1, lastValue1[EventMap.CALLBACK_INIATILIZATION_DONE]); // CallbackUI: value1 == 1 means call control is available
+            Assert.Equal((int)IconState.HSIdle, lastValue1[EventMap.CALLBACK_CC_STATE_CHANGE]); // ChangeIconState
+        }
+
+        [Fact] // Job 3: without its device file the agent cannot start (Home shows Try again); Try again starts it once the file is back.
+        public void Start_FailsWithoutTheDeviceFileAndTryAgainStartsIt()
+        {
+            File.Move(deviceFile, deviceFile + ".away");
+            try
+            {
+                MainWindowViewModel.IInitializeAgentAsync();
+
+                Assert.Contains(EventMap.CALLBACK_INIATILIZATION_FAILED, EventsUntil(EventMap.CALLBACK_INIATILIZATION_FAILED));
+            }
+            finally
+            {
+                File.Move(deviceFile + ".away", deviceFile);
+            }
+            MainWindowViewModel.IInitializeAgentAsync(); // TryAgainButton_Click
+
+            Assert.Contains(EventMap.CALLBACK_INIATILIZATION_DONE, EventsUntil(EventMap.CALLBACK_INIATILIZATION_DONE));
         }
 
         [Fact] // Job 2: GetConnectedDevices reads IExposeDatatoUI's JSON into List<DeviceInfo>.
         public void DeviceList_AgentJsonReadsIntoDeviceInfo()
         {
-            DeviceInfo headset = ConnectedDevices().Single(d => d.deviceId == "A1");
+            var devices = ConnectedDevices();
+            DeviceInfo headset = devices.Single(d => d.deviceId == "A1");
 
             Assert.Equal(("Headset A", "1.0", 5, true, "B1"),
                 (headset.deviceName, headset.firmwareVersion, headset.ifwAdapter, headset.iIsUsb, headset.baseDeviceId));
             // Configs carry their preference; a blank one reads as the user's (ConfigurationPreferenceEnumConverter).
             Assert.Equal(new[] { ConfigurationPreference.User, ConfigurationPreference.Tenant },
                 JsonConvert.DeserializeObject<List<Configuration>>(headset.configs).Select(c => c.Preference));
+            // The UI tells devices apart by their paths (a disconnect, the update pages).
+            Assert.Equal(devices.Count, devices.Select(d => d.devicePath).Where(p => !string.IsNullOrEmpty(p)).Distinct().Count());
+        }
+
+        [Fact] // Job 2: a headset unplugged and plugged back (the device file changed): REFRESHUI; the others keep their state.
+        public void DeviceList_FileChangeRefreshesTheListAndKeepsTheOthers()
+        {
+            MainWindowViewModel.IDeviceUpdateAsync(string.Empty, "B1", string.Empty, CodeConstants.CloudUpdateMode, false);
+            EventsUntil(EventMap.ENABLE_OK_BUTTON);
+            string text = File.ReadAllText(deviceFile);
+            var unplugged = JArray.Parse(text);
+            unplugged.Where(d => (string)d["deviceId"] == "A1").Single().Remove();
+            try
+            {
+                File.WriteAllText(deviceFile, unplugged.ToString());
+
+                Assert.Contains(EventMap.REFRESHUI, EventsUntil(EventMap.REFRESHUI));
+                Assert.DoesNotContain(ConnectedDevices(), d => d.deviceId == "A1");
+                Assert.Equal("2.1", ConnectedDevices().Single(d => d.deviceId == "B1").firmwareVersion);
+            }
+            finally
+            {
+                File.WriteAllText(deviceFile, text);
+            }
+            Assert.Contains(EventMap.REFRESHUI, EventsUntil(EventMap.REFRESHUI));
+            Assert.Contains(ConnectedDevices(), d => d.deviceId == "A1");
         }
 
         [Fact] // Job 5: StartCloudUpdate -> IDeviceUpdateAsync with no file; progress and result events.
@@ -105,16 +157,26 @@ namespace HeadSetupProUI.Tests
             }
         }
 
-        [Fact] // Job 8: a recovery choice from DeviceInfoConfig.txt (UpdatesViewModel's filter), recovered by its shown name.
-        public void Recovery_ChoiceFromDeviceInfoConfigIsRecovered()
+        [Fact] // Job 8: a recovery choice from DeviceInfoConfig.txt (UpdatesViewModel's filter) recovers the connected recovery device; so does a file.
+        public void Recovery_ChoiceFromDeviceInfoConfigRecoversTheRecoveryDevice()
         {
             var choices = RuleTests.DeviceInfoConfigProducts().Where(x => x.FWAdapter == DeviceAdapterEnum.Duplex_BT.ToString()
                 || (x.FWAdapter == DeviceAdapterEnum.Capricon.ToString() && x.USB_userfriendly_Name != CodeConstants.FenlanixUpgradeDeviceName));
             string shownName = choices.Single().USB_userfriendly_Name.TrimEnd().Replace('_', ' ');
+            string file = Path.GetTempFileName();
+            try
+            {
+                MainWindowViewModel.IRecoverDeviceAsync(string.Empty, shownName, CodeConstants.CloudUpdateMode);
+                Assert.Contains(EventMap.UPDATE_SUCCESSFUL, EventsUntil(EventMap.ENABLE_OK_BUTTON));
+                MainWindowViewModel.IRecoverDeviceAsync(file, string.Empty, CodeConstants.LocalUpdateMode);
+                Assert.Contains(EventMap.UPDATE_SUCCESSFUL, EventsUntil(EventMap.ENABLE_OK_BUTTON));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
 
-            MainWindowViewModel.IRecoverDeviceAsync(string.Empty, shownName, CodeConstants.CloudUpdateMode);
-
-            Assert.Contains(EventMap.UPDATE_SUCCESSFUL, EventsUntil(EventMap.ENABLE_OK_BUTTON));
+            Assert.DoesNotContain(ConnectedDevices(), d => d.isRecoveryDevice);
         }
 
         [Fact] // Job 9: the voice prompt language is sent (IConfigVPupdate); NewCallbackUI switches on the event's sub-type.
@@ -139,6 +201,50 @@ namespace HeadSetupProUI.Tests
 
             Assert.Equal("Zelvora Call", commercialNames[defaultSoftphone]);
             Assert.True(read.SPDetails.Single().IsCallTransferable);
+            // A redial (CALLBACK_CC_REDIAL) names the default softphone.
+            var redial = new StringBuilder(4096);
+            MainWindowViewModel.IExposeRedialDatatoUI(redial);
+            Assert.Equal(defaultSoftphone, redial.ToString());
+        }
+
+        [Fact] // Job 12: a busy light level saved for the softphone (BusyLight_Click) becomes that of the devices that have one.
+        public void BusyLight_LevelSavedForTheSoftphoneReachesTheDevice()
+        {
+            // OptionsMenuViewModel's declaration (ISetChangedConfigs("HeadSetupPro", ...)) does not load here; this one takes the same path.
+            CommonService.ISetCCConfigSettings("[{\"FeatureName\":\"Busy_Light_Integration_Level_HSUP\",\"FeatureValue\":\"" + CodeConstants.Manual_Red_Busy_Light_Modi + "\"}]");
+
+            Assert.Equal(CodeConstants.Manual_Red_Busy_Light_Modi,
+                Configs("A1").Single(c => c.FeatureName == SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString()).FeatureValue);
+        }
+
+        [Fact] // Jobs 15, 16: what a person does at the headset or the cloud sends (the events file) reaches CallbackUI and NewCallbackUI; a silent update runs.
+        public void Events_LinesOfTheEventsFileAreSentOnceAndASilentUpdateRuns()
+        {
+            // The SilentUpdate event as the agent sends it (RuleTests.SilentUpdate_EventPayloadGivesDeviceAndVersion).
+            string payload = "[{\"Key\":\"Devices\",\"Value\":" + JsonConvert.ToString("[{\"DeviceID\":\"A1\",\"NewVersion\":\"1.1\"}]") + "}]";
+            string silentUpdate = "{\"EventType\":\"Notification\",\"EventSubType\":\"" + SilentUpdate + "\",\"EventMsg\":\"\",\"Payload\":" + JsonConvert.ToString(payload) + "}";
+
+            File.AppendAllText(Environment.GetEnvironmentVariable("WEBTOOLAGENT_EVENTS"), $"{(int)EventMap.CALLBACK_CC_STATE_CHANGE} {(int)IconState.HSMuted} 0\n{silentUpdate}\n");
+
+            Assert.Equal(new[] { EventMap.CALLBACK_CC_STATE_CHANGE, EventMap.SHOW_PROGRESS_BAR, EventMap.DEVICE_START_DOWNLOAD, EventMap.FW_DOWNLOAD_COMPLETED,
+                EventMap.DEVICE_START_UPLOAD, EventMap.FW_UPLOAD_COMPLETED, EventMap.UPDATE_SUCCESSFUL, EventMap.ENABLE_OK_BUTTON }, EventsUntil(EventMap.ENABLE_OK_BUTTON));
+            Assert.Equal((int)IconState.HSMuted, lastValue1[EventMap.CALLBACK_CC_STATE_CHANGE]);
+            Assert.True(genericEvents.TryTake(out string incomingEvent, 5000));
+            Assert.Equal(SilentUpdate, JsonConvert.DeserializeObject<GenericEventMapper>(incomingEvent).EventSubType);
+            Assert.Equal("1.1", ConnectedDevices().Single(d => d.deviceId == "A1").firmwareVersion);
+            Assert.False(events.TryTake(out _, 1500)); // nothing is sent twice
+        }
+
+        [Fact] // Job 5: a newer HeadSetup Pro and its release notes (the Updates tab's first row, CheckConnectedDevices), as the agent names them.
+        public void AgentUpdate_NewVersionAndReleaseNotesNamed()
+        {
+            // CommonService.GetAgentNewVersion and GetAgentReleaseNotes read them so (their class does not load here).
+            var version = new StringBuilder();
+            var releaseNotes = new StringBuilder(4096);
+            CommonService.IGetNewAgentVersion(version);
+            CommonService.ICfgMgrGetAgentReleaseNotesPath(releaseNotes);
+
+            Assert.Equal(("9.0", "ReleaseNotes.txt"), (version.ToString(), releaseNotes.ToString()));
         }
 
         [Fact] // Job 11: the paired device list a device's config holds (SettingsViewModel -> ManagePairedDeviceWindow).
