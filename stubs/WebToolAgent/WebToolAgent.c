@@ -569,24 +569,31 @@ static void set_default(const char *name)
     }
 }
 
+/* Merges changes into the configs of the device at d in the list (when feature is given, only if
+ * they hold it); the caller holds the lock. */
+static void merge_configs(const char *d, const char *changes, const char *feature)
+{
+    const char *v = member(d, "configs");
+    char *list = v ? unquote(v) : strdup("[]"), *text;
+    if (!feature || find(list, "FeatureName", feature)) {
+        merge(&list, changes);
+        text = quote(list);
+        set(&devices, d, "configs", text);
+        free(text);
+    }
+    free(list);
+}
+
 /* Merges the Configuration entry into the configs of each device that has its feature; the caller
  * holds the lock. */
 static void spread(const char *entry)
 {
-    const char *d, *v, *name = member(entry, "FeatureName");
-    char *feature = copy(name, skip(name)), *change = malloc(skip(entry) - entry + 3), *list, *text;
+    const char *d, *name = member(entry, "FeatureName");
+    char *feature = copy(name, skip(name)), *change = malloc(skip(entry) - entry + 3);
     int i;
     sprintf(change, "[%.*s]", (int)(skip(entry) - entry), entry);
-    for (i = 0; *(d = nth(devices, i)) == '{'; i++) {
-        list = (v = member(d, "configs")) ? unquote(v) : strdup("[]");
-        if (find(list, "FeatureName", feature)) {
-            merge(&list, change);
-            text = quote(list);
-            set(&devices, d, "configs", text);
-            free(text);
-        }
-        free(list);
-    }
+    for (i = 0; *(d = nth(devices, i)) == '{'; i++)
+        merge_configs(d, change, feature);
     free(change);
     free(feature);
 }
@@ -596,7 +603,7 @@ static void spread(const char *entry)
 static int store_configs(const char *id, const char *changes)
 {
     const char *d, *v;
-    char *raw = id_key(id), *list, *text;
+    char *raw = id_key(id), *list;
     int found = 1;
     LOCK();
     load(0);
@@ -611,13 +618,7 @@ static int store_configs(const char *id, const char *changes)
         if ((d = find(changes, "FeatureName", "\"Busy_Light_Integration_Level_HSUP\"")))
             spread(d);
     } else if ((d = find(devices, "deviceId", raw))) {
-        v = member(d, "configs");
-        list = v ? unquote(v) : strdup("[]");
-        merge(&list, changes);
-        text = quote(list);
-        set(&devices, d, "configs", text);
-        free(text);
-        free(list);
+        merge_configs(d, changes, NULL);
     } else {
         found = 0;
     }
@@ -843,9 +844,9 @@ static JOB_RET watch(void *arg)
         struct job *j = NULL;
         send_events();
         LOCK();
-        text = read_file(getenv("WEBTOOLAGENT_DEVICES"));
+        text = running && devices ? read_file(getenv("WEBTOOLAGENT_DEVICES")) : NULL;
         /* A file that cannot be read or is not a whole array yet (being saved) waits for the next look. */
-        if (running && devices && text && *ws(text) == '[' && skip(text)[-1] == ']' && (!seen || strcmp(text, seen))) {
+        if (text && *ws(text) == '[' && skip(text)[-1] == ']' && (!seen || strcmp(text, seen))) {
             reload();
             j = job(0);
             add(j, REFRESHUI, 0, 0);
