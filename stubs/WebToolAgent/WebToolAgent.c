@@ -24,7 +24,10 @@
  * the list implies: the call state (idle, or not connected when no device is listed), updates
  * available (a device with "updateAvailable": true), one or several recovery devices
  * ("isRecoveryDevice": true) and a forced update ("forceUpdate": true; IUpdatesForDevices gives
- * those device ids, schedule 1, and as postpone attempt 1 + the postpones so far).
+ * those device ids, schedule 1, and as postpone attempt 1 + the postpones so far). A device whose
+ * hardware needs the user during an update names that prompt, e.g. "updatePrompt": 2360 (put the
+ * headset on the cradle) or 2340 (connect the paired device): its update sends it before the upload
+ * and goes on at IGetDeviceUpdateStatus(1); IChangeState stops it.
  * The softphone settings (IExposeCCSettingstoUI) live in memory and start as CC_DEFAULT; saving
  * a default headset there marks that device isDefault in the list, and a busy light level saved
  * there becomes that of each device that has one.
@@ -146,6 +149,7 @@ static int running;    /* started (IInitializeAgentAsync) and not shut down: the
 static int postponed;  /* the postpones of the forced update so far (IWaitforPostponeUpdates) */
 static long events_at = -1; /* how much of the events file has been sent */
 static volatile int generation; /* a new update, IChangeState and exit stop the running update */
+static volatile int answered;   /* the user answered Continue (IGetDeviceUpdateStatus(1)) to the update's prompt */
 
 /* ---- log ---- */
 
@@ -557,16 +561,22 @@ static void mark_updated(const char *key, const char *raw, int cloud)
 }
 
 /* Marks the device whose deviceName is the JSON string name as the default headset (isDefault),
- * and no other; the caller holds the lock. */
+ * and no other; as the Softphone tab reads it back, a name offered as "name (bt)" is matched by
+ * the part before the '('. The caller holds the lock. */
 static void set_default(const char *name)
 {
-    size_t n = skip(name) - name;
     const char *d, *v;
+    char *text = unquote(name), *cut = strchr(text, '('), *other;
     int i;
+    for (cut = cut ? cut : text + strlen(text); cut > text && strchr(" \t\r\n", cut[-1]); cut--)
+        ;
+    *cut = 0;
     for (i = 0; *(d = nth(devices, i)) == '{'; i++) {
-        v = member(d, "deviceName");
-        set(&devices, d, "isDefault", v && (size_t)(skip(v) - v) == n && !strncmp(v, name, n) ? "true" : "false");
+        other = (v = member(d, "deviceName")) ? unquote(v) : NULL;
+        set(&devices, d, "isDefault", other && !strcmp(other, ws(text)) ? "true" : "false");
+        free(other);
     }
+    free(text);
 }
 
 /* Merges changes into the configs of the device at d in the list (when feature is given, only if
@@ -665,7 +675,8 @@ static int reset_configs(const char *id, const char *feature)
 
 struct job {
     int n, step_ms, gen; /* gen: the update generation, 0 when not an update */
-    int ev[8][3];
+    int ev[12][3];
+    int wait; /* the number of events after which the update waits for the user's answer, 0 for none */
     const char *key; /* device to mark updated at UPDATE_SUCCESSFUL */
     int cloud;       /* the update came from the cloud */
     char *raw;
@@ -697,8 +708,12 @@ static JOB_RET run(void *arg)
             break;
         if (j->ev[i][0] == UPDATE_SUCCESSFUL && j->key)
             mark_updated(j->key, j->raw, j->cloud);
+        if (i + 1 == j->wait)
+            answered = 0;
         if ((cb = ui_cb))
             cb(j->ev[i][0], j->ev[i][1], j->ev[i][2]);
+        while (i + 1 == j->wait && !answered && j->gen == generation)
+            SLEEP_MS(100);
     }
     if (j->generic) {
         generic_callback cb = generic_cb;
@@ -745,22 +760,32 @@ static void implied(struct job *j)
         add(j, UPDATE_AVAILABLE_FORCE, 0, 0);
 }
 
-/* An update of the device whose member key is value (true when NULL): progress, then
- * UPDATE_SUCCESSFUL, or UPDATE_FAILED when there is no such device or the file cannot be read;
- * then ENABLE_OK_BUTTON. */
+/* An update of the device whose member key is value (true when NULL): progress, with the device's
+ * updatePrompt before the upload, waiting for the answer; then UPDATE_SUCCESSFUL, ENABLE_OK_BUTTON
+ * and REFRESHUI (the device back with its new firmware), or UPDATE_FAILED and ENABLE_OK_BUTTON
+ * when there is no such device or the file cannot be read. */
 static void update(const char *key, const char *value, const char *file)
 {
     struct job *j = job(STEP_MS);
-    int cloud = !file || !*file;
+    int cloud = !file || !*file, prompt;
     FILE *f = cloud ? NULL : fopen(file, "rb");
+    const char *d, *v;
     char msg[1200];
     j->raw = !strcmp(key, "deviceId") ? id_key(value) : value ? quote(value) : strdup("true");
     j->gen = ++generation;
-    if (has_device(key, j->raw) && (cloud || f)) {
+    LOCK();
+    load(0);
+    prompt = (d = find(devices, key, j->raw)) && (v = member(d, "updatePrompt")) ? atoi(v) : 0;
+    UNLOCK();
+    if (d && (cloud || f)) {
         add(j, SHOW_PROGRESS_BAR, 0, 0);
         if (cloud) {
             add(j, DEVICE_START_DOWNLOAD, 0, 10);
             add(j, FW_DOWNLOAD_COMPLETED, 0, 40);
+        }
+        if (prompt) {
+            add(j, prompt, 0, 0);
+            j->wait = j->n;
         }
         j->key = key;
         j->cloud = cloud;
@@ -771,6 +796,8 @@ static void update(const char *key, const char *value, const char *file)
         add(j, UPDATE_FAILED, 0, 100);
     }
     add(j, ENABLE_OK_BUTTON, 0, 0);
+    if (j->key)
+        add(j, REFRESHUI, 0, 0);
     if (f)
         fclose(f);
     snprintf(msg, sizeof msg, "WebToolAgent stand-in: update of %s %s from %s: %s", key, value ? value : "",
@@ -859,6 +886,9 @@ static JOB_RET watch(void *arg)
     }
     return 0;
 }
+
+/* A newer HeadSetup Pro, as the settings name it (empty when unset). */
+static const char *setting(const char *name) { return getenv(name) ? getenv(name) : ""; }
 
 /* Copies s into the caller's StringBuilder buffer (the callers give 4096). */
 static void fill(char *buf, const char *s)
@@ -949,7 +979,7 @@ API void CCALL ICheckForUpdates(void)
 {
     struct job *j = job(STEP_MS);
     add(j, CALLBACK_DOWNLOADING_CFU, 0, 0);
-    add(j, has_device("updateAvailable", "true") ? CALLBACK_UPDATE_AVAILABLE_CFU : CALLBACK_NO_UPDFATES_CFU, 0, 0);
+    add(j, has_device("updateAvailable", "true") || *setting("WEBTOOLAGENT_NEW_VERSION") ? CALLBACK_UPDATE_AVAILABLE_CFU : CALLBACK_NO_UPDFATES_CFU, 0, 0);
     post(j);
 }
 
@@ -1121,16 +1151,13 @@ API void CCALL IWaitforPostponeUpdates(const char *deviceId, const char *deviceN
 /* No forced update is pending here; the discard is only logged. */
 API void CCALL IDiscardForceUpdate(void) { log_line("INFO", "WebToolAgent stand-in: forced update discarded"); }
 
-/* The Continue of the connect device prompt; no update here waits for it, so nothing follows. */
-API void CCALL IGetDeviceUpdateStatus(int msg) { (void)msg; }
+/* The Continue of the update's prompt (1): the update goes on. */
+API void CCALL IGetDeviceUpdateStatus(int msg) { answered = msg == 1; }
 
 /* Update from file is offered. */
 API unsigned char CCALL IGetUpdateFromFile(void) { return 1; }
 
-/* A newer HeadSetup Pro, as the settings name it (empty when unset). The caller of
- * IGetNewAgentVersion gives a StringBuilder of the default capacity (16). */
-static const char *setting(const char *name) { return getenv(name) ? getenv(name) : ""; }
-
+/* The caller of IGetNewAgentVersion gives a StringBuilder of the default capacity (16). */
 API void CCALL IGetNewAgentVersion(char *version)
 {
     if (version)

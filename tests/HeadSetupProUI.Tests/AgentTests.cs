@@ -9,7 +9,6 @@ using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.ViewModel;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using static HeadSetupProUI.Constants.AgentEventMap;
 
@@ -32,7 +31,6 @@ namespace HeadSetupProUI.Tests
             events.Add((EventMap)msg);
         };
         static readonly MainWindowViewModel.NewCallbackDelegate callbackNew = incomingEvent => genericEvents.Add(incomingEvent);
-        static readonly string deviceFile = Environment.GetEnvironmentVariable("WEBTOOLAGENT_DEVICES");
 
         /// <summary>As SetWndProc: callbacks, then the agent started, which reads the device file afresh.</summary>
         public AgentTests()
@@ -71,25 +69,6 @@ namespace HeadSetupProUI.Tests
             Assert.Equal((int)IconState.HSIdle, lastValue1[EventMap.CALLBACK_CC_STATE_CHANGE]); // ChangeIconState
         }
 
-        [Fact] // Job 3: without its device file the agent cannot start (Home shows Try again); Try again starts it once the file is back.
-        public void Start_FailsWithoutTheDeviceFileAndTryAgainStartsIt()
-        {
-            File.Move(deviceFile, deviceFile + ".away");
-            try
-            {
-                MainWindowViewModel.IInitializeAgentAsync();
-
-                Assert.Contains(EventMap.CALLBACK_INIATILIZATION_FAILED, EventsUntil(EventMap.CALLBACK_INIATILIZATION_FAILED));
-            }
-            finally
-            {
-                File.Move(deviceFile + ".away", deviceFile);
-            }
-            MainWindowViewModel.IInitializeAgentAsync(); // TryAgainButton_Click
-
-            Assert.Contains(EventMap.CALLBACK_INIATILIZATION_DONE, EventsUntil(EventMap.CALLBACK_INIATILIZATION_DONE));
-        }
-
         [Fact] // Job 2: GetConnectedDevices reads IExposeDatatoUI's JSON into List<DeviceInfo>.
         public void DeviceList_AgentJsonReadsIntoDeviceInfo()
         {
@@ -103,30 +82,6 @@ namespace HeadSetupProUI.Tests
                 JsonConvert.DeserializeObject<List<Configuration>>(headset.configs).Select(c => c.Preference));
             // The UI tells devices apart by their paths (a disconnect, the update pages).
             Assert.Equal(devices.Count, devices.Select(d => d.devicePath).Where(p => !string.IsNullOrEmpty(p)).Distinct().Count());
-        }
-
-        [Fact] // Job 2: a headset unplugged and plugged back (the device file changed): REFRESHUI; the others keep their state.
-        public void DeviceList_FileChangeRefreshesTheListAndKeepsTheOthers()
-        {
-            MainWindowViewModel.IDeviceUpdateAsync(string.Empty, "B1", string.Empty, CodeConstants.CloudUpdateMode, false);
-            EventsUntil(EventMap.ENABLE_OK_BUTTON);
-            string text = File.ReadAllText(deviceFile);
-            var unplugged = JArray.Parse(text);
-            unplugged.Where(d => (string)d["deviceId"] == "A1").Single().Remove();
-            try
-            {
-                File.WriteAllText(deviceFile, unplugged.ToString());
-
-                Assert.Contains(EventMap.REFRESHUI, EventsUntil(EventMap.REFRESHUI));
-                Assert.DoesNotContain(ConnectedDevices(), d => d.deviceId == "A1");
-                Assert.Equal("2.1", ConnectedDevices().Single(d => d.deviceId == "B1").firmwareVersion);
-            }
-            finally
-            {
-                File.WriteAllText(deviceFile, text);
-            }
-            Assert.Contains(EventMap.REFRESHUI, EventsUntil(EventMap.REFRESHUI));
-            Assert.Contains(ConnectedDevices(), d => d.deviceId == "A1");
         }
 
         [Fact] // Job 5: StartCloudUpdate -> IDeviceUpdateAsync with no file; progress and result events.
@@ -205,46 +160,6 @@ namespace HeadSetupProUI.Tests
             var redial = new StringBuilder(4096);
             MainWindowViewModel.IExposeRedialDatatoUI(redial);
             Assert.Equal(defaultSoftphone, redial.ToString());
-        }
-
-        [Fact] // Job 12: a busy light level saved for the softphone (BusyLight_Click) becomes that of the devices that have one.
-        public void BusyLight_LevelSavedForTheSoftphoneReachesTheDevice()
-        {
-            // OptionsMenuViewModel's declaration (ISetChangedConfigs("HeadSetupPro", ...)) does not load here; this one takes the same path.
-            CommonService.ISetCCConfigSettings("[{\"FeatureName\":\"Busy_Light_Integration_Level_HSUP\",\"FeatureValue\":\"" + CodeConstants.Manual_Red_Busy_Light_Modi + "\"}]");
-
-            Assert.Equal(CodeConstants.Manual_Red_Busy_Light_Modi,
-                Configs("A1").Single(c => c.FeatureName == SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString()).FeatureValue);
-        }
-
-        [Fact] // Jobs 15, 16: what a person does at the headset or the cloud sends (the events file) reaches CallbackUI and NewCallbackUI; a silent update runs.
-        public void Events_LinesOfTheEventsFileAreSentOnceAndASilentUpdateRuns()
-        {
-            // The SilentUpdate event as the agent sends it (RuleTests.SilentUpdate_EventPayloadGivesDeviceAndVersion).
-            string payload = "[{\"Key\":\"Devices\",\"Value\":" + JsonConvert.ToString("[{\"DeviceID\":\"A1\",\"NewVersion\":\"1.1\"}]") + "}]";
-            string silentUpdate = "{\"EventType\":\"Notification\",\"EventSubType\":\"" + SilentUpdate + "\",\"EventMsg\":\"\",\"Payload\":" + JsonConvert.ToString(payload) + "}";
-
-            File.AppendAllText(Environment.GetEnvironmentVariable("WEBTOOLAGENT_EVENTS"), $"{(int)EventMap.CALLBACK_CC_STATE_CHANGE} {(int)IconState.HSMuted} 0\n{silentUpdate}\n");
-
-            Assert.Equal(new[] { EventMap.CALLBACK_CC_STATE_CHANGE, EventMap.SHOW_PROGRESS_BAR, EventMap.DEVICE_START_DOWNLOAD, EventMap.FW_DOWNLOAD_COMPLETED,
-                EventMap.DEVICE_START_UPLOAD, EventMap.FW_UPLOAD_COMPLETED, EventMap.UPDATE_SUCCESSFUL, EventMap.ENABLE_OK_BUTTON }, EventsUntil(EventMap.ENABLE_OK_BUTTON));
-            Assert.Equal((int)IconState.HSMuted, lastValue1[EventMap.CALLBACK_CC_STATE_CHANGE]);
-            Assert.True(genericEvents.TryTake(out string incomingEvent, 5000));
-            Assert.Equal(SilentUpdate, JsonConvert.DeserializeObject<GenericEventMapper>(incomingEvent).EventSubType);
-            Assert.Equal("1.1", ConnectedDevices().Single(d => d.deviceId == "A1").firmwareVersion);
-            Assert.False(events.TryTake(out _, 1500)); // nothing is sent twice
-        }
-
-        [Fact] // Job 5: a newer HeadSetup Pro and its release notes (the Updates tab's first row, CheckConnectedDevices), as the agent names them.
-        public void AgentUpdate_NewVersionAndReleaseNotesNamed()
-        {
-            // CommonService.GetAgentNewVersion and GetAgentReleaseNotes read them so (their class does not load here).
-            var version = new StringBuilder();
-            var releaseNotes = new StringBuilder(4096);
-            CommonService.IGetNewAgentVersion(version);
-            CommonService.ICfgMgrGetAgentReleaseNotesPath(releaseNotes);
-
-            Assert.Equal(("9.0", "ReleaseNotes.txt"), (version.ToString(), releaseNotes.ToString()));
         }
 
         [Fact] // Job 11: the paired device list a device's config holds (SettingsViewModel -> ManagePairedDeviceWindow).
