@@ -767,7 +767,7 @@ static void implied(struct job *j)
 static void update(const char *key, const char *value, const char *file)
 {
     struct job *j = job(STEP_MS);
-    int cloud = !file || !*file, prompt;
+    int cloud = !file || !*file, found, prompt;
     FILE *f = cloud ? NULL : fopen(file, "rb");
     const char *d, *v;
     char msg[1200];
@@ -775,9 +775,10 @@ static void update(const char *key, const char *value, const char *file)
     j->gen = ++generation;
     LOCK();
     load(0);
-    prompt = (d = find(devices, key, j->raw)) && (v = member(d, "updatePrompt")) ? atoi(v) : 0;
+    found = (d = find(devices, key, j->raw)) != NULL;
+    prompt = found && (v = member(d, "updatePrompt")) ? atoi(v) : 0;
     UNLOCK();
-    if (d && (cloud || f)) {
+    if (found && (cloud || f)) {
         add(j, SHOW_PROGRESS_BAR, 0, 0);
         if (cloud) {
             add(j, DEVICE_START_DOWNLOAD, 0, 10);
