@@ -633,7 +633,7 @@ namespace HeadSetupProUI.ViewModel
             set
             {
                 isDisableCCLocked = value;
-                OnPropertyChanged("IsDisableCCEnabled");
+                OnPropertyChanged("IsDisableCCLocked");
             }
         }
 
@@ -650,7 +650,7 @@ namespace HeadSetupProUI.ViewModel
             set
             {
                 isPauseMediaLocked = value;
-                OnPropertyChanged("IsDisableCCEnabled");
+                OnPropertyChanged("IsPauseMediaLocked");
             }
         }
 
