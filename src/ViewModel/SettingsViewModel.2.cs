@@ -105,10 +105,10 @@ namespace HeadSetupProUI.ViewModel
                                 // hit a null element.
                                 deviceConfigurationSettingsList.RemoveAll(item => item == null);
 
-                                // A device whose localized groups came out empty loses any entry
-                                // it already had.
-                                if (localizedDectConfiguartion != null && localizedDectConfiguartion.GroupConfigurationSettings.Count <= 0)
-                                    deviceConfigurationSettingsList.RemoveAll(x => x.DeviceId == localizedDectConfiguartion.DeviceId);
+                                // A device with nothing to show, or whose localized groups came
+                                // out empty, loses any entry it already had.
+                                if (localizedDectConfiguartion == null || localizedDectConfiguartion.GroupConfigurationSettings.Count <= 0)
+                                    deviceConfigurationSettingsList.RemoveAll(x => x.DeviceId == device.deviceId);
                                 else if (deviceConfigurationSettingsList != null && deviceConfigurationSettingsList.Count == 0 && localizedDectConfiguartion != null)
                                 {
                                     deviceConfigurationSettingsList.Add(localizedDectConfiguartion);
@@ -210,15 +210,25 @@ namespace HeadSetupProUI.ViewModel
 
         public void GetModifiedSelectedDevice()
         {
-            // Holds a reference to the current selection so ApplyModifiedSelectedDevice can
-            // restore its unsaved edits after a refresh.
-            deltaSelectedDevice = this.SelectedDevice;
+            // Holds a copy of the current selection with its groups as they are now, so
+            // ApplyModifiedSelectedDevice can restore its unsaved edits after a refresh, which
+            // updates the selected entry itself in place.
+            deltaSelectedDevice = this.SelectedDevice == null ? null : new DeviceConfigurationSettings
+            {
+                DeviceId = SelectedDevice.DeviceId,
+                DeviceName = SelectedDevice.DeviceName,
+                IfwAdapter = SelectedDevice.IfwAdapter,
+                IsUSB = SelectedDevice.IsUSB,
+                IsModeHeaderVisible = SelectedDevice.IsModeHeaderVisible,
+                GroupConfigurationSettings = SelectedDevice.GroupConfigurationSettings
+            };
         }
 
         private void ApplyModifiedSelectedDevice(List<DeviceConfigurationSettings> deviceConfigList)
         {
-            // With nothing captured, there is nothing to restore.
-            if (deltaSelectedDevice == null)
+            // With nothing captured, or the captured device no longer listed, there is nothing
+            // to restore.
+            if (deltaSelectedDevice == null || !deviceConfigList.Any(d => d.DeviceId == deltaSelectedDevice.DeviceId))
             {
                 return;
             }
