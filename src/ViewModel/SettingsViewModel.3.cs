@@ -21,10 +21,10 @@ namespace HeadSetupProUI.ViewModel
         private GroupConfigurationSettings GetSoftphoneIntegration(GroupConfigurationSettings groupFeatures, string languagePreference, DeviceInfo? selectedHS)
         {
             Configuration ccConfig = null;
-            List<string> softphoneSupport = null;
+            List<string> softphoneSupport = new List<string>();
 
             // softphoneFeatures is a JSON array of feature names. It is parsed once here and
-            // tested per feature below.
+            // tested per feature below; a headset without it supports none of them.
             if (selectedHS != null && selectedHS.HasValue && !string.IsNullOrWhiteSpace(selectedHS.Value.softphoneFeatures))
             {
                 softphoneSupport = JsonConvert.DeserializeObject<List<string>>(selectedHS.Value.softphoneFeatures);
@@ -71,9 +71,6 @@ namespace HeadSetupProUI.ViewModel
 
                     if (SP_FeatureName.Busy_Light_HSUP.ToString() == ds.FeatureName)
                     {
-                        // softphoneSupport stays null when the headset has no softphoneFeatures.
-                        // Any() then throws, and the catch returns only the settings collected
-                        // before this feature.
                         if (softphoneSupport.Any(x => x.Contains(SP_FeatureName.Busy_Light_HSUP.ToString())))
                         {
                             ccConfig = GetSoftPhoneConfigurationForFeature(MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs, SP_FeatureName.Busy_Light_HSUP.ToString());
@@ -105,10 +102,8 @@ namespace HeadSetupProUI.ViewModel
                             deviceSetting.FeatureKeyValues = GetSoftphoneIntegrationFeatureKeyValues(ds.FeatureValues, languagePreference);
                             deviceSetting.FeatureValues = GetSoftphoneIntegrationFeatureValues(ds.FeatureValues, languagePreference);
 
-                            // ccConfig is dereferenced here even when the lookup returned null. In
-                            // that case a NullReferenceException ends the whole loop, and the
-                            // method returns whatever groups were built so far.
-                            deviceSetting.SelectedFeatureItem = ccConfig.FeatureValue;
+                            // With no config entry, no value is selected.
+                            deviceSetting.SelectedFeatureItem = ccConfig?.FeatureValue;
                             ccConfig = null;
 
                             // A null localized name means there is no resource for this feature,
@@ -130,10 +125,9 @@ namespace HeadSetupProUI.ViewModel
                         if (softphoneSupport.Any(x => x.Contains(SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString())))
                         {
                             ccConfig = GetSoftPhoneConfigurationForFeature(MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs, SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString());
-                            // ccConfig is read before its null check below, so that check never
-                            // sees null. A missing config throws, and the catch ends the loop
-                            // early.
-                            if (ccConfig.FeatureValue == "NA")
+                            // A config whose value is "NA" drops the row; a missing config is
+                            // handled below.
+                            if (ccConfig != null && ccConfig.FeatureValue == "NA")
                             {
                                 deviceSetting = null;
                                 continue;
@@ -176,7 +170,7 @@ namespace HeadSetupProUI.ViewModel
                                 deviceSetting.FeatureKeyValues = GetSoftphoneIntegrationFeatureKeyValues(ds.FeatureValues, languagePreference);
                                 deviceSetting.FeatureValues = GetSoftphoneIntegrationFeatureValues(ds.FeatureValues, languagePreference);
 
-                                deviceSetting.SelectedFeatureItem = ccConfig.FeatureValue;
+                                deviceSetting.SelectedFeatureItem = ccConfig?.FeatureValue;
                                 ccConfig = null;
 
                                 if (deviceSetting != null && deviceSetting.FeatureNameLocalized == null)
@@ -221,7 +215,7 @@ namespace HeadSetupProUI.ViewModel
                             deviceSetting.FeatureKeyValues = GetSoftphoneIntegrationFeatureKeyValues(ds.FeatureValues, languagePreference);
                             deviceSetting.FeatureValues = GetSoftphoneIntegrationFeatureValues(ds.FeatureValues, languagePreference);
 
-                            deviceSetting.SelectedFeatureItem = ccConfig.FeatureValue;
+                            deviceSetting.SelectedFeatureItem = ccConfig?.FeatureValue;
                             ccConfig = null;
 
                             if (deviceSetting != null && deviceSetting.FeatureNameLocalized == null)
@@ -265,7 +259,7 @@ namespace HeadSetupProUI.ViewModel
                             deviceSetting.FeatureKeyValues = GetSoftphoneIntegrationFeatureKeyValues(ds.FeatureValues, languagePreference);
                             deviceSetting.FeatureValues = GetSoftphoneIntegrationFeatureValues(ds.FeatureValues, languagePreference);
 
-                            deviceSetting.SelectedFeatureItem = ccConfig.FeatureValue;
+                            deviceSetting.SelectedFeatureItem = ccConfig?.FeatureValue;
                             ccConfig = null;
 
                             if (deviceSetting != null && deviceSetting.FeatureNameLocalized == null)
@@ -410,10 +404,8 @@ namespace HeadSetupProUI.ViewModel
 
                 if (connectedDevicesList != null && connectedDevicesList.Count > 0)
                 {
-                    // FirstOrDefault on a struct list yields a default DeviceInfo, not null, when
-                    // no device is marked default. defaultHeadsetInfo therefore has a value
-                    // whenever the list is non-empty, and its adapter is then 0.
-                    defaultHeadsetInfo = connectedDevicesList.FirstOrDefault(item => item.isDefault);
+                    // Stays null when no device is marked default.
+                    defaultHeadsetInfo = connectedDevicesList.Where(item => item.isDefault).Cast<DeviceInfo?>().FirstOrDefault();
                 }
 
                 Configuration ccConfig = null;
@@ -490,10 +482,9 @@ namespace HeadSetupProUI.ViewModel
                                     // this yields null.
                                     deviceSetting.SelectedFeatureItem = string.IsNullOrEmpty(GetDefaultHeadset()) ? featureValues.FirstOrDefault() : featureValues.FirstOrDefault(x => x.ToLower() == GetDefaultHeadset().ToLower());
                                     ccConfig = null;
-                                    // featureValues is one list shared across rows. Clearing it
-                                    // after the assignment empties the same list that
-                                    // deviceSetting.FeatureValues now holds.
-                                    featureValues.Clear();
+                                    // deviceSetting.FeatureValues keeps this list; the next row
+                                    // fills a new one.
+                                    featureValues = new List<string>();
                                 }
                                 else if (SP_FeatureName.Default_Softphone_HSUP.ToString() == ds.FeatureName)
                                 {
@@ -511,11 +502,8 @@ namespace HeadSetupProUI.ViewModel
 
                                     // The softphone choice is disabled when no headset is
                                     // connected, when the organisation owns the value, or when any
-                                    // connected device is a recovery device. The
-                                    // Contains(FirstOrDefault) test is true even with no recovery
-                                    // device, because the default struct is compared by value
-                                    // against the list.
-                                    if (connectedDevicesList == null || connectedDevicesList.Count == 0 || deviceSetting.Preference == ConfigurationPreference.Tenant || connectedDevicesList.Contains(connectedDevicesList.FirstOrDefault(x => x.isRecoveryDevice)))
+                                    // connected device is a recovery device.
+                                    if (connectedDevicesList == null || connectedDevicesList.Count == 0 || deviceSetting.Preference == ConfigurationPreference.Tenant || connectedDevicesList.Any(x => x.isRecoveryDevice))
                                     {
                                         deviceSetting.IsFeatureDisabled = true;
                                     }
@@ -527,9 +515,8 @@ namespace HeadSetupProUI.ViewModel
                                     deviceSetting.FeatureValues = featureValues;
                                     deviceSetting.SelectedFeatureItem = GetDefaultSoftPhone();
                                     ccConfig = null;
-                                    // This clear affects the list just assigned to FeatureValues,
-                                    // as in the headset row.
-                                    featureValues.Clear();
+                                    // As in the headset row, the next row fills a new list.
+                                    featureValues = new List<string>();
                                 }
 
                                 if (deviceSetting != null)
@@ -611,7 +598,7 @@ namespace HeadSetupProUI.ViewModel
                                 // the case-insensitive match used for the drop-down.
                                 if (connectedDevicesList != null && !string.IsNullOrEmpty(GetDefaultHeadset()))
                                 {
-                                    defaultHS = connectedDevicesList.FirstOrDefault(x => x.deviceName == GetDefaultHeadset());
+                                    defaultHS = connectedDevicesList.Where(x => x.deviceName == GetDefaultHeadset()).Cast<DeviceInfo?>().FirstOrDefault();
 
                                 }
                                 if (defaultHS != null && defaultHS.HasValue)
@@ -622,11 +609,10 @@ namespace HeadSetupProUI.ViewModel
                                 if (connectedDevicesList != null)
                                 {
                                     var foundHeadset = connectedDevicesList.Where(x => x.ifwAdapter == 5);
-                                    // Where() never returns null, so this always sets
-                                    // dualSoftphone to false whenever a device list exists. That
-                                    // overrides the value taken from the default headset just
-                                    // above it.
-                                    dualSoftphone = (foundHeadset == null) ? true : false;
+                                    // With no adapter-5 headset connected the option is hidden;
+                                    // with one it is shown. This overrides the value taken from
+                                    // the default headset just above it.
+                                    dualSoftphone = (!foundHeadset.Any()) ? true : false;
                                 }
 
                                 IsDisableCCVisible = dualSoftphone ? Visibility.Collapsed : Visibility.Visible;
