@@ -77,10 +77,8 @@ namespace HeadSetupProUI.ViewModel
                         {
                             foreach (Model.DeviceFamily family in configuration.DeviceFamily)
                             {
-                                // configurationsList is not null-checked in this branch; if the
-                                // device had no configs, Select throws and the outer catch returns
-                                // settings with no groups.
-                                if (family.Settings.Any(x => configurationsList.Select(y => y.FeatureName).Contains(x.FeatureName)))
+                                // A device with no configs matches no family.
+                                if (configurationsList != null && family.Settings.Any(x => configurationsList.Select(y => y.FeatureName).Contains(x.FeatureName)))
                                 {
                                     groupSettings = this.GetDeviceConfigurationBasedOnFamily(family.Settings, configurationsList, deviceInfo);
                                 }
