@@ -226,6 +226,7 @@ namespace HeadSetupProUI.ViewModel
                         }
                         else
                         {
+                            outProfile.Close();
                             Process[] procs = Process.GetProcessesByName("OUTLOOK");
                             Microsoft.Office.Interop.Outlook.Application app = null;
 
@@ -766,11 +767,14 @@ namespace HeadSetupProUI.ViewModel
             Forms.NotifyIcon notifyIcon = new Forms.NotifyIcon();
             try
             {
+                // A balloon shows only from a visible tray icon that has an icon.
+                notifyIcon.Icon = MainWindowViewModel.GetIconFromEmbeddedResource("TrayIcon.ico", new System.Drawing.Size(16, 16));
+                notifyIcon.Visible = true;
                 notifyIcon.BalloonTipText = ballonPopupText;
                 if (CommonService.IsWindows10())
                 {
-                    // The 1 ms timeout is passed as given. The Sleep that follows blocks the
-                    // calling thread for one second.
+                    // The 1 ms timeout is passed as given. The Sleep that follows keeps this
+                    // icon, and its balloon, for one second before it is disposed.
                     notifyIcon.ShowBalloonTip(1, notifyIcon.BalloonTipTitle, notifyIcon.BalloonTipText, Forms.ToolTipIcon.Info);
                 }
                 else
@@ -782,6 +786,10 @@ namespace HeadSetupProUI.ViewModel
             catch (Exception ex)
             {
                 CommonService.LogError("ShowBallonPopUp : " + ex.Message + ex.StackTrace);
+            }
+            finally
+            {
+                notifyIcon.Dispose();
             }
         }
 
@@ -1720,7 +1728,7 @@ namespace HeadSetupProUI.ViewModel
 
         public void EnableOptions(bool isEnable)
         {
-            IsOptionsEnabled = true;
+            IsOptionsEnabled = isEnable;
         }
 
     }
