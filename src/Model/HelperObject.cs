@@ -99,15 +99,18 @@ namespace HeadSetupProUI.Model
             set
             {
                 deviceName = value;
-                // The tooltip is only ever switched on here, never back off, so renaming a device
-                // to a shorter name leaves an earlier tooltip visible. An empty or null name skips
-                // the width measurement.
+                // The tooltip is shown for a name wider than MaxWidth and collapsed again for one
+                // that fits. An empty or null name skips the width measurement.
                 if (!string.IsNullOrEmpty(deviceName) && ((SettingsViewModel)ViewModelBase.SettingsViewModel).GetNumberOfPixelForDescription(deviceName).Width > MaxWidth)
                 {
                     IsTooltipVisible = Visibility.Visible;
                     // The icon path is built from the folder holding the executing assembly, so
                     // the Logos folder has to sit beside the binary.
                     DeviceNameToolTip = new BitmapImage(new Uri(localFolderPath + @"\Logos\ToolTip.PNG"));
+                }
+                else
+                {
+                    IsTooltipVisible = Visibility.Collapsed;
                 }
                 OnPropertyChanged("DeviceName");
             }
