@@ -221,9 +221,12 @@ namespace HeadSetupProUI.ViewModel
                 {
                     // FileShare.ReadWrite lets the file be read while another process has it open
                     // for writing.
-                    Stream stream = File.Open(installationPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                    StreamReader reader = new StreamReader(stream);
-                    string userpreferences = reader.ReadToEnd();
+                    string userpreferences;
+                    using (Stream stream = File.Open(installationPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (StreamReader reader = new StreamReader(stream))
+                    {
+                        userpreferences = reader.ReadToEnd();
+                    }
                     JObject jsonObject = JObject.Parse(userpreferences);
                     // The version is the value of the first property in the JSON file, whatever
                     // its name. Reordering the file's keys changes the result.
@@ -680,11 +683,13 @@ namespace HeadSetupProUI.ViewModel
         /// <returns></returns>
         public static bool IsWindows10()
         {
-            RegistryKey operatingSystem = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
-            // Throws if the key or the ProductName value is missing, because nothing is caught
-            // here.
-            string productName = (string)operatingSystem.GetValue("ProductName");
-            return productName.StartsWith("Windows 10");
+            using (RegistryKey operatingSystem = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion"))
+            {
+                // Throws if the key or the ProductName value is missing, because nothing is caught
+                // here.
+                string productName = (string)operatingSystem.GetValue("ProductName");
+                return productName.StartsWith("Windows 10");
+            }
         }
 
         /// <summary>
