@@ -57,14 +57,14 @@ namespace HeadSetupProUI.ViewModel
                     }
                 }
                 // When the directory or file is missing, fileContent stays empty and deserializing
-                // it yields null, so callers can receive a null list as well as on any exception.
+                // it yields null; that, like any exception, gives callers an empty list.
                 _productTypeList = JsonConvert.DeserializeObject<List<DeviceInfoConfig>>(fileContent);
             }
             catch (Exception ex)
             {
                 CommonService.LogError("GetProductsFromDeviceInfoConfigFile: " + ex.Message + ex.StackTrace);
             }
-            return _productTypeList;
+            return _productTypeList ?? new List<DeviceInfoConfig>();
         }
 
         private void recoveryDeviceWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -79,14 +79,11 @@ namespace HeadSetupProUI.ViewModel
 
         public UpdateInfo GetDeviceRecoveryPopupWindow(Func<DeviceInfoConfig, bool> condition)
         {
-            // A null list from the config read makes Where throw here, and that exception leaves
-            // this method.
             List<DeviceInfoConfig> _listOfProducts = GetProductsFromDeviceInfoConfigFile().Where(condition).ToList();
             UpdateInfo _selectedRecoveryDevice = null;
-            // The popup is queued with BeginInvoke, so this method returns before the lambda runs;
-            // the value returned below is the null set above unless the dispatcher ran the queued
-            // work first.
-            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Send, new Action(() =>
+            // Invoke runs the popup inline on this thread's dispatcher and PopUpWindow shows it
+            // modally, so the user's choice is known when this method returns.
+            Dispatcher.CurrentDispatcher.Invoke(DispatcherPriority.Send, new Action(() =>
             {
                 // Only one recovery window is shown at a time; the Closing handler clears the
                 // field so a later call can open a new one.
@@ -94,20 +91,18 @@ namespace HeadSetupProUI.ViewModel
                 {
                     List<DeviceRecovery> _listOfRecoveryImages = GetRecoveryDeviceListForUpdate(_listOfProducts);
 
-                    // The recovery view model is created once and reused, so its product list is
-                    // filled only on the first call; later calls show the devices gathered at that
-                    // time.
+                    // The recovery view model is created once and reused; its product list is
+                    // refilled on each call with the devices gathered now.
                     if (drvm == null)
                     {
                         drvm = new DeviceRecoveryViewModel();
-                        drvm.RecoverableProducts = new ObservableCollection<DeviceRecovery>(_listOfRecoveryImages);
                     }
+                    drvm.RecoverableProducts = new ObservableCollection<DeviceRecovery>(_listOfRecoveryImages);
                     recoveryDeviceWindow = new DeviceRecoveryWindow(drvm);
                     recoveryDeviceWindow.Closing += recoveryDeviceWindow_Closing;
                     CommonService.PopUpWindow(recoveryDeviceWindow);
-                    // Both flags are read as static state of the window class right after
-                    // PopUpWindow returns; this reflects the user's choice only when PopUpWindow
-                    // blocks until the window is closed.
+                    // Both flags are read as static state of the window class after the modal
+                    // PopUpWindow returns with the user's choice.
                     if (!DeviceRecoveryWindow.IsBtnCancelClicked && DeviceRecoveryWindow.IsBtnUpdateClicked)
                     {
                         _selectedRecoveryDevice = DeviceRecoveryWindow._selectedDevice;
@@ -126,12 +121,12 @@ namespace HeadSetupProUI.ViewModel
         {
             DeviceRecovery _device = null;
             string _imagePath = string.Empty;
-            // The list is kept across calls and never cleared, so each call appends another entry
-            // for every product, and the same product can appear more than once.
+            // The list is kept across calls and cleared on each, so every product appears once.
             if (_recoveryDeviceList == null)
             {
                 _recoveryDeviceList = new List<DeviceRecovery>();
             }
+            _recoveryDeviceList.Clear();
             foreach (var _productItem in _productList)
             {
                 _device = new DeviceRecovery();
@@ -214,12 +209,13 @@ namespace HeadSetupProUI.ViewModel
             // The height assigned above is overwritten by the value chosen for the message code;
             // the width is always 300.
             GetDeviceRecoveryMessage(code, out _message, out wHeight);
-            // The check runs before the work is queued, so two calls that arrive before the first
-            // window is created can each queue a window.
+            // The check runs before the work is queued and again when it runs, so two calls that
+            // arrive before the first window is created open only one window.
             if (deviceRecoveryMessageWindow == null)
             {
                 Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Send, new Action(() =>
                 {
+                    if (deviceRecoveryMessageWindow != null) return;
                     deviceRecoveryMessageWindow = new DeviceRecoveryMessageWindow(_message, _isMultipleRecoveryFound, new DRMessageWindowViewModel(), wWidth, wHeight);
                     deviceRecoveryMessageWindow.Closing += deviceRecoveryMessageWindow_Closing;
                     CommonService.PopUpWindow(deviceRecoveryMessageWindow);
