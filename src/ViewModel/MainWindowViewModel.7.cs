@@ -76,7 +76,7 @@ namespace HeadSetupProUI.ViewModel
             // Device marking runs only when at least one device is connected and the payload has
             // at least one entry; otherwise the updates view shows the silent-update warning
             // instead.
-            if (connectedDevices != null && connectedDevices.Count != 0 && payloadDetails.Select(y => y.Value).Any())
+            if (connectedDevices != null && connectedDevices.Count != 0 && payloadDetails != null && payloadDetails.Select(y => y.Value).Any())
             {
                 try
                 {
@@ -92,8 +92,8 @@ namespace HeadSetupProUI.ViewModel
                 }
                 catch (Exception ex)
                 {
-                    // A deserialization failure is logged and the method carries on with the
-                    // details left unset.
+                    // A deserialization failure is logged and the details stay unset, so no device
+                    // is found below.
                     CommonService.LogError("Error while Deserializing genericEvent received as JSON string : " + ex.Message + ex.StackTrace);
                     GenericEventMapper responeJsonMapper = new GenericEventMapper();
                     responeJsonMapper.EventType = "default_generic_event";
@@ -105,12 +105,21 @@ namespace HeadSetupProUI.ViewModel
                 // found below refer to positions in this list.
                 var devicelist = convertdevicetoupdate.ConvertDeviceInfoListToUpdateInfoList(connectedDevices);
 
-                string deviceID = silentUpdateDetails.Select(x => x.DeviceID).FirstOrDefault();
-                string newversion = silentUpdateDetails.Select(x => x.NewVersion).FirstOrDefault();
+                string deviceID = silentUpdateDetails?.Select(x => x.DeviceID).FirstOrDefault();
+                string newversion = silentUpdateDetails?.Select(x => x.NewVersion).FirstOrDefault();
 
                 // The device whose ID matches the payload becomes the focus of the updates view;
                 // every other device marked below is found relative to it.
-                UpdatesViewModel.currentDevice = devicelist.Where(x => x.DeviceId == deviceID).FirstOrDefault();
+                UpdatesViewModel.currentDevice = devicelist.Where(x => deviceID != null && x.DeviceId == deviceID).FirstOrDefault();
+
+                // Details that did not parse, or that name no connected device, leave no device to
+                // mark; the updates view shows the silent-update warning instead.
+                if (UpdatesViewModel.currentDevice == null)
+                {
+                    (UpdateViewModel as UpdatesViewModel).WarningMessageForUpdate = Visibility.Visible;
+                    (UpdateViewModel as UpdatesViewModel).WarningMessage = Resources.SilentUpdate_Progress;
+                    return;
+                }
 
                 // Adapter types 1 and 5 are excluded here because their progress bars are set by
                 // the paired-device handling further down.
@@ -167,16 +176,17 @@ namespace HeadSetupProUI.ViewModel
                         UpdatesViewModel.currentDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
 
                         UpdatesViewModel.modiBaseDevice = devicelist.FirstOrDefault(x => x.IfwAdapter == 5 && !x.DevicePath.Contains("MasterHSPaired@"));
-                        UpdatesViewModel.modiBaseDevice.CloudUpdateCurrentVersionVisibilty = Visibility.Collapsed;
-                        UpdatesViewModel.modiBaseDevice.NewVersion = newversion;
-                        UpdatesViewModel.modiBaseDevice.NewVersionImage = new BitmapImage
-                              (new Uri(localFolderPath + "\\Logos\\NewVersionImage.png"));
-                        UpdatesViewModel.modiBaseDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
-                        UpdatesViewModel.modiBaseDevice.UpdateStatus = Resources.WaitingText;
-                        UpdatesViewModel.modiBaseDevice.NewVersionColor = (System.Windows.Media.Brush)bc.ConvertFrom("#62B8E8");
 
                         if (UpdatesViewModel.modiBaseDevice != null)
                         {
+                            UpdatesViewModel.modiBaseDevice.CloudUpdateCurrentVersionVisibilty = Visibility.Collapsed;
+                            UpdatesViewModel.modiBaseDevice.NewVersion = newversion;
+                            UpdatesViewModel.modiBaseDevice.NewVersionImage = new BitmapImage
+                                  (new Uri(localFolderPath + "\\Logos\\NewVersionImage.png"));
+                            UpdatesViewModel.modiBaseDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
+                            UpdatesViewModel.modiBaseDevice.UpdateStatus = Resources.WaitingText;
+                            UpdatesViewModel.modiBaseDevice.NewVersionColor = (System.Windows.Media.Brush)bc.ConvertFrom("#62B8E8");
+
                             var productname = UpdatesViewModel.modiBaseDevice.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
                             var imagePath = pathTillNamespace + "\\Fenlanix\\HeadSetup Pro\\Images\\UpdatesImages\\" + productname + ".png";
 
@@ -205,10 +215,12 @@ namespace HeadSetupProUI.ViewModel
                     if (!UpdatesViewModel.currentDevice.DevicePath.Contains("MasterHSPaired@"))
                     {
                         UpdatesViewModel.modiHeadsetDevice = devicelist.FirstOrDefault(x => x.IfwAdapter == 5 && x.DevicePath.Contains("MasterHSPaired@"));
+                        // The base being updated is the current device.
+                        UpdatesViewModel.modiBaseDevice = UpdatesViewModel.currentDevice;
 
                         // Every matching entry in the successful-updates list reapplies the same
                         // values, so duplicates leave the same end state.
-                        if (UpdatesViewModel.updateSuccessfulList != null)
+                        if (UpdatesViewModel.modiHeadsetDevice != null && UpdatesViewModel.updateSuccessfulList != null)
                         {
                             foreach (var item in UpdatesViewModel.updateSuccessfulList)
                             {
