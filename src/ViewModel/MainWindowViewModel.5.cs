@@ -210,12 +210,15 @@ namespace HeadSetupProUI.ViewModel
                     }
                     return;
                 }
-                // Only the last entry is announced. If several devices appear in one refresh, only
-                // one balloon is shown.
+                // Connected devices are matched by devicePath, so each device that appears in this
+                // refresh is announced, wherever it is in the list.
                 if (previouslyConnectedDevices.Count < connectedDevices.Count)
                 {
-                    CommonService.LogMsg("DecideBalloonPopUp - " + connectedDevices.LastOrDefault().deviceName + " " + Resources.DeviceConnectedMessage);
-                    DisplayConnectedDevicesBallonPopup(connectedDevices.LastOrDefault());
+                    foreach (DeviceInfo device in connectedDevices.Where(x => !previouslyConnectedDevices.Any(y => y.devicePath == x.devicePath)))
+                    {
+                        CommonService.LogMsg("DecideBalloonPopUp - " + device.deviceName + " " + Resources.DeviceConnectedMessage);
+                        DisplayConnectedDevicesBallonPopup(device);
+                    }
                     return;
                 }
 
@@ -288,10 +291,9 @@ namespace HeadSetupProUI.ViewModel
                     {
                         int deviceIndex = UpdatesViewModel.updateDevicesList.FindIndex(x => x.DeviceId == device.deviceId ||
                         (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
-                        // FindIndex returns -1 when the device is not in updateDevicesList. The
-                        // test is then true for every entry, so the current index and every queued
-                        // index get shifted.
-                        if (deviceIndex <= currentDevice.DeviceIndex)
+                        // FindIndex returns -1 when the device is not in updateDevicesList; no
+                        // position is freed then, so no index is shifted.
+                        if (deviceIndex >= 0 && deviceIndex <= currentDevice.DeviceIndex)
                         {
                             if ((currentDevice.IfwAdapter == 1 || currentDevice.IfwAdapter == 5) &&
                             (currentDevice.DevicePath.Contains("Paired@") || currentDevice.DevicePath.Contains("MasterHSPaired@")) &&
@@ -333,7 +335,7 @@ namespace HeadSetupProUI.ViewModel
                                     // Entries at or after the removed position move down by one so
                                     // they line up with the shortened list. For example, removing
                                     // position 2 turns indices 3 and 4 into 2 and 3.
-                                    if (deviceIndex <= updateDevice.DeviceIndex)
+                                    if (deviceIndex >= 0 && deviceIndex <= updateDevice.DeviceIndex)
                                         updateDevice.DeviceIndex -= 1;
 
                                 }
@@ -350,7 +352,7 @@ namespace HeadSetupProUI.ViewModel
                                 (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
                                 foreach (UpdateInfo updateDevice in cloudUpdateDevices)
                                 {
-                                    if (deviceIndex <= updateDevice.DeviceIndex)
+                                    if (deviceIndex >= 0 && deviceIndex <= updateDevice.DeviceIndex)
                                         updateDevice.DeviceIndex -= 1;
 
                                 }
@@ -369,7 +371,7 @@ namespace HeadSetupProUI.ViewModel
                                 (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
                                 foreach (UpdateInfo updateDevice in successUpdate)
                                 {
-                                    if (deviceIndex <= updateDevice.DeviceIndex)
+                                    if (deviceIndex >= 0 && deviceIndex <= updateDevice.DeviceIndex)
                                         updateDevice.DeviceIndex -= 1;
 
                                 }
@@ -388,7 +390,7 @@ namespace HeadSetupProUI.ViewModel
                                 (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == device.deviceAddress));
                                 foreach (UpdateInfo updateDevice in failureUpdate)
                                 {
-                                    if (deviceIndex <= updateDevice.DeviceIndex)
+                                    if (deviceIndex >= 0 && deviceIndex <= updateDevice.DeviceIndex)
                                         updateDevice.DeviceIndex -= 1;
                                 }
                             }
