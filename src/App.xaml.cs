@@ -68,7 +68,9 @@ namespace HeadSetupProUI
             catch (Exception ex)
             {
                 // Any exception that escapes Main ends the app; the user sees a balloon tip and
-                // the error is logged.
+                // the error is logged. A balloon shows only from a visible icon that has an icon.
+                errorMessage.Icon = System.Drawing.SystemIcons.Error;
+                errorMessage.Visible = true;
                 errorMessage.BalloonTipText = "Application Crashed. Please Contact Administrator";
                 if (CommonService.IsWindows10())
                 {

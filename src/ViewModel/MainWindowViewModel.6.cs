@@ -192,6 +192,9 @@ namespace HeadSetupProUI.ViewModel
                     //Read from the StreamReader
                     var launchMode = sr1.ReadToEnd();
 
+                    // close stream reader
+                    sr1.Close();
+
                     //Check for Silent in file
                     if (launchMode.ToLower().Contains("silent"))
                     {
@@ -207,6 +210,9 @@ namespace HeadSetupProUI.ViewModel
 
                             //Read from the StreamReader
                             var useprofile = sr.ReadToEnd();
+
+                            // close stream reader
+                            sr.Close();
 
                             //convert to lower case
                             string lowerCase = useprofile.ToLower();
@@ -233,16 +239,12 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 IsFirstTimeLaunch = false;
                             }
-                            // close stream reader
-                            sr.Close();
                         }
                         else
                         {
                             CommonService.IUILog("AgentLaunch File Not Found");
                         }
                     }
-                    // close stream reader
-                    sr1.Close();
                 }
                 else
                 {
@@ -627,8 +629,10 @@ namespace HeadSetupProUI.ViewModel
                 if (ni != null)
                 {
                     // GetIconFromPng returns null when the file cannot be loaded, which leaves the
-                    // tray without an icon.
+                    // tray without an icon. The replaced icon is no longer shown and is disposed.
+                    Icon previousIcon = ni.Icon;
                     ni.Icon = GetIconFromPng(iconName);
+                    previousIcon?.Dispose();
                     CommonService commonService = new CommonService();
                     string tradeMarkSymbol = commonService.GetTradeMarkSymbol();
                     // The trademark symbol is inserted at character index 9 of the product name; a
@@ -778,17 +782,24 @@ namespace HeadSetupProUI.ViewModel
             }
         }
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         public Icon GetIconFromPng(string iconName)
         {
             Icon icon = null;
             try
             {
                 // Icons are read from the Logos folder under the application folder on each call,
-                // so a missing file yields a null icon rather than an exception.
-                Bitmap bmp = new Bitmap(localFolderPath + @"\Logos\" + iconName);
-                IntPtr hIcon = bmp.GetHicon();
-                icon = System.Drawing.Icon.FromHandle(hIcon);
-
+                // so a missing file yields a null icon rather than an exception. The bitmap and
+                // the handle GetHicon makes are released here; the icon returned is a copy that
+                // owns its handle, released when the icon is disposed.
+                using (Bitmap bmp = new Bitmap(localFolderPath + @"\Logos\" + iconName))
+                {
+                    IntPtr hIcon = bmp.GetHicon();
+                    icon = (Icon)System.Drawing.Icon.FromHandle(hIcon).Clone();
+                    DestroyIcon(hIcon);
+                }
             }
             catch (Exception ex)
             {
@@ -824,6 +835,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 if (ni != null)
                 {
+                    Icon previousIcon = ni.Icon;
                     if (isMuted1)
                     {
                         ni.Icon = GetIconFromPng(@"HSMuted2.png");
@@ -834,6 +846,7 @@ namespace HeadSetupProUI.ViewModel
                         ni.Icon = GetIconFromPng(@"HSMuted1.png");
                         isMuted1 = true;
                     }
+                    previousIcon?.Dispose();
                 }
             }
             catch (Exception ex)
@@ -865,23 +878,21 @@ namespace HeadSetupProUI.ViewModel
             string sourceFile = @"D:\Git\Developer WebToolAgent\Localization - Copy\WebToolAgent\Source\WebToolAgent\HeadSetupProUI\Properties\Resources.resx";
             string destFile = @"D:\Git\Developer WebToolAgent\Localization - Copy\WebToolAgent\Source\WebToolAgent\HeadSetupProUI\Properties\Resources.da-DK.resx";
 
-            // Opening the Resources via ResXResourceReader
-            ResXResourceReader resxReader = new ResXResourceReader(sourceFile);
-
-
-            // Opening the file to which we want to write
-            ResXResourceWriter resxWriter = new ResXResourceWriter(destFile);
-
-            /*
-             Read the Resource and Write it in Second File.
-            */
-            foreach (DictionaryEntry res in resxReader)
+            // Opening the Resources via ResXResourceReader, and the file to which we want to
+            // write; both are closed when the copy ends, also when it throws.
+            using (ResXResourceReader resxReader = new ResXResourceReader(sourceFile))
+            using (ResXResourceWriter resxWriter = new ResXResourceWriter(destFile))
             {
-                // Each value is written back wrapped in '#', so "Save" becomes "#Save#" in the
-                // target file; keys are copied unchanged.
-                resxWriter.AddResource(res.Key.ToString(), "#" + res.Value.ToString() + "#");
+                /*
+                 Read the Resource and Write it in Second File.
+                */
+                foreach (DictionaryEntry res in resxReader)
+                {
+                    // Each value is written back wrapped in '#', so "Save" becomes "#Save#" in the
+                    // target file; keys are copied unchanged.
+                    resxWriter.AddResource(res.Key.ToString(), "#" + res.Value.ToString() + "#");
+                }
             }
-            resxWriter.Close();
         
 
         }

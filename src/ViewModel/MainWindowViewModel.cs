@@ -203,16 +203,17 @@ namespace HeadSetupProUI.ViewModel
                 if (File.Exists(filePath))
                 {
                     // FileShare.ReadWrite lets the file be read while another process still has it
-                    // open for writing.
-                    Stream fileStream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                    StreamReader streamReader = new StreamReader(fileStream);
-                    string jsonInput = streamReader.ReadToEnd();
-                    JObject jContent = JObject.Parse(jsonInput);
-                    // Takes the value of the first property in the JSON object. An empty object
-                    // makes First null, the exception is logged, and an empty version string is
-                    // returned.
-                    currentVersion = jContent.First.Last.ToString();
-
+                    // open for writing. Both are closed when the using ends.
+                    using (Stream fileStream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (StreamReader streamReader = new StreamReader(fileStream))
+                    {
+                        string jsonInput = streamReader.ReadToEnd();
+                        JObject jContent = JObject.Parse(jsonInput);
+                        // Takes the value of the first property in the JSON object. An empty object
+                        // makes First null, the exception is logged, and an empty version string is
+                        // returned.
+                        currentVersion = jContent.First.Last.ToString();
+                    }
                 }
             }
             catch(Exception ex)
