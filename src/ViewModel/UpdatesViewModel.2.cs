@@ -81,30 +81,29 @@ namespace HeadSetupProUI.ViewModel
                     {
                         // With more than one DECT entry, the first "Paired@" DECT device is moved
                         // to the position of the first USB DECT device, shifting the USB one down
-                        // one slot. If no USB DECT device exists, usbIndex is -1 and Insert
-                        // throws, which lands in the catch below.
+                        // one slot. The USB device is looked up after the removal; if no USB DECT
+                        // device is selected, the paired one stays where it was.
                         var device = localUpdateDevicesList.FirstOrDefault(x => x.IfwAdapter == (int)FwAdapter.DECT && x.DevicePath.Contains("Paired@"));
                         var index = localUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)FwAdapter.DECT && x.DevicePath.Contains("Paired@"));
                         if (index != -1)
                         {
-                            var usbIndex = localUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)FwAdapter.DECT && x.IsUsb);
                             localUpdateDevicesList.RemoveAt(index);
-                            localUpdateDevicesList.Insert(usbIndex, device);
+                            var usbIndex = localUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)FwAdapter.DECT && x.IsUsb);
+                            localUpdateDevicesList.Insert(usbIndex != -1 ? usbIndex : index, device);
                         }
                     }
                     var scAdapters = localUpdateDevicesList.Where(x => x.IfwAdapter == (int)FwAdapter.SCDECT).Count();
                     if (scAdapters > 1)
                     {
-                        // Same for SC/DECT, but the "MasterHSPaired@" device is inserted after the
-                        // USB adapter (usbIndex + 1). The index is taken after nothing was
-                        // removed, so if the paired device sat before the adapter it lands two
-                        // slots later.
+                        // Same for SC/DECT, but the "MasterHSPaired@" device is inserted directly
+                        // after the USB adapter (usbIndex + 1), which is looked up after the
+                        // removal.
                         var device = localUpdateDevicesList.FirstOrDefault(x => x.IfwAdapter == (int)FwAdapter.SCDECT && x.DevicePath.Contains("MasterHSPaired@"));
                         var index = localUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)FwAdapter.SCDECT && x.DevicePath.Contains("MasterHSPaired@"));
                         if (index != -1)
                         {
-                            var usbIndex = localUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)FwAdapter.SCDECT && x.IsUsb);
                             localUpdateDevicesList.RemoveAt(index);
+                            var usbIndex = localUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)FwAdapter.SCDECT && x.IsUsb);
                             localUpdateDevicesList.Insert(usbIndex + 1, device);
                         }
                     }

@@ -86,16 +86,15 @@ namespace HeadSetupProUI.ViewModel
                         int pairedItemIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)DeviceAdapterEnum.Duplex_BT && x.DevicePath.Contains("Paired@"));
                         if (pairedItemIndex != -1)
                         {
-                            int defaultDuplexItemIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)DeviceAdapterEnum.Duplex_BT && x.IsUsb);
-                            // RemoveAt runs before Insert, so an insert index taken before the
-                            // removal can point one place further on when the USB item came after
-                            // the paired one.
+                            // The USB item is looked up after the removal, so its index is where
+                            // it now stands.
                             cloudUpdateDevicesList.RemoveAt(pairedItemIndex);
+                            int defaultDuplexItemIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)DeviceAdapterEnum.Duplex_BT && x.IsUsb);
                             // The paired Duplex_BT takes the slot of the first USB Duplex_BT,
                             // pushing that USB item one place later. After the Reverse, the USB
-                            // adapter comes before the paired item. If no USB Duplex_BT exists,
-                            // the index is -1 and Insert throws, which the catch below only logs.
-                            cloudUpdateDevicesList.Insert(defaultDuplexItemIndex, tempDuplexItem);
+                            // adapter comes before the paired item. If no USB Duplex_BT is
+                            // selected, the paired item stays where it was.
+                            cloudUpdateDevicesList.Insert(defaultDuplexItemIndex != -1 ? defaultDuplexItemIndex : pairedItemIndex, tempDuplexItem);
                         }
                     }
                     //Reordering RIG devices in cloudUpdateDevicesList. MasterHSPaired@ item in list to be changed to 1st position and should be followed by USB RIG.
@@ -106,11 +105,11 @@ namespace HeadSetupProUI.ViewModel
                         int pairedItemIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)DeviceAdapterEnum.RIG && x.DevicePath.Contains("MasterHSPaired@"));
                         if (pairedItemIndex != -1)
                         {
-                            // Only a USB RIG whose DeviceId equals the paired item's BaseDeviceId
-                            // is a match. If none is found the result is -1, so the paired item is
-                            // inserted at position 0.
-                            int RIGItemIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)DeviceAdapterEnum.RIG && x.IsUsb && tempRIGItem.BaseDeviceId == x.DeviceId);
                             cloudUpdateDevicesList.RemoveAt(pairedItemIndex);
+                            // Only a USB RIG whose DeviceId equals the paired item's BaseDeviceId
+                            // is a match, looked up after the removal. If none is found the result
+                            // is -1, so the paired item is inserted at position 0.
+                            int RIGItemIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)DeviceAdapterEnum.RIG && x.IsUsb && tempRIGItem.BaseDeviceId == x.DeviceId);
                             // The paired item goes right after its USB base. After the Reverse
                             // below, it comes just before that base, so the paired headset is
                             // handled before its adapter.
