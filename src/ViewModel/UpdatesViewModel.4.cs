@@ -328,11 +328,10 @@ namespace HeadSetupProUI.ViewModel
                                 }
 
                                 // The paired base is placed one slot above the headset being
-                                // updated so the pair shows together. This assumes the headset's
-                                // DeviceIndex is at least 1; an index of 0 gives -1, and
-                                // List.Insert then throws, which the outer catch logs and the list
-                                // is left as it was.
-                                UpdatesViewModel.dectBaseDevice.DeviceIndex = UpdatesViewModel.currentDevice.DeviceIndex - 1;
+                                // updated so the pair shows together, kept inside the list: at
+                                // the top for a headset in the first row, at the end when the
+                                // list has shrunk below that slot.
+                                UpdatesViewModel.dectBaseDevice.DeviceIndex = Math.Min(Math.Max(UpdatesViewModel.currentDevice.DeviceIndex - 1, 0), sortedDeviceList.Count);
                                 sortedDeviceList.Insert(UpdatesViewModel.dectBaseDevice.DeviceIndex, UpdatesViewModel.dectBaseDevice);
                             }
 
@@ -351,7 +350,7 @@ namespace HeadSetupProUI.ViewModel
                                     }
                                 }
 
-                                UpdatesViewModel.modiBaseDevice.DeviceIndex = UpdatesViewModel.currentDevice.DeviceIndex - 1;
+                                UpdatesViewModel.modiBaseDevice.DeviceIndex = Math.Min(Math.Max(UpdatesViewModel.currentDevice.DeviceIndex - 1, 0), sortedDeviceList.Count);
                                 sortedDeviceList.Insert(UpdatesViewModel.modiBaseDevice.DeviceIndex, UpdatesViewModel.modiBaseDevice);
                             }
 
@@ -384,10 +383,10 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 sortedDeviceList.RemoveAll(x => x.DeviceId == UpdatesViewModel.dectHeadSetDevice.DeviceId || 
                                 (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == UpdatesViewModel.dectHeadSetDevice.DeviceAddress));
-                                // The paired headset goes directly below the base being updated.
-                                // An index past the end of the list makes Insert throw, which ends
-                                // the rebuild through the outer catch.
-                                UpdatesViewModel.dectHeadSetDevice.DeviceIndex = UpdatesViewModel.currentDevice.DeviceIndex + 1;
+                                // The paired headset goes directly below the base being updated,
+                                // wherever the base now stands (appended, or moved up by this
+                                // removal).
+                                UpdatesViewModel.dectHeadSetDevice.DeviceIndex = sortedDeviceList.IndexOf(UpdatesViewModel.currentDevice) + 1;
                                 sortedDeviceList.Insert(UpdatesViewModel.dectHeadSetDevice.DeviceIndex, UpdatesViewModel.dectHeadSetDevice);
                             }
 
@@ -397,7 +396,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 sortedDeviceList.RemoveAll(x => x.DeviceId == UpdatesViewModel.modiHeadsetDevice.DeviceId || 
                                 (!string.IsNullOrWhiteSpace(x.DeviceAddress) && x.DeviceAddress == UpdatesViewModel.modiHeadsetDevice.DeviceAddress));
-                                UpdatesViewModel.modiHeadsetDevice.DeviceIndex = UpdatesViewModel.currentDevice.DeviceIndex + 1;
+                                UpdatesViewModel.modiHeadsetDevice.DeviceIndex = sortedDeviceList.IndexOf(UpdatesViewModel.currentDevice) + 1;
                                 sortedDeviceList.Insert(UpdatesViewModel.modiHeadsetDevice.DeviceIndex, UpdatesViewModel.modiHeadsetDevice);
                             }
                         }
