@@ -324,9 +324,9 @@ namespace HeadSetupProUI.ViewModel
                     }
 
                     // A paired adapter-1 headset at the head is skipped because its base update
-                    // covers it. This assumes the list is still non-empty after the removal above;
-                    // FirstOrDefault on an emptied list would throw into the catch below.
-                    if (cloudUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && cloudUpdateDevicesList.FirstOrDefault().IfwAdapter == 1)
+                    // covers it. When the removal above emptied the list, CloudUpdate gets null
+                    // and comes back here to move on to the next queue or enable the controls.
+                    if (cloudUpdateDevicesList.Count > 0 && cloudUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && cloudUpdateDevicesList.FirstOrDefault().IfwAdapter == 1)
                     {
                         cloudUpdateDevicesList.RemoveAt(0);
                     }
@@ -345,6 +345,12 @@ namespace HeadSetupProUI.ViewModel
                     {
                         localUpdateDevicesList.RemoveAll(x => x.DeviceId == currentDevice.DeviceId);
                         IsDeviceNotInList = false;
+                    }
+                    // When the removal emptied the list, the run goes on as with an empty queue.
+                    if (localUpdateDevicesList.Count == 0)
+                    {
+                        SetUpdatesPage();
+                        return;
                     }
 
                     if (localUpdateDevicesList.FirstOrDefault().DevicePath.Contains("Paired@") && localUpdateDevicesList.FirstOrDefault().IfwAdapter == 1)
@@ -496,12 +502,13 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if (cloudUpdateDevicesList != null)
                         {
-                            // When a list exists, entries with the base's id are removed only if
-                            // no entry has the base's product name. A new list is created holding
-                            // just the base.
+                            // When a list exists and no entry has the base's product name, any
+                            // entry with the base's id is removed and the base is put first.
+                            // Without a list, a new list is created holding just the base.
                             if (cloudUpdateDevicesList.FirstOrDefault(x => x.ProductName == modiBaseDevice.ProductName) == null)
                             {
                                 cloudUpdateDevicesList.RemoveAll(x => x.DeviceId == modiBaseDevice.DeviceId);
+                                cloudUpdateDevicesList.Insert(0, modiBaseDevice);
                             }
                         }
                         else
