@@ -180,8 +180,9 @@ namespace HeadSetupProUI.PopupWindows {
 				
 			}
 			// Backup for when the exact zero second is missed; once the deadline has passed, the
-			// components become negative.
-			if ((duration.Hours < 0) || (duration.Minutes < 0) || (duration.Seconds < 0)) {
+			// components become negative. IsForceUpdateStarted keeps the handlers of earlier
+			// dialogs on the same timer from starting the update again.
+			if (!IsForceUpdateStarted && ((duration.Hours < 0) || (duration.Minutes < 0) || (duration.Seconds < 0))) {
 				CommonService.LogMsg("Postpone TenMin timer completed");
 				this.txtBlockTimerValue.Text = "00:00";
 				UpdatesViewModel.isAutoUpdate = true;

@@ -73,8 +73,8 @@ namespace HeadSetupProUI.ViewModel
                         string text = getCustomText();
 
                         // A new window is created only when none is open. In silent mode no prompt
-                        // is created, but an existing window is still refreshed in the else
-                        // branch.
+                        // is created, but an existing window is still refreshed in the else-if
+                        // branch; with none open, nothing is shown.
                         if (postponeUpdateWindow == null && !IsSilentUpdate)
                         {
                             // Closes the other known popups so they don't stack on top of the
@@ -117,7 +117,7 @@ namespace HeadSetupProUI.ViewModel
                             ((Window)MainWindow).Activate();
                             postponeUpdateWindow.Activate();
                         }
-                        else
+                        else if (postponeUpdateWindow != null)
                         {
                             ((MainWindow)MainWindow).SwitchToOtherTab(TabItems.TabSelectionEnum.UpdatesTab);
                             // With a custom message the window shows text rather than a device
@@ -201,13 +201,12 @@ namespace HeadSetupProUI.ViewModel
                     updateDetailsList = JsonConvert.DeserializeObject<List<UpdateDetails>>(json);
                 }
 
-                // When the file is missing, the list is null and this line throws. The catch logs
-                // it and the method returns the text field as it stood.
+                // When the file is missing, the list is null and so is the message, which gives
+                // an empty text.
                 hexadecimalStrValue =
-                              updateDetailsList.Where(x => x.UpdateSchedulerId == iSchedulerID).Select(x => x.UpdateMessage).
+                              updateDetailsList?.Where(x => x.UpdateSchedulerId == iSchedulerID).Select(x => x.UpdateMessage).
                               FirstOrDefault();
-                // Writes to the class field rather than a local, so the returned value is whatever
-                // the field held after the last successful read.
+                // Writes to the class field rather than a local; a missing message empties it.
                 text = CommonService.ConvertHexToString(hexadecimalStrValue, Encoding.UTF8);
             }
             catch (Exception e)
