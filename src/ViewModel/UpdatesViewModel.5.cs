@@ -277,10 +277,9 @@ namespace HeadSetupProUI.ViewModel
                 lstUpdateInfo.RemoveAll(w => w.DeviceId != selectedDevice.DeviceId);
                 if (selectedDevice.IfwAdapter == 1)
                 {
-                    // Adds the first enabled paired DECT headset found, not necessarily the one
-                    // paired with the selected base. With several DECT sets connected, the wrong
-                    // headset could be picked.
-                    UpdateInfo headSetDevice = UpdateDevices.FirstOrDefault(x => x.IfwAdapter == 1 && x.IsButtonEnabled && x.DevicePath.Contains("Paired@"));
+                    // Adds the enabled DECT headset paired with the selected base: its path less
+                    // "Paired@" is the base's path, as found above.
+                    UpdateInfo headSetDevice = UpdateDevices.FirstOrDefault(x => x.IfwAdapter == 1 && x.IsButtonEnabled && x.DevicePath.Contains("Paired@") && x.DevicePath.Replace("Paired@", "").TrimEnd() == selectedDevice.DevicePath);
                     if (headSetDevice != null)
                     {
                         lstUpdateInfo.Add(headSetDevice);
@@ -289,10 +288,10 @@ namespace HeadSetupProUI.ViewModel
 
                 if (selectedDevice.IfwAdapter == 5 && !selectedDevice.DevicePath.Contains("USBPaired@") && !selectedDevice.DevicePath.Contains("Paired@USBPaired@"))
                 {
-                    // Assumes the selected path starts with "MasterHSPaired@". If the headset
-                    // lookup above found nothing, the base path is shorter than the prefix and
-                    // Substring throws; the exception is then only logged.
-                    var basePath = selectedDevice.DevicePath.Substring("MasterHSPaired@".Length);
+                    // The base path is the selected path without its "MasterHSPaired@" prefix;
+                    // when the headset lookup above found nothing, the base is selected and its
+                    // own path is kept.
+                    var basePath = selectedDevice.DevicePath.Replace("MasterHSPaired@", "");
                     UpdateInfo baseDevice = UpdateDevices.FirstOrDefault(x => x.IfwAdapter == 5 && x.IsButtonEnabled && (x.DeviceId == selectedDevice.DeviceId || x.DeviceId == selectedDevice.BaseDeviceId || x.DevicePath == basePath));
                     if (baseDevice != null)
                     {
@@ -539,10 +538,9 @@ namespace HeadSetupProUI.ViewModel
             }
             catch (Exception e)
             {
-                // The "runas" elevation prompt throws when the user declines. Its message text is
-                // matched to show "cancelled" rather than "failed", so the check only works for
-                // this exact message.
-                if (e.Message == "The operation was canceled by the user")
+                // The "runas" elevation prompt throws when the user declines. Its error code
+                // (ERROR_CANCELLED, 1223) shows "cancelled" rather than "failed", in any language.
+                if (e is Win32Exception && ((Win32Exception)e).NativeErrorCode == 1223)
                 {
                     mainWindowViewModel.ShowBallonPopUp(Properties.Resources.UpdateCancelled);
                 }
