@@ -1087,10 +1087,12 @@ namespace HeadSetupProUI.ViewModel
 
         public void EnableUpdate(bool isEnable)
         {
-            // This sets the flag on a new Details object that nothing keeps, so the page itself
-            // never changes.
-            Details details = new Details();
-            details.IsUpdateButtonEnabled = isEnable;
+            // The shown device's update button (bound to its IsButtonEnabled) is enabled or
+            // disabled; with no device shown there is nothing to change.
+            if (DeviceDetails != null)
+            {
+                DeviceDetails.IsButtonEnabled = isEnable;
+            }
         }
         /// <summary>
         /// PictureCount is the carousel index (0 is the base image, 1 to 3 the extras). TotalImage
