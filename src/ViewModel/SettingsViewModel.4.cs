@@ -71,11 +71,10 @@ namespace HeadSetupProUI.ViewModel
             // if default device not supportes multiple softphone connection
             string deviceName = GetDefaultHeadset();
             bool dualSoftphoneSupport = true;
-            // The lookup is by the display name from GetDefaultHeadset. When that name carries a
-            // "(btname)" suffix it matches no deviceName, and dualSoftphoneSupport keeps its
-            // default of true.
+            // The lookup is by the display name from GetDefaultHeadset, up to any "(btname)"
+            // suffix. When no device matches, dualSoftphoneSupport keeps its default of true.
             DeviceInfo? device = deviceList?
-                                  .FirstOrDefault(x => x.deviceName == deviceName);
+                                  .Where(x => x.deviceName == deviceName.Split('(').FirstOrDefault().Trim()).Cast<DeviceInfo?>().FirstOrDefault();
             if (device.HasValue  && device.HasValue)
             {
                 dualSoftphoneSupport = device.Value.dualSoftphoneSupport;
@@ -115,18 +114,21 @@ namespace HeadSetupProUI.ViewModel
                     {
                         if (device.showInCCSettings) //show device
                         {
-                            if (!listUniqueItems.ContainsKey(device.deviceName))
+                            // A device with a Bluetooth name is offered as "name (btname)", the
+                            // form GetDefaultHeadset returns.
+                            string btName = CommonService.ConvertHexToString(device.BtName, Encoding.UTF8);
+                            string deviceName = string.IsNullOrEmpty(btName) ? device.deviceName : device.deviceName + " (" + btName + ")";
+                            if (!listUniqueItems.ContainsKey(deviceName))
                             {
-                                listUniqueItems.Add(device.deviceName, device.deviceName);
-                                supportedDevices.Add(device.deviceName);
+                                listUniqueItems.Add(deviceName, deviceName);
+                                supportedDevices.Add(deviceName);
                             }
                         }
                     }
                 }
 
                 // With no default headset, the first listed device is selected. If the default's
-                // name is not in the list, selectedDevice is null. GetDefaultHeadset can return
-                // "name (btname)", which only matches when a listed deviceName has the same form.
+                // name is not in the list, selectedDevice is null.
                 selectedDevice = string.IsNullOrEmpty(defaultHeadsetDeviceName) ?
                             supportedDevices.FirstOrDefault() :
                             supportedDevices.FirstOrDefault(x => x == defaultHeadsetDeviceName);
@@ -176,7 +178,7 @@ namespace HeadSetupProUI.ViewModel
                     // Only the first device flagged isDefault is used. The result stays null when
                     // no device has the flag, and an empty string is returned.
                     device = connectedDevices?
-                      .FirstOrDefault(x => x.isDefault);
+                      .Where(x => x.isDefault).Cast<DeviceInfo?>().FirstOrDefault();
                 }
 
                 if (device.HasValue)
@@ -266,7 +268,7 @@ namespace HeadSetupProUI.ViewModel
                 string deviceName = GetDefaultHeadset();
                 bool dualSoftphoneSupport = true;
                 DeviceInfo? device = connectedDevices?
-                                      .FirstOrDefault(x => x.deviceName == deviceName);
+                                      .Where(x => x.deviceName == deviceName.Split('(').FirstOrDefault().Trim()).Cast<DeviceInfo?>().FirstOrDefault();
                 if (device.HasValue && device.HasValue)
                 {
                     dualSoftphoneSupport = device.Value.dualSoftphoneSupport;
@@ -409,7 +411,7 @@ namespace HeadSetupProUI.ViewModel
                 if (connectedDevices != null)
                 {
                     selectedDevice = connectedDevices?
-                       .FirstOrDefault(x => x.deviceName == deviceName);
+                       .Where(x => x.deviceName == deviceName.Split('(').FirstOrDefault().Trim()).Cast<DeviceInfo?>().FirstOrDefault();
                 }
 
                 //first check if no connected headset

@@ -325,7 +325,7 @@ namespace HeadSetupProUI.ViewModel
                 var deviceSelected = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices;
                 if (!string.IsNullOrWhiteSpace(defaultDeviceSelected) && deviceSelected != null)
                 {
-                    deviceInfo = deviceSelected.FirstOrDefault(x => x.deviceName == defaultDeviceSelected);
+                    deviceInfo = deviceSelected.Where(x => x.deviceName == defaultDeviceSelected).Cast<DeviceInfo?>().FirstOrDefault();
                 }
                 // When no connected device matches the name, or the name is blank, an empty path
                 // is returned.

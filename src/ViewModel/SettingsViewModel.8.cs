@@ -88,8 +88,9 @@ namespace HeadSetupProUI.ViewModel
 
                 // DeviceInfo is a struct, so FirstOrDefault returns a default value when nothing
                 // matches and the nullable cast still has a value. The empty deviceName check
-                // below is what rules out the no-match case.
-                DeviceInfo? deviceInfos = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices != null && HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices.Count > 0 ? (DeviceInfo?)HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices.Where(x => x.showInCCSettings == true && x.deviceName == changedHS).FirstOrDefault() : null;
+                // below is what rules out the no-match case. A headset offered as "name (btname)"
+                // is matched by the part before the '('.
+                DeviceInfo? deviceInfos = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices != null && HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices.Count > 0 ? (DeviceInfo?)HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices.Where(x => x.showInCCSettings == true && x.deviceName == changedHS.Split('(').FirstOrDefault().Trim()).FirstOrDefault() : null;
 
 
                 if (deviceInfos.HasValue && !string.IsNullOrEmpty(deviceInfos.Value.deviceName) && DEVICE_FOR_SI != null)

@@ -100,7 +100,7 @@ namespace HeadSetupProUI.ViewModel
                             try
                             {
                                     if (MainWindowViewModel.connectedDevices != null)
-                                        defaultDevice = MainWindowViewModel.connectedDevices.FirstOrDefault(x => x.isDefault);
+                                        defaultDevice = MainWindowViewModel.connectedDevices.Where(x => x.isDefault).Cast<DeviceInfo?>().FirstOrDefault();
                             }catch(InvalidOperationException)
                             {
 
@@ -191,7 +191,7 @@ namespace HeadSetupProUI.ViewModel
                             // The dropdown text may carry a suffix in brackets. Only the part
                             // before the first '(' is matched, so "Headset X (USB)" looks up the
                             // device named "Headset X".
-                            defaultDevice = connectedDevices.FirstOrDefault(x => x.deviceName == defaultDeviceSelected.Split('(').FirstOrDefault().Trim());
+                            defaultDevice = connectedDevices.Where(x => x.deviceName == defaultDeviceSelected.Split('(').FirstOrDefault().Trim()).Cast<DeviceInfo?>().FirstOrDefault();
                             if (defaultDevice != null && !string.IsNullOrWhiteSpace(defaultDevice.Value.softphoneFeatures))
                             {
                                 var softphoneFeaturesList = JsonConvert.DeserializeObject<List<string>>(defaultDevice.Value.softphoneFeatures);
