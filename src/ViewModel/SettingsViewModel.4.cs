@@ -559,10 +559,9 @@ namespace HeadSetupProUI.ViewModel
         {
             //always audio default is off
             bool setting = false;
-            // Unlike its siblings, this method has no try/catch, so null softphone settings or
-            // CCConfigs throw to the caller. A null FeatureName on any entry also throws from
-            // Equals.
-            Configuration alwaysAudioF = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs
+            // Null softphone settings or CCConfigs leave the setting off. A null FeatureName on
+            // any entry throws from Equals.
+            Configuration alwaysAudioF = MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs?
                 .Where(aaF => aaF.FeatureName.Equals(SP_FeatureName.Always_Audio_HSUP.ToString()))
                 .FirstOrDefault();
 
@@ -579,7 +578,7 @@ namespace HeadSetupProUI.ViewModel
             }
             else
             {
-                CommonService.LogError("(GetAlwaysAudioSetting)-Received empty SoftPhoneSettings from Agent :: CCConfigs: " + MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Count);
+                CommonService.LogError("(GetAlwaysAudioSetting)-Received empty SoftPhoneSettings from Agent :: CCConfigs: " + MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs?.Count);
             }
             return setting;
         }

@@ -364,10 +364,9 @@ namespace HeadSetupProUI.ViewModel
                                     devSettingItemToUI.FeatureKeyValues.Add("NA", GetResourceValue("NA", languageCode));
                                 }
 
-                                // conf is not null-checked here. Only drop-downs without conf are
-                                // skipped, so a button or upload feature that the device did not
-                                // report would throw.
-                                if (conf.FeatureName == SelectedFeatureName.Device_PdlMode_Duplex_BT.ToString())
+                                // A button or upload feature that the device did not report has no
+                                // conf.
+                                if (conf != null && conf.FeatureName == SelectedFeatureName.Device_PdlMode_Duplex_BT.ToString())
                                 {
                                     // The device PDL mode cannot be edited while PDL configuration
                                     // is disabled on the device.
@@ -383,7 +382,7 @@ namespace HeadSetupProUI.ViewModel
                                 // stays disabled, except for tenant-managed settings, which are
                                 // already read-only. Before the callback, the success message for
                                 // the current selection is stored ahead of time.
-                                if (conf.FeatureName == SelectedFeatureName.Voice_Prompt_Language_Duplex_BT.ToString())
+                                if (conf != null && conf.FeatureName == SelectedFeatureName.Voice_Prompt_Language_Duplex_BT.ToString())
                                 {
                                     var result = configurationsListFromDevice.Where(x => x.FeatureName.Equals(SelectedFeatureName.Voice_Prompt_Language_Duplex_BT.ToString())).ToList();
                                     if (result.Count > 0)

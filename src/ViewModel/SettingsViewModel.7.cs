@@ -413,7 +413,7 @@ namespace HeadSetupProUI.ViewModel
                     }
                 }
 
-                if (deviceSelected == null || device != null)
+                if (device != null)
                 {
                     deviceSelected = new DeviceConfigurationSettings();
                     deviceSelected.DeviceId = "HeadSetupPro";

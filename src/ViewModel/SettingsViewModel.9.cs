@@ -115,7 +115,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Busy_Light_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList != null && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 headSetupProConfigFeature.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -125,7 +125,7 @@ namespace HeadSetupProUI.ViewModel
                             }
                             // A value of "NA" marks an unsupported integration level and is kept
                             // out of the stored list.
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && !_softphoneConfigs.FeatureValue.Equals("NA") && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && !_softphoneConfigs.FeatureValue.Equals("NA") && softphoneFeaturesList != null && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 headSetupProConfigFeature.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -133,7 +133,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Headset_Status_Sync_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList != null && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 headSetupProConfigFeature.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -141,7 +141,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Mute_Notification_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList != null && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 headSetupProConfigFeature.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -246,7 +246,7 @@ namespace HeadSetupProUI.ViewModel
                                 }
                                 else
                                 {
-                                    CommonService.LogError("(UpdateSaveRestoreButton)-Received empty SoftPhoneSettings from Agent :: CCConfigs: " + MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Count);
+                                    CommonService.LogError("(UpdateSaveRestoreButton)-Received empty SoftPhoneSettings from Agent :: CCConfigs: " + MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs?.Count);
                                     DisableSPDropDown(false);
                                 }
                             }
