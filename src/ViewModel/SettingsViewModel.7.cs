@@ -246,9 +246,10 @@ namespace HeadSetupProUI.ViewModel
                     }
                     else if (ManagePairedDeviceWindow.IsBtnCancelClicked == true)
                     {
-                        // On cancel the language setting is reset on SelectedDevice, which may
-                        // differ from the device the window was opened for.
-                        IResetUserConfig(SelectedDevice.DeviceId, SelectedFeatureName.Voice_Prompt_Language_Duplex_BT.ToString());
+                        // On cancel the language setting is reset on the device the window was
+                        // opened for, if there is one.
+                        if (selectedDeviceConfiguration != null)
+                            IResetUserConfig(selectedDeviceConfiguration.DeviceId, SelectedFeatureName.Voice_Prompt_Language_Duplex_BT.ToString());
                         ManagePairedDeviceWindow.IsBtnCancelClicked = false;
                     }
                 }));
@@ -268,9 +269,8 @@ namespace HeadSetupProUI.ViewModel
 
                     if (this.SelectedDevice != null)
                     {
-                        // The loop below runs even when the selected device matched, so
-                        // configuration ends up as the first device in the list having the
-                        // feature, and both matches are marked disabled.
+                        // The selected device is preferred when it has the feature; otherwise
+                        // the first device in the list having it is used.
                         deviceConfigurationFeatures = SelectedDevice.GroupConfigurationSettings.SelectMany(x => x.DeviceSettings).ToList().FirstOrDefault(y => y.FeatureName == SelectedFeatureName.Voice_Prompt_Language_Duplex_BT.ToString());
                         if (deviceConfigurationFeatures != null)
                         {
@@ -279,14 +279,17 @@ namespace HeadSetupProUI.ViewModel
                         }
                     }
 
-                    foreach (var config in configurationSetting)
+                    if (configuration == null)
                     {
-                        deviceConfigurationFeatures = config.GroupConfigurationSettings.SelectMany(x => x.DeviceSettings).ToList().FirstOrDefault(y => y.FeatureName == SelectedFeatureName.Voice_Prompt_Language_Duplex_BT.ToString());
-                        if (deviceConfigurationFeatures != null)
+                        foreach (var config in configurationSetting)
                         {
-                            configuration = config;
-                            deviceConfigurationFeatures.IsFeatureDisabled = true;
-                            break;
+                            deviceConfigurationFeatures = config.GroupConfigurationSettings.SelectMany(x => x.DeviceSettings).ToList().FirstOrDefault(y => y.FeatureName == SelectedFeatureName.Voice_Prompt_Language_Duplex_BT.ToString());
+                            if (deviceConfigurationFeatures != null)
+                            {
+                                configuration = config;
+                                deviceConfigurationFeatures.IsFeatureDisabled = true;
+                                break;
+                            }
                         }
                     }
 
@@ -543,8 +546,8 @@ namespace HeadSetupProUI.ViewModel
             ConfigurationStatusWindow configurationStatusWindow = null;
             string devname = deviceSelected != null ? deviceSelected.DeviceName : string.Empty;
 
-            // The success-text window is shown only when isSucess is false.
-            if (!isSucess)
+            // Only a successful reset shows a window.
+            if (isSucess)
             {
                 configurationStatusWindow = new ConfigurationStatusWindow(Resources.RestoreConfigurationSuccessful, "Successful", devname);
                 ShowConfigurationStatusWindow(configurationStatusWindow);
