@@ -162,7 +162,7 @@ namespace HeadSetupProUI.PopupWindows
                 IsBtnOKClicked = false;
 
                 // Cancel restores the value saved on the device, not the colour the window opened
-                // with.
+                // with, unless an earlier OK replaced that saved custom colour in the list.
                 List<HeadSetupProUI.Model.Device.DeviceInfo> connectedDevices = MainWindowViewModel.connectedDevices;
                
                 // The connected name only needs to contain the selected name, not match it
@@ -186,7 +186,7 @@ namespace HeadSetupProUI.PopupWindows
 
                     // If the device's saved configs have no entry for this feature, this throws.
                     // The catch still closes the window.
-                    featureSettings.SelectedFeatureItem = selectedFeatureConfig.FeatureValue;
+                    featureSettings.SelectedFeatureItem = featureSettings.FeatureKeyValues.ContainsKey(selectedFeatureConfig.FeatureValue) ? selectedFeatureConfig.FeatureValue : selectedFeatureName;
 
                     // Button visibility and combo width are set together: 155 with the
                     // custom-colour button shown, 170 with it hidden.

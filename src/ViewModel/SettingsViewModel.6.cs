@@ -91,14 +91,13 @@ namespace HeadSetupProUI.ViewModel
                             }
                             
                             devSettingItemToUI.ControlType = devSetting.ControlType;
-                            // IsLocked is still the default of the new object here, because the
-                            // device value is copied only near the end of the loop. So this margin
-                            // choice uses the default lock state, not the device's.
-                            if (!devSettingItemToUI.IsLocked)
+                            // The lock state is copied to the new object only near the end of the
+                            // loop, so the margin is chosen from the input's lock state.
+                            if (!devSetting.IsLocked)
                             {
                                 devSettingItemToUI.ModeMargin = "8,4";
                             }
-                            else if (devSettingItemToUI.IsLocked)
+                            else if (devSetting.IsLocked)
                             {
                                 devSettingItemToUI.ModeMargin = "6,3";
                             }
@@ -129,11 +128,11 @@ namespace HeadSetupProUI.ViewModel
                                 devSettingItemToUI.ButtonToolTipEnabled = Visibility.Visible;
                                 devSettingItemToUI.ButtonVisible = Visibility.Visible;
                                 devSettingItemToUI.IsButtonEnabled = true;
-                                if (!devSettingItemToUI.IsLocked)
+                                if (!devSetting.IsLocked)
                                 {
                                     devSettingItemToUI.ModeMargin = "8,3";
                                 }
-                                else if (devSettingItemToUI.IsLocked)
+                                else if (devSetting.IsLocked)
                                 {
                                     devSettingItemToUI.ModeMargin = "6,3";
                                 }
@@ -538,7 +537,7 @@ namespace HeadSetupProUI.ViewModel
                     // For some languages the English name is added after the native name.
                     valueToReturn = GetResourceValue(Properties.Resources.Voice_Prompt_Russian_Duplex_BT, "ru-RU") + " (Russian)";
                     message = String.Join(Environment.NewLine,
-                                            "Язык голосовых подсказок изменен на ",
+                                            "Язык голосовых подсказок изменен на " + GetResourceValue(Properties.Resources.Voice_Prompt_Russian_Duplex_BT, "ru-RU"),
                                             "Voice Prompts language has changed to Russian");
                     break;
                 case "Korean":

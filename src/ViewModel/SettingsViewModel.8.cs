@@ -178,10 +178,10 @@ namespace HeadSetupProUI.ViewModel
                     // Only manual custom light features open the picker.
                     if (selectedFeatureName.Contains("_Manual_Custom_ABL"))
                     {
-                        // The picker opens when the chosen value differs from the stored one, or
-                        // when the custom colour button asked for it explicitly, even if the value
-                        // is unchanged.
-                        if (sfeature.FeatureValue != selectedFeatureName || IsCustomColorBtnCmd)
+                        // The picker opens when the chosen value differs from the stored one (or
+                        // none is stored), or when the custom colour button asked for it
+                        // explicitly, even if the value is unchanged.
+                        if (sfeature?.FeatureValue != selectedFeatureName || IsCustomColorBtnCmd)
                         {
                             // Only one picker is allowed at a time. The Closing handler resets the
                             // field so a later call can open a new one.
