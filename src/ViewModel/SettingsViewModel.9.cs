@@ -100,7 +100,7 @@ namespace HeadSetupProUI.ViewModel
                             try
                             {
                                     if (MainWindowViewModel.connectedDevices != null)
-                                        defaultDevice = MainWindowViewModel.connectedDevices.FirstOrDefault(x => x.isDefault);
+                                        defaultDevice = MainWindowViewModel.connectedDevices.Where(x => x.isDefault).Cast<DeviceInfo?>().FirstOrDefault();
                             }catch(InvalidOperationException)
                             {
 
@@ -115,7 +115,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Busy_Light_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList != null && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 headSetupProConfigFeature.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -125,7 +125,7 @@ namespace HeadSetupProUI.ViewModel
                             }
                             // A value of "NA" marks an unsupported integration level and is kept
                             // out of the stored list.
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && !_softphoneConfigs.FeatureValue.Equals("NA") && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && !_softphoneConfigs.FeatureValue.Equals("NA") && softphoneFeaturesList != null && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 headSetupProConfigFeature.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -133,7 +133,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Headset_Status_Sync_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList != null && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 headSetupProConfigFeature.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -141,7 +141,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 _softphoneConfigs = MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Where(s => s.FeatureName == SP_FeatureName.Mute_Notification_HSUP.ToString()).FirstOrDefault();
                             }
-                            if (!string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
+                            if (_softphoneConfigs != null && !string.IsNullOrWhiteSpace(_softphoneConfigs.FeatureValue) && softphoneFeaturesList != null && softphoneFeaturesList.Any(y => y.Contains(_softphoneConfigs.FeatureName)))
                             {
                                 headSetupProConfigFeature.Add(_softphoneConfigs.FeatureValue);
                             }
@@ -191,7 +191,7 @@ namespace HeadSetupProUI.ViewModel
                             // The dropdown text may carry a suffix in brackets. Only the part
                             // before the first '(' is matched, so "Headset X (USB)" looks up the
                             // device named "Headset X".
-                            defaultDevice = connectedDevices.FirstOrDefault(x => x.deviceName == defaultDeviceSelected.Split('(').FirstOrDefault().Trim());
+                            defaultDevice = connectedDevices.Where(x => x.deviceName == defaultDeviceSelected.Split('(').FirstOrDefault().Trim()).Cast<DeviceInfo?>().FirstOrDefault();
                             if (defaultDevice != null && !string.IsNullOrWhiteSpace(defaultDevice.Value.softphoneFeatures))
                             {
                                 var softphoneFeaturesList = JsonConvert.DeserializeObject<List<string>>(defaultDevice.Value.softphoneFeatures);
@@ -246,7 +246,7 @@ namespace HeadSetupProUI.ViewModel
                                 }
                                 else
                                 {
-                                    CommonService.LogError("(UpdateSaveRestoreButton)-Received empty SoftPhoneSettings from Agent :: CCConfigs: " + MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs.Count);
+                                    CommonService.LogError("(UpdateSaveRestoreButton)-Received empty SoftPhoneSettings from Agent :: CCConfigs: " + MainWindowViewModel.connectedSoftPhoneSettings?.CCConfigs?.Count);
                                     DisableSPDropDown(false);
                                 }
                             }
