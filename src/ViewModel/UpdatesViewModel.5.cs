@@ -190,7 +190,7 @@ namespace HeadSetupProUI.ViewModel
                 string jsonContent = string.Empty;
                 string deviceInfoConfigFilePath = string.Empty;
                 // If the config folder or file is missing, jsonContent stays empty and
-                // deserializing it yields null, so callers must handle a null product list.
+                // deserializing it yields null; that, like any exception, gives an empty list.
                 string hupPath = Path.Combine(pathTillNamespace, "Fenlanix", "HeadSetup Pro", "Config");
                 if (Directory.Exists(hupPath))
                 {
@@ -209,7 +209,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 CommonService.LogError("GetProductsFromDeviceInfoConfigFile: " + e.Message + e.StackTrace);
             }
-            return allProductValues;
+            return allProductValues ?? new List<DeviceInfoConfig>();
         }      
        
         #endregion
