@@ -144,7 +144,7 @@ namespace HeadSetupProUI.Model
             {
                 // Reads through to the view model on every get, so an earlier set is replaced by
                 // the shared lock state on the next read.
-                lockStatus = ((SettingsViewModel)SettingsViewModel).LockStatus;
+                lockStatus = SettingsViewModel.LockStatus;
                 return lockStatus;
             }
             set
@@ -360,7 +360,7 @@ namespace HeadSetupProUI.Model
                 ringtoneFileName = value;
                 OnPropertyChanged("RingtoneFileName");
 
-                ((SettingsViewModel)SettingsViewModel).CheckRingtoneFileNameForSettings(this);
+                SettingsViewModel.CheckRingtoneFileNameForSettings(this);
             }
         }
 
@@ -563,7 +563,7 @@ namespace HeadSetupProUI.Model
 
                     if (!string.IsNullOrEmpty(SelectedFeatureItem))
                     {
-                        ((SettingsViewModel)SettingsViewModel).CheckToAddSoftphoneIntegration(SelectedFeatureItem);
+                        SettingsViewModel.CheckToAddSoftphoneIntegration(SelectedFeatureItem);
 
                         // Custom light items end in a last "_" segment of three comma-separated
                         // bytes. For example, "..._Manual_Custom_ABL_255,128,0" produces the brush
@@ -587,7 +587,7 @@ namespace HeadSetupProUI.Model
                         }
                     }
 
-                    ((SettingsViewModel)SettingsViewModel).UpdateSaveRestoreButton(IsCallBackRecieved);
+                    SettingsViewModel.UpdateSaveRestoreButton(IsCallBackRecieved);
                 }
                 catch (Exception ex)
                 {
@@ -928,7 +928,7 @@ namespace HeadSetupProUI.Model
         {
             try
             {
-                ((SettingsViewModel)SettingsViewModel).ExecuteDeviceFeaturesCommand(this, string.Empty);
+                SettingsViewModel.ExecuteDeviceFeaturesCommand(this, string.Empty);
             }
             catch (Exception ex)
             {
@@ -993,7 +993,7 @@ namespace HeadSetupProUI.Model
                 IsUploadButtonEnabled = false;
                 DeleteButtonVisible = Visibility.Collapsed;
                 UploadTextBoxVisible = Visibility.Collapsed;
-                ((SettingsViewModel)SettingsViewModel).ExecuteUploadButton_Click(obj);
+                SettingsViewModel.ExecuteUploadButton_Click(obj);
             }
             catch (Exception ex)
             {
@@ -1014,7 +1014,7 @@ namespace HeadSetupProUI.Model
                 {
                     IsSidetoneToggled = true;
                     IsDeleteButtonEnabled = false;
-                    ((SettingsViewModel)SettingsViewModel).ExecuteDeviceFeaturesCommand(this, string.Empty);
+                    SettingsViewModel.ExecuteDeviceFeaturesCommand(this, string.Empty);
                 }
                 else if (FeatureName == SelectedFeatureName.Custom_Ringtone_ABL.ToString())
                 {
@@ -1041,7 +1041,7 @@ namespace HeadSetupProUI.Model
                 // checked here instead.
                 if (IsCustomColorBtnEnabled)
                 {
-                    ((SettingsViewModel)SettingsViewModel).GetCustomColorForSelectedFeature(SelectedFeatureItem, FeatureGroupName, FeatureName, true);
+                    SettingsViewModel.GetCustomColorForSelectedFeature(SelectedFeatureItem, FeatureGroupName, FeatureName, true);
                 }
             }
             catch (Exception ex)

@@ -101,7 +101,7 @@ namespace HeadSetupProUI.Model
                 deviceName = value;
                 // The tooltip is shown for a name wider than MaxWidth and collapsed again for one
                 // that fits. An empty or null name skips the width measurement.
-                if (!string.IsNullOrEmpty(deviceName) && ((SettingsViewModel)ViewModelBase.SettingsViewModel).GetNumberOfPixelForDescription(deviceName).Width > MaxWidth)
+                if (!string.IsNullOrEmpty(deviceName) && ViewModelBase.SettingsViewModel.GetNumberOfPixelForDescription(deviceName).Width > MaxWidth)
                 {
                     IsTooltipVisible = Visibility.Visible;
                     // The icon path is built from the folder holding the executing assembly, so
@@ -410,7 +410,7 @@ namespace HeadSetupProUI.Model
                 // Assigning a new collection instead of editing items in place replaces the device
                 // list object that the settings hold.
                 CurrentDeviceSetting.PairedDevices = new System.Collections.ObjectModel.ObservableCollection<PairedDevices>(pairedDevices);
-                ((SettingsViewModel)ViewModelBase.SettingsViewModel).ExecuteDeviceFeaturesCommand(CurrentDeviceSetting, configurationJSON);
+                ViewModelBase.SettingsViewModel.ExecuteDeviceFeaturesCommand(CurrentDeviceSetting, configurationJSON);
             }
             catch (Exception ex)
             {
