@@ -136,8 +136,7 @@ namespace HeadSetupProUI.Model
         /// </summary>
         public int? DeviceIndex
         {
-            // Returns the stored value unchanged; a null index stays null.
-            get { return deviceIndex != null ? (int?)deviceIndex.Value : null; }
+            get { return deviceIndex; }
             set { deviceIndex = value; }
         }
 
@@ -147,7 +146,7 @@ namespace HeadSetupProUI.Model
         /// </summary>
         public int? ToggledDeviceIndex
         {
-            get { return toggledDeviceIndex != null ? (int?)toggledDeviceIndex.Value : null; }
+            get { return toggledDeviceIndex; }
             set { toggledDeviceIndex = value; }
         }
 
