@@ -12,14 +12,12 @@ namespace HeadSetupProUI.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var val = (bool)value;
-            return !val;
+            return !(bool)value;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var val = (bool)value;
-            return !val;
+            return !(bool)value;
         }
     }
 }
