@@ -908,8 +908,8 @@ namespace HeadSetupProUI.Model
                                select new PairedDevices(this)
                                {
                                    DeviceName =  CommonService.ConvertHexToString(x.DeviceName, Encoding.UTF8),
-                                   LockedStatus = x.LockedStatus == "1" && visible != false ? new System.Windows.Media.Imaging.BitmapImage(new Uri(localFolderPath + "\\Logos\\lockmode.png"))
-                                   : new System.Windows.Media.Imaging.BitmapImage(new Uri(localFolderPath + "\\Logos\\unlockmode.png")),
+                                   LockedStatus = x.LockedStatus == "1" && visible != false ? new System.Windows.Media.Imaging.BitmapImage(new Uri(localFolderPath + CodeConstants.LogosPath + CodeConstants.LockModeImage))
+                                   : new System.Windows.Media.Imaging.BitmapImage(new Uri(localFolderPath + CodeConstants.LogosPath + CodeConstants.UnlockModeImage)),
                                    IsLockedStatusVisible = visible ? Visibility.Visible : Visibility.Collapsed,
                                    DeviceIndex = x.Data
                                }).ToList();
@@ -948,8 +948,8 @@ namespace HeadSetupProUI.Model
                 if (FeatureName == SelectedFeatureName.Custom_Ringtone_ABL.ToString())
                 {
                     System.Windows.Forms.OpenFileDialog openFileDlg = new System.Windows.Forms.OpenFileDialog();
-                    openFileDlg.Filter = "All Files (*.*)|*.*";
-                    openFileDlg.Title = "Open Ringtone File";
+                    openFileDlg.Filter = CodeConstants.File_Extension;
+                    openFileDlg.Title = CodeConstants.CustomRingtoneFileDialogTitle;
                     System.Windows.Forms.DialogResult result = openFileDlg.ShowDialog();
                     switch (result)
                     {
@@ -960,7 +960,7 @@ namespace HeadSetupProUI.Model
                             DeleteButtonVisible = Visibility.Visible;
                             CustomRingtoneFilePath = openFileDlg.FileName;
                             UploadButtonVisible = Visibility.Visible;
-                            ButtonImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(localFolderPath + "\\Logos\\Delete_ringtoneFileName.png"));
+                            ButtonImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(localFolderPath + CodeConstants.LogosPath + CodeConstants.DeleteButtonImage));
                             DeleteBtnTooltipMsg = Resources.DeleteRingtoneBtnToolTip;
                             IsUploadButtonEnabled = true;
                             CustomRingtoneFileNameTextBoxWidth = 140;

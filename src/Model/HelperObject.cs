@@ -106,7 +106,7 @@ namespace HeadSetupProUI.Model
                     IsTooltipVisible = Visibility.Visible;
                     // The icon path is built from the folder holding the executing assembly, so
                     // the Logos folder has to sit beside the binary.
-                    DeviceNameToolTip = new BitmapImage(new Uri(localFolderPath + @"\Logos\ToolTip.PNG"));
+                    DeviceNameToolTip = new BitmapImage(new Uri(localFolderPath + CodeConstants.LogosPath + CodeConstants.ToolTipImage));
                 }
                 else
                 {
@@ -181,7 +181,7 @@ namespace HeadSetupProUI.Model
                 // The lock state comes from the image file name, so both icons must keep exactly
                 // these names, compared case-sensitively. A null image or one without a UriSource
                 // throws here before the change is raised.
-                if (System.IO.Path.GetFileName(lockedStatus.UriSource.AbsolutePath).Equals("lockmode.png"))
+                if (System.IO.Path.GetFileName(lockedStatus.UriSource.AbsolutePath).Equals(CodeConstants.LockModeImage))
                 {
                     // In lock mode the remove button is hidden and the toggle moves right by two
                     // pixels to take up the freed space.
@@ -190,13 +190,13 @@ namespace HeadSetupProUI.Model
                     IsRemoveDeviceVisible = Visibility.Collapsed;
 
                 }
-                else if (System.IO.Path.GetFileName(lockedStatus.UriSource.AbsolutePath).Equals("unlockmode.png"))
+                else if (System.IO.Path.GetFileName(lockedStatus.UriSource.AbsolutePath).Equals(CodeConstants.UnlockModeImage))
                 {
                     CommonService.LogMsg("Visibility Visible from LockedStatus in PairedDevices" + lockedStatus.UriSource.AbsolutePath + " " + IsRemoveDeviceVisible);
                     IsRemoveDeviceVisible = Visibility.Visible;
                     // The remove icon is loaded only when the device becomes unlocked, so
                     // RemoveDevice stays null until then.
-                    RemoveDevice = new BitmapImage(new Uri(localFolderPath + @"\Logos\delete_PairedDevice.png"));
+                    RemoveDevice = new BitmapImage(new Uri(localFolderPath + CodeConstants.LogosPath + CodeConstants.DeletePairedDeviceImage));
                     PairedDeviceLockToggleCommandMargin = "0,0";
                 }
                 OnPropertyChanged("LockedStatus");
