@@ -325,21 +325,15 @@ namespace HeadSetupProUI.Constants
         public const string DefaultHeadsetFeatureName = "Default Headset";
         public const string DefaultSoftphoneFeatureName = "Default softphone";
         public const string SPNameMapFile = "MapSoftphoneNames.txt";
-        /// <summary>
-        /// The name differs from the stored value; the value is the feature key used.
-        /// </summary>
-        public const string Enabled = "Busy_Light_Enable_Modi";
+        public const string Busy_Light_Enable_Modi = "Busy_Light_Enable_Modi";
         public const string Busy_Light_Modi = "Busy_Light_Modi";
         public const string Busy_Light_Integration_Level_Modi = "Busy_Light_Integration_Level_Modi";
-        /// <summary>
-        /// Named "_Modi" but the values end in "_HSUP"; the value is what gets matched.
-        /// </summary>
-        public const string Manual_Red_Busy_Light_Modi = "Manual_Red_Busy_Light_HSUP";
-        public const string Manual_Yellow_Busy_Light_Modi = "Manual_Yellow_Busy_Light_HSUP";
-        public const string Manual_Green_Busy_Light_Modi = "Manual_Green_Busy_Light_HSUP";
-        public const string Automatic_Busy_Light_Modi = "Automatic_Busy_Light_HSUP";
-        public const string Off_Busy_Light_Modi = "Off_Busy_Light_HSUP";
-        public const string None_Busy_Light_Modi = "None_Busy_Light_HSUP";
+        public const string Manual_Red_Busy_Light_HSUP = "Manual_Red_Busy_Light_HSUP";
+        public const string Manual_Yellow_Busy_Light_HSUP = "Manual_Yellow_Busy_Light_HSUP";
+        public const string Manual_Green_Busy_Light_HSUP = "Manual_Green_Busy_Light_HSUP";
+        public const string Automatic_Busy_Light_HSUP = "Automatic_Busy_Light_HSUP";
+        public const string Off_Busy_Light_HSUP = "Off_Busy_Light_HSUP";
+        public const string None_Busy_Light_HSUP = "None_Busy_Light_HSUP";
 
         public const string Manual_Red_ABL = "LED_Manual_Red_ABL";
         public const string Manual_Green_ABL = "LED_Manual_Green_ABL";

@@ -74,8 +74,8 @@ namespace HeadSetupProUI.Tests
             var setting = JArray.Parse(File.ReadAllText(Installed(CodeConstants.DeviceSettingsFile))).SelectTokens("$..Settings[*]")
                 .Single(s => (string)s["FeatureName"] == SP_FeatureName.Busy_Light_Integration_Level_HSUP.ToString());
 
-            Assert.Equal(new[] { CodeConstants.Manual_Red_Busy_Light_Modi, CodeConstants.Manual_Yellow_Busy_Light_Modi, CodeConstants.Manual_Green_Busy_Light_Modi,
-                CodeConstants.Automatic_Busy_Light_Modi, CodeConstants.None_Busy_Light_Modi, CodeConstants.Off_Busy_Light_Modi },
+            Assert.Equal(new[] { CodeConstants.Manual_Red_Busy_Light_HSUP, CodeConstants.Manual_Yellow_Busy_Light_HSUP, CodeConstants.Manual_Green_Busy_Light_HSUP,
+                CodeConstants.Automatic_Busy_Light_HSUP, CodeConstants.None_Busy_Light_HSUP, CodeConstants.Off_Busy_Light_HSUP },
                 setting["FeatureValues"].ToObject<string[]>());
         }
 
