@@ -101,12 +101,12 @@ namespace HeadSetupProUI.Model
                 deviceName = value;
                 // The tooltip is shown for a name wider than MaxWidth and collapsed again for one
                 // that fits. An empty or null name skips the width measurement.
-                if (!string.IsNullOrEmpty(deviceName) && ((SettingsViewModel)ViewModelBase.SettingsViewModel).GetNumberOfPixelForDescription(deviceName).Width > MaxWidth)
+                if (!string.IsNullOrEmpty(deviceName) && ViewModelBase.SettingsViewModel.GetNumberOfPixelForDescription(deviceName).Width > MaxWidth)
                 {
                     IsTooltipVisible = Visibility.Visible;
                     // The icon path is built from the folder holding the executing assembly, so
                     // the Logos folder has to sit beside the binary.
-                    DeviceNameToolTip = new BitmapImage(new Uri(localFolderPath + @"\Logos\ToolTip.PNG"));
+                    DeviceNameToolTip = new BitmapImage(new Uri(localFolderPath + CodeConstants.LogosPath + CodeConstants.ToolTipImage));
                 }
                 else
                 {
@@ -136,8 +136,7 @@ namespace HeadSetupProUI.Model
         /// </summary>
         public int? DeviceIndex
         {
-            // Returns the stored value unchanged; a null index stays null.
-            get { return deviceIndex != null ? (int?)deviceIndex.Value : null; }
+            get { return deviceIndex; }
             set { deviceIndex = value; }
         }
 
@@ -147,7 +146,7 @@ namespace HeadSetupProUI.Model
         /// </summary>
         public int? ToggledDeviceIndex
         {
-            get { return toggledDeviceIndex != null ? (int?)toggledDeviceIndex.Value : null; }
+            get { return toggledDeviceIndex; }
             set { toggledDeviceIndex = value; }
         }
 
@@ -182,7 +181,7 @@ namespace HeadSetupProUI.Model
                 // The lock state comes from the image file name, so both icons must keep exactly
                 // these names, compared case-sensitively. A null image or one without a UriSource
                 // throws here before the change is raised.
-                if (System.IO.Path.GetFileName(lockedStatus.UriSource.AbsolutePath).Equals("lockmode.png"))
+                if (System.IO.Path.GetFileName(lockedStatus.UriSource.AbsolutePath).Equals(CodeConstants.LockModeImage))
                 {
                     // In lock mode the remove button is hidden and the toggle moves right by two
                     // pixels to take up the freed space.
@@ -191,13 +190,13 @@ namespace HeadSetupProUI.Model
                     IsRemoveDeviceVisible = Visibility.Collapsed;
 
                 }
-                else if (System.IO.Path.GetFileName(lockedStatus.UriSource.AbsolutePath).Equals("unlockmode.png"))
+                else if (System.IO.Path.GetFileName(lockedStatus.UriSource.AbsolutePath).Equals(CodeConstants.UnlockModeImage))
                 {
                     CommonService.LogMsg("Visibility Visible from LockedStatus in PairedDevices" + lockedStatus.UriSource.AbsolutePath + " " + IsRemoveDeviceVisible);
                     IsRemoveDeviceVisible = Visibility.Visible;
                     // The remove icon is loaded only when the device becomes unlocked, so
                     // RemoveDevice stays null until then.
-                    RemoveDevice = new BitmapImage(new Uri(localFolderPath + @"\Logos\delete_PairedDevice.png"));
+                    RemoveDevice = new BitmapImage(new Uri(localFolderPath + CodeConstants.LogosPath + CodeConstants.DeletePairedDeviceImage));
                     PairedDeviceLockToggleCommandMargin = "0,0";
                 }
                 OnPropertyChanged("LockedStatus");
@@ -410,7 +409,7 @@ namespace HeadSetupProUI.Model
                 // Assigning a new collection instead of editing items in place replaces the device
                 // list object that the settings hold.
                 CurrentDeviceSetting.PairedDevices = new System.Collections.ObjectModel.ObservableCollection<PairedDevices>(pairedDevices);
-                ((SettingsViewModel)ViewModelBase.SettingsViewModel).ExecuteDeviceFeaturesCommand(CurrentDeviceSetting, configurationJSON);
+                ViewModelBase.SettingsViewModel.ExecuteDeviceFeaturesCommand(CurrentDeviceSetting, configurationJSON);
             }
             catch (Exception ex)
             {
