@@ -287,7 +287,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 //If the mode is normal mode, then also display the agent update information.
-                if (((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible == Visibility.Visible)
+                if (ViewModelBase.UpdateViewModel.IsNormalModeVisible == Visibility.Visible)
                 {
                     deviceList.Add(SetAgentUpdates());
                 }
@@ -886,8 +886,8 @@ namespace HeadSetupProUI.ViewModel
                 {
                     CommonService.PopUpWindow(aboutWindow);
                 }
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).ShowPostPoneWindow();
-                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).ShowCheckForUpdatesWindow();
+                ViewModelBase.UpdateViewModel.ShowPostPoneWindow();
+                ViewModelBase.OptionsMenuViewModel.ShowCheckForUpdatesWindow();
             }
             catch (Exception ex)
             {
@@ -985,7 +985,7 @@ namespace HeadSetupProUI.ViewModel
             catch (Exception ex)
             {
                 CommonService.LogError("GetConfigObject: " + ex.Message + ex.StackTrace);
-                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).CreateUserPreferenceLanguageConfig("English");
+                ViewModelBase.MainWindowViewModel.CreateUserPreferenceLanguageConfig("English");
             }
             return jsonObject;
         }
@@ -1099,7 +1099,7 @@ namespace HeadSetupProUI.ViewModel
             var result = string.Empty;
             try
             {
-                var code = ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).GetLanguageCode();
+                var code = ViewModelBase.OptionsMenuViewModel.GetLanguageCode();
                 // An empty or unknown language code makes the CultureInfo constructor throw, and
                 // an empty string is returned.
                 result = HeadSetupProUI.Properties.Resources.ResourceManager.GetString(resourceKey, new CultureInfo(code));

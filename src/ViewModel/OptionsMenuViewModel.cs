@@ -398,9 +398,9 @@ namespace HeadSetupProUI.ViewModel
                 this.UpdateFromFileModeImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\Checkbox.png"));
                 this.NormalModeImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\UnCheckbox.png"));
                 this.IsOptionsMenuOpened = false;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsUpdateFromFileVisible = Visibility.Visible;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible = Visibility.Collapsed;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).SetLatestUpdates();
+                ViewModelBase.UpdateViewModel.IsUpdateFromFileVisible = Visibility.Visible;
+                ViewModelBase.UpdateViewModel.IsNormalModeVisible = Visibility.Collapsed;
+                ViewModelBase.UpdateViewModel.SetLatestUpdates();
             }
             catch (Exception ex)
             {
@@ -426,9 +426,9 @@ namespace HeadSetupProUI.ViewModel
                 // The options menu is closed before the updates view switches mode and reloads its
                 // list.
                 this.IsOptionsMenuOpened = false;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsUpdateFromFileVisible = Visibility.Collapsed;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible = Visibility.Visible;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).SetLatestUpdates();
+                ViewModelBase.UpdateViewModel.IsUpdateFromFileVisible = Visibility.Collapsed;
+                ViewModelBase.UpdateViewModel.IsNormalModeVisible = Visibility.Visible;
+                ViewModelBase.UpdateViewModel.SetLatestUpdates();
             }
             catch (Exception ex)
             {
@@ -606,7 +606,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     // An update-available event forces cloud (normal) mode when local-file mode is
                     // showing, so the results appear in the matching view.
-                    if (((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible == System.Windows.Visibility.Collapsed)
+                    if (ViewModelBase.UpdateViewModel.IsNormalModeVisible == System.Windows.Visibility.Collapsed)
                     {
                         object val = new System.Object();
                         this.Normal_Click(val);
@@ -1207,12 +1207,12 @@ namespace HeadSetupProUI.ViewModel
                     updateInfoListForUpdateAvailable.RemoveAll(x => x.DeviceId == modiHeadSetDevice.DeviceId);
                     updateInfoListForUpdateAvailable.Add(modiHeadSetDevice);
                 }
-                System.Collections.Generic.List<HeadSetupProUI.Model.UpdateInfo> updatesviewlist = ((UpdatesViewModel)ViewModelBase.UpdateViewModel).UpdateDevices.ToList<UpdateInfo>();
+                System.Collections.Generic.List<HeadSetupProUI.Model.UpdateInfo> updatesviewlist = ViewModelBase.UpdateViewModel.UpdateDevices.ToList<UpdateInfo>();
                 // The updates view keeps only rows whose DeviceId is still in the update-available
                 // list. The view's own row objects are kept; they are not replaced by the list
                 // entries.
                 updatesviewlist.RemoveAll(a => !updateInfoListForUpdateAvailable.Exists(w => w.DeviceId == a.DeviceId));
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).UpdateAllDevices(updatesviewlist);
+                ViewModelBase.UpdateViewModel.UpdateAllDevices(updatesviewlist);
                 // Both saved paired devices are cleared, so a later call does not re-add stale
                 // entries.
                 dectHeadSet = null;
