@@ -1,3 +1,4 @@
+using HeadSetupProUI.Constants;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.PopupWindows;
@@ -755,12 +756,12 @@ namespace HeadSetupProUI.ViewModel
 
         public static void SetMainWindowNormalOpacity()
         {
-            ((Window)ViewModelBase.MainWindow).Opacity = 1.0;
+            ((Window)ViewModelBase.MainWindow).Opacity = CodeConstants.MainWindowNormalOpacity;
         }       
 
         public static void SetMainWindowGrayOpacity()
         {
-            ((Window)ViewModelBase.MainWindow).Opacity = 0.6;
+            ((Window)ViewModelBase.MainWindow).Opacity = CodeConstants.MainWindowGrayOpacity;
         }
 
         private void releaseNoteWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)

@@ -141,7 +141,7 @@ namespace HeadSetupProUI.ViewModel
                 List<DeviceInfo> devicesList = MainWindowViewModel.connectedDevices;
                 // Busy light targets the first USB device on adapter 5 that has a non-empty
                 // config. Without one, nothing is sent.
-                DeviceInfo? device = devicesList.Where(x => x.ifwAdapter == 5 && x.iIsUsb == true)?.FirstOrDefault();
+                DeviceInfo? device = devicesList.Where(x => x.ifwAdapter == (int)DeviceAdapterEnum.Modi && x.iIsUsb == true)?.FirstOrDefault();
 
                 if (!device.HasValue || string.IsNullOrWhiteSpace(device.Value.configs))
                 {
@@ -174,7 +174,7 @@ namespace HeadSetupProUI.ViewModel
                 List<DeviceInfo> devicesList = MainWindowViewModel.connectedDevices;
                 // Advanced busy light targets the first USB device on adapter 7. Its own config
                 // JSON is edited and sent back under its deviceId.
-                DeviceInfo? device = devicesList.Where(x => x.ifwAdapter == 7 && x.iIsUsb == true)?.FirstOrDefault();
+                DeviceInfo? device = devicesList.Where(x => x.ifwAdapter == (int)DeviceAdapterEnum.ABL && x.iIsUsb == true)?.FirstOrDefault();
 
                 if (!string.IsNullOrWhiteSpace(advancedBusyLightFeatureValue) && device.HasValue && !string.IsNullOrWhiteSpace(device.Value.configs))
                 {
@@ -575,7 +575,7 @@ namespace HeadSetupProUI.ViewModel
                         // of the list shown in the status window. It is kept in dectHeadSet so
                         // that UpdateDevicesFromCheckforUpdates can put it back at the end of the
                         // list.
-                        this.dectHeadSet = updateInfoListForUptoDate.Where(x => x.IfwAdapter == 1 && x.DevicePath.Contains("Paired@")).FirstOrDefault();
+                        this.dectHeadSet = updateInfoListForUptoDate.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.Dect && x.DevicePath.Contains("Paired@")).FirstOrDefault();
                         if (this.dectHeadSet != null)
                         {
                             // All rows with the same DeviceId are removed, not only the first
@@ -585,7 +585,7 @@ namespace HeadSetupProUI.ViewModel
                         this.modiHeadSetDevice = new UpdateInfo();
                         // The same is done for a master-paired entry on adapter 5. It is kept in
                         // modiHeadSetDevice for re-adding later.
-                        this.modiHeadSetDevice = updateInfoListForUptoDate.Where(x => x.IfwAdapter == 5 && x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
+                        this.modiHeadSetDevice = updateInfoListForUptoDate.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.Modi && x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
                         if (modiHeadSetDevice != null)
                         {
                             updateInfoListForUptoDate.RemoveAll(x => x.DeviceId == modiHeadSetDevice.DeviceId);
@@ -658,12 +658,12 @@ namespace HeadSetupProUI.ViewModel
                         // This repeats the paired-device extraction for the update-available list.
                         // Both fields are overwritten, so they always reflect the most recent
                         // event.
-                        this.dectHeadSet = updateInfoListForUpdateAvailable.Where(x => x.IfwAdapter == 1 && x.DevicePath.Contains("Paired@")).FirstOrDefault();
+                        this.dectHeadSet = updateInfoListForUpdateAvailable.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.Dect && x.DevicePath.Contains("Paired@")).FirstOrDefault();
                         if (this.dectHeadSet != null)
                         {
                             updateInfoListForUpdateAvailable.RemoveAll(x => x.DeviceId == dectHeadSet.DeviceId);
                         }
-                        this.modiHeadSetDevice = updateInfoListForUpdateAvailable.Where(x => x.IfwAdapter == 5 && x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
+                        this.modiHeadSetDevice = updateInfoListForUpdateAvailable.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.Modi && x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
                         if (this.modiHeadSetDevice != null)
                         {
                             updateInfoListForUpdateAvailable.RemoveAll(x => x.DeviceId == modiHeadSetDevice.DeviceId);
