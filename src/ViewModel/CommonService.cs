@@ -20,7 +20,6 @@ using System.Globalization;
 using System.Windows.Threading;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Window = System.Windows.Window;
 
 namespace HeadSetupProUI.ViewModel
 {
