@@ -24,7 +24,7 @@ namespace HeadSetupProUI.View
             InitializeComponent();
             // Uses a different grid margin depending on the operating system version check, to
             // keep spacing consistent between the two layouts.
-            detailsGrid.Margin = CommonService.GetOSVersion() ? new Thickness(21, 21, 26, 25) : new Thickness(21, 21, 22, 21);
+            detailsGrid.Margin = CommonService.IsWindows7() ? new Thickness(21, 21, 26, 25) : new Thickness(21, 21, 22, 21);
 
         }
 

@@ -693,10 +693,10 @@ namespace HeadSetupProUI.ViewModel
         }
 
         /// <summary>
-        /// Getting Windows OS version
+        /// Whether the OS is Windows 7 or not
         /// </summary>
         /// <returns></returns>
-        public static bool GetOSVersion()
+        public static bool IsWindows7()
         {
             //WINDOWS 7 version is 6.1
             if ((Environment.OSVersion.Version.Major == 6) & (Environment.OSVersion.Version.Minor == 1))
