@@ -541,53 +541,53 @@ namespace HeadSetupProUI.ViewModel
 
         public static UpdateInfo ConvertDeviceInfoToUpdateInfo(DeviceInfo deviceInfo)
         {
-            UpdateInfo deviceList = new UpdateInfo();
+            UpdateInfo updateInfo = new UpdateInfo();
             try
             {
-                deviceList.DeviceId = deviceInfo.deviceId;
-                deviceList.CurrentVersion = deviceInfo.firmwareVersion;
-                deviceList.NewVersion = deviceInfo.deviceNewFwVersion;
-                deviceList.DevicePath = deviceInfo.devicePath;
-                deviceList.IsButtonEnabled = deviceInfo.updateAvailable;
-                deviceList.IsDefault = deviceInfo.isDefault;
-                deviceList.IsUsb = deviceInfo.iIsUsb;
+                updateInfo.DeviceId = deviceInfo.deviceId;
+                updateInfo.CurrentVersion = deviceInfo.firmwareVersion;
+                updateInfo.NewVersion = deviceInfo.deviceNewFwVersion;
+                updateInfo.DevicePath = deviceInfo.devicePath;
+                updateInfo.IsButtonEnabled = deviceInfo.updateAvailable;
+                updateInfo.IsDefault = deviceInfo.isDefault;
+                updateInfo.IsUsb = deviceInfo.iIsUsb;
                 // Unlike the list converters, this keeps the Bluetooth name as raw hex in square
                 // brackets, not decoded.
-                deviceList.ProductName = !string.IsNullOrEmpty(deviceInfo.BtName) ? deviceInfo.deviceName + " [" + deviceInfo.BtName + "]" : deviceInfo.deviceName;
-                deviceList.ReleaseNotesPath = deviceInfo.releaseNotesPath;
-                deviceList.IfwAdapter = deviceInfo.ifwAdapter;
-                deviceList.SerialNo = deviceInfo.serialNo;
-                deviceList.BaseDeviceId = deviceInfo.baseDeviceId;
-                deviceList.DeviceAddress = deviceInfo.deviceAddress;
-                deviceList.ShowInCCSettings = deviceInfo.showInCCSettings;
-                deviceList.DualSoftPhoneSupport = deviceInfo.dualSoftphoneSupport;
-                deviceList.TelephonyPath = deviceInfo.telephonyPath;
-                if (deviceList.IsButtonEnabled && IsControlEnabled)
+                updateInfo.ProductName = !string.IsNullOrEmpty(deviceInfo.BtName) ? deviceInfo.deviceName + " [" + deviceInfo.BtName + "]" : deviceInfo.deviceName;
+                updateInfo.ReleaseNotesPath = deviceInfo.releaseNotesPath;
+                updateInfo.IfwAdapter = deviceInfo.ifwAdapter;
+                updateInfo.SerialNo = deviceInfo.serialNo;
+                updateInfo.BaseDeviceId = deviceInfo.baseDeviceId;
+                updateInfo.DeviceAddress = deviceInfo.deviceAddress;
+                updateInfo.ShowInCCSettings = deviceInfo.showInCCSettings;
+                updateInfo.DualSoftPhoneSupport = deviceInfo.dualSoftphoneSupport;
+                updateInfo.TelephonyPath = deviceInfo.telephonyPath;
+                if (updateInfo.IsButtonEnabled && IsControlEnabled)
                 {
-                    deviceList.NewVersion = deviceInfo.deviceNewFwVersion;
-                    deviceList.NewVersionImage = new BitmapImage(new Uri(Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString()  + "\\Logos\\NewVersionImage.png"));
+                    updateInfo.NewVersion = deviceInfo.deviceNewFwVersion;
+                    updateInfo.NewVersionImage = new BitmapImage(new Uri(Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString()  + "\\Logos\\NewVersionImage.png"));
                     var brushConverter = new BrushConverter();
-                    deviceList.NewVersionColor = (Brush)brushConverter.ConvertFrom("#62B8E8");
-                    deviceList.NewVersionFontWeight = FontWeights.SemiBold;
-                    deviceList.IsUpdateButtonVisible = Visibility.Visible;
-                    deviceList.ReleaseNotes = GetReleaseNotes(deviceInfo.releaseNotesPath);
+                    updateInfo.NewVersionColor = (Brush)brushConverter.ConvertFrom("#62B8E8");
+                    updateInfo.NewVersionFontWeight = FontWeights.SemiBold;
+                    updateInfo.IsUpdateButtonVisible = Visibility.Visible;
+                    updateInfo.ReleaseNotes = GetReleaseNotes(deviceInfo.releaseNotesPath);
                 }
-                if (string.IsNullOrEmpty(deviceList.NewVersion))
+                if (string.IsNullOrEmpty(updateInfo.NewVersion))
                 {
-                    deviceList.IsButtonEnabled = false;
-                    deviceList.NewVersion = HeadSetupProUI.Properties.Resources.UpToDate;
-                    deviceList.NewVersionImage = new BitmapImage(new Uri(Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString() + "\\Logos\\UpdatedVersionImage.png"));
+                    updateInfo.IsButtonEnabled = false;
+                    updateInfo.NewVersion = HeadSetupProUI.Properties.Resources.UpToDate;
+                    updateInfo.NewVersionImage = new BitmapImage(new Uri(Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString() + "\\Logos\\UpdatedVersionImage.png"));
                     var brushConverter = new BrushConverter();
-                    deviceList.NewVersionColor = (Brush)brushConverter.ConvertFrom("#36362D");
-                    deviceList.NewVersionFontWeight = FontWeights.Normal;
-                    deviceList.IsUpdateButtonVisible = Visibility.Hidden;
+                    updateInfo.NewVersionColor = (Brush)brushConverter.ConvertFrom("#36362D");
+                    updateInfo.NewVersionFontWeight = FontWeights.Normal;
+                    updateInfo.IsUpdateButtonVisible = Visibility.Hidden;
                 }
             }
             catch(Exception ex)
             {
                 CommonService.LogError("ConvertDeviceInfoToUpdateInfo: " + ex.Message + ex.StackTrace);
             }
-            return deviceList;
+            return updateInfo;
         }
 
         public string GetTradeMarkSymbol()
