@@ -824,12 +824,12 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                List<Process> allForms = Process.GetProcesses().Where(x => x.ProcessName.ToLower() == "acrord32").ToList();
-                foreach (Process notepad in allForms)
+                List<Process> allAcrobatReaders = Process.GetProcesses().Where(x => x.ProcessName.ToLower() == "acrord32").ToList();
+                foreach (Process acrobatReader in allAcrobatReaders)
                 {
-                    if (notepad.MainWindowTitle.Contains("HEADSETUP™ PRO GUIDE.pdf"))
+                    if (acrobatReader.MainWindowTitle.Contains("HEADSETUP™ PRO GUIDE.pdf"))
                     {
-                        notepad.Kill();
+                        acrobatReader.Kill();
                     }
                 }
             }
