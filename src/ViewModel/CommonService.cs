@@ -597,7 +597,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 string hexValue = "2122";
                 int unicode = Int32.Parse(hexValue, System.Globalization.NumberStyles.HexNumber);
-                tradeMarkSymbol = char.ConvertFromUtf32(unicode).ToString();
+                tradeMarkSymbol = char.ConvertFromUtf32(unicode);
             }
             catch (Exception ex)
             {

@@ -608,8 +608,7 @@ namespace HeadSetupProUI.ViewModel
                     // showing, so the results appear in the matching view.
                     if (ViewModelBase.UpdateViewModel.IsNormalModeVisible == System.Windows.Visibility.Collapsed)
                     {
-                        object val = new System.Object();
-                        this.Normal_Click(val);
+                        this.Normal_Click(new object());
                     }
                     CommonService.LogMsg("UpdatesAvailable event received");
                     if (checkforupdatewindow != null)
