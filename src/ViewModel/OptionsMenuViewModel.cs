@@ -1374,11 +1374,11 @@ namespace HeadSetupProUI.ViewModel
                         newLang.LanguageCode = lang.LanguageCode;
                         if (!string.IsNullOrEmpty(lang.LanguageName) && languageNameInFile == lang.LanguageName)
                         {
-                            newLang.LanguageIsCheckedImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\Checkbox.png")); ;
+                            newLang.LanguageIsCheckedImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\Checkbox.png"));
                         }
                         else
                         {
-                            newLang.LanguageIsCheckedImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\UnCheckbox.png")); ;
+                            newLang.LanguageIsCheckedImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\UnCheckbox.png"));
                         }
                         actualLangList.Add(newLang);
                     }
