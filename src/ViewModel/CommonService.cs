@@ -1,3 +1,4 @@
+using HeadSetupProUI.Constants;
 using HeadSetupProUI.Model;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.PopupWindows;
@@ -19,7 +20,6 @@ using System.Globalization;
 using System.Windows.Threading;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Window = System.Windows.Window;
 
 namespace HeadSetupProUI.ViewModel
 {
@@ -287,7 +287,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 //If the mode is normal mode, then also display the agent update information.
-                if (((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible == Visibility.Visible)
+                if (ViewModelBase.UpdateViewModel.IsNormalModeVisible == Visibility.Visible)
                 {
                     deviceList.Add(SetAgentUpdates());
                 }
@@ -541,53 +541,53 @@ namespace HeadSetupProUI.ViewModel
 
         public static UpdateInfo ConvertDeviceInfoToUpdateInfo(DeviceInfo deviceInfo)
         {
-            UpdateInfo deviceList = new UpdateInfo();
+            UpdateInfo updateInfo = new UpdateInfo();
             try
             {
-                deviceList.DeviceId = deviceInfo.deviceId;
-                deviceList.CurrentVersion = deviceInfo.firmwareVersion;
-                deviceList.NewVersion = deviceInfo.deviceNewFwVersion;
-                deviceList.DevicePath = deviceInfo.devicePath;
-                deviceList.IsButtonEnabled = deviceInfo.updateAvailable;
-                deviceList.IsDefault = deviceInfo.isDefault;
-                deviceList.IsUsb = deviceInfo.iIsUsb;
+                updateInfo.DeviceId = deviceInfo.deviceId;
+                updateInfo.CurrentVersion = deviceInfo.firmwareVersion;
+                updateInfo.NewVersion = deviceInfo.deviceNewFwVersion;
+                updateInfo.DevicePath = deviceInfo.devicePath;
+                updateInfo.IsButtonEnabled = deviceInfo.updateAvailable;
+                updateInfo.IsDefault = deviceInfo.isDefault;
+                updateInfo.IsUsb = deviceInfo.iIsUsb;
                 // Unlike the list converters, this keeps the Bluetooth name as raw hex in square
                 // brackets, not decoded.
-                deviceList.ProductName = !string.IsNullOrEmpty(deviceInfo.BtName) ? deviceInfo.deviceName + " [" + deviceInfo.BtName + "]" : deviceInfo.deviceName;
-                deviceList.ReleaseNotesPath = deviceInfo.releaseNotesPath;
-                deviceList.IfwAdapter = deviceInfo.ifwAdapter;
-                deviceList.SerialNo = deviceInfo.serialNo;
-                deviceList.BaseDeviceId = deviceInfo.baseDeviceId;
-                deviceList.DeviceAddress = deviceInfo.deviceAddress;
-                deviceList.ShowInCCSettings = deviceInfo.showInCCSettings;
-                deviceList.DualSoftPhoneSupport = deviceInfo.dualSoftphoneSupport;
-                deviceList.TelephonyPath = deviceInfo.telephonyPath;
-                if (deviceList.IsButtonEnabled && IsControlEnabled)
+                updateInfo.ProductName = !string.IsNullOrEmpty(deviceInfo.BtName) ? deviceInfo.deviceName + " [" + deviceInfo.BtName + "]" : deviceInfo.deviceName;
+                updateInfo.ReleaseNotesPath = deviceInfo.releaseNotesPath;
+                updateInfo.IfwAdapter = deviceInfo.ifwAdapter;
+                updateInfo.SerialNo = deviceInfo.serialNo;
+                updateInfo.BaseDeviceId = deviceInfo.baseDeviceId;
+                updateInfo.DeviceAddress = deviceInfo.deviceAddress;
+                updateInfo.ShowInCCSettings = deviceInfo.showInCCSettings;
+                updateInfo.DualSoftPhoneSupport = deviceInfo.dualSoftphoneSupport;
+                updateInfo.TelephonyPath = deviceInfo.telephonyPath;
+                if (updateInfo.IsButtonEnabled && IsControlEnabled)
                 {
-                    deviceList.NewVersion = deviceInfo.deviceNewFwVersion;
-                    deviceList.NewVersionImage = new BitmapImage(new Uri(Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString()  + "\\Logos\\NewVersionImage.png"));
+                    updateInfo.NewVersion = deviceInfo.deviceNewFwVersion;
+                    updateInfo.NewVersionImage = new BitmapImage(new Uri(Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString()  + "\\Logos\\NewVersionImage.png"));
                     var brushConverter = new BrushConverter();
-                    deviceList.NewVersionColor = (Brush)brushConverter.ConvertFrom("#62B8E8");
-                    deviceList.NewVersionFontWeight = FontWeights.SemiBold;
-                    deviceList.IsUpdateButtonVisible = Visibility.Visible;
-                    deviceList.ReleaseNotes = GetReleaseNotes(deviceInfo.releaseNotesPath);
+                    updateInfo.NewVersionColor = (Brush)brushConverter.ConvertFrom("#62B8E8");
+                    updateInfo.NewVersionFontWeight = FontWeights.SemiBold;
+                    updateInfo.IsUpdateButtonVisible = Visibility.Visible;
+                    updateInfo.ReleaseNotes = GetReleaseNotes(deviceInfo.releaseNotesPath);
                 }
-                if (string.IsNullOrEmpty(deviceList.NewVersion))
+                if (string.IsNullOrEmpty(updateInfo.NewVersion))
                 {
-                    deviceList.IsButtonEnabled = false;
-                    deviceList.NewVersion = HeadSetupProUI.Properties.Resources.UpToDate;
-                    deviceList.NewVersionImage = new BitmapImage(new Uri(Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString() + "\\Logos\\UpdatedVersionImage.png"));
+                    updateInfo.IsButtonEnabled = false;
+                    updateInfo.NewVersion = HeadSetupProUI.Properties.Resources.UpToDate;
+                    updateInfo.NewVersionImage = new BitmapImage(new Uri(Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString() + "\\Logos\\UpdatedVersionImage.png"));
                     var brushConverter = new BrushConverter();
-                    deviceList.NewVersionColor = (Brush)brushConverter.ConvertFrom("#36362D");
-                    deviceList.NewVersionFontWeight = FontWeights.Normal;
-                    deviceList.IsUpdateButtonVisible = Visibility.Hidden;
+                    updateInfo.NewVersionColor = (Brush)brushConverter.ConvertFrom("#36362D");
+                    updateInfo.NewVersionFontWeight = FontWeights.Normal;
+                    updateInfo.IsUpdateButtonVisible = Visibility.Hidden;
                 }
             }
             catch(Exception ex)
             {
                 CommonService.LogError("ConvertDeviceInfoToUpdateInfo: " + ex.Message + ex.StackTrace);
             }
-            return deviceList;
+            return updateInfo;
         }
 
         public string GetTradeMarkSymbol()
@@ -597,7 +597,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 string hexValue = "2122";
                 int unicode = Int32.Parse(hexValue, System.Globalization.NumberStyles.HexNumber);
-                tradeMarkSymbol = char.ConvertFromUtf32(unicode).ToString();
+                tradeMarkSymbol = char.ConvertFromUtf32(unicode);
             }
             catch (Exception ex)
             {
@@ -693,10 +693,10 @@ namespace HeadSetupProUI.ViewModel
         }
 
         /// <summary>
-        /// Getting Windows OS version
+        /// Whether the OS is Windows 7 or not
         /// </summary>
         /// <returns></returns>
-        public static bool GetOSVersion()
+        public static bool IsWindows7()
         {
             //WINDOWS 7 version is 6.1
             if ((Environment.OSVersion.Version.Major == 6) & (Environment.OSVersion.Version.Minor == 1))
@@ -755,12 +755,12 @@ namespace HeadSetupProUI.ViewModel
 
         public static void SetMainWindowNormalOpacity()
         {
-            ((Window)ViewModelBase.MainWindow).Opacity = 1.0;
+            ((Window)ViewModelBase.MainWindow).Opacity = CodeConstants.MainWindowNormalOpacity;
         }       
 
         public static void SetMainWindowGrayOpacity()
         {
-            ((Window)ViewModelBase.MainWindow).Opacity = 0.6;
+            ((Window)ViewModelBase.MainWindow).Opacity = CodeConstants.MainWindowGrayOpacity;
         }
 
         private void releaseNoteWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -886,8 +886,8 @@ namespace HeadSetupProUI.ViewModel
                 {
                     CommonService.PopUpWindow(aboutWindow);
                 }
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).ShowPostPoneWindow();
-                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).ShowCheckForUpdatesWindow();
+                ViewModelBase.UpdateViewModel.ShowPostPoneWindow();
+                ViewModelBase.OptionsMenuViewModel.ShowCheckForUpdatesWindow();
             }
             catch (Exception ex)
             {
@@ -985,7 +985,7 @@ namespace HeadSetupProUI.ViewModel
             catch (Exception ex)
             {
                 CommonService.LogError("GetConfigObject: " + ex.Message + ex.StackTrace);
-                ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).CreateUserPreferenceLanguageConfig("English");
+                ViewModelBase.MainWindowViewModel.CreateUserPreferenceLanguageConfig("English");
             }
             return jsonObject;
         }
@@ -1099,7 +1099,7 @@ namespace HeadSetupProUI.ViewModel
             var result = string.Empty;
             try
             {
-                var code = ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).GetLanguageCode();
+                var code = ViewModelBase.OptionsMenuViewModel.GetLanguageCode();
                 // An empty or unknown language code makes the CultureInfo constructor throw, and
                 // an empty string is returned.
                 result = HeadSetupProUI.Properties.Resources.ResourceManager.GetString(resourceKey, new CultureInfo(code));

@@ -141,7 +141,7 @@ namespace HeadSetupProUI.ViewModel
                 List<DeviceInfo> devicesList = MainWindowViewModel.connectedDevices;
                 // Busy light targets the first USB device on adapter 5 that has a non-empty
                 // config. Without one, nothing is sent.
-                DeviceInfo? device = devicesList.Where(x => x.ifwAdapter == 5 && x.iIsUsb == true)?.FirstOrDefault();
+                DeviceInfo? device = devicesList.Where(x => x.ifwAdapter == (int)DeviceAdapterEnum.Modi && x.iIsUsb == true)?.FirstOrDefault();
 
                 if (!device.HasValue || string.IsNullOrWhiteSpace(device.Value.configs))
                 {
@@ -174,7 +174,7 @@ namespace HeadSetupProUI.ViewModel
                 List<DeviceInfo> devicesList = MainWindowViewModel.connectedDevices;
                 // Advanced busy light targets the first USB device on adapter 7. Its own config
                 // JSON is edited and sent back under its deviceId.
-                DeviceInfo? device = devicesList.Where(x => x.ifwAdapter == 7 && x.iIsUsb == true)?.FirstOrDefault();
+                DeviceInfo? device = devicesList.Where(x => x.ifwAdapter == (int)DeviceAdapterEnum.ABL && x.iIsUsb == true)?.FirstOrDefault();
 
                 if (!string.IsNullOrWhiteSpace(advancedBusyLightFeatureValue) && device.HasValue && !string.IsNullOrWhiteSpace(device.Value.configs))
                 {
@@ -398,9 +398,9 @@ namespace HeadSetupProUI.ViewModel
                 this.UpdateFromFileModeImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\Checkbox.png"));
                 this.NormalModeImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\UnCheckbox.png"));
                 this.IsOptionsMenuOpened = false;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsUpdateFromFileVisible = Visibility.Visible;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible = Visibility.Collapsed;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).SetLatestUpdates();
+                ViewModelBase.UpdateViewModel.IsUpdateFromFileVisible = Visibility.Visible;
+                ViewModelBase.UpdateViewModel.IsNormalModeVisible = Visibility.Collapsed;
+                ViewModelBase.UpdateViewModel.SetLatestUpdates();
             }
             catch (Exception ex)
             {
@@ -426,9 +426,9 @@ namespace HeadSetupProUI.ViewModel
                 // The options menu is closed before the updates view switches mode and reloads its
                 // list.
                 this.IsOptionsMenuOpened = false;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsUpdateFromFileVisible = Visibility.Collapsed;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible = Visibility.Visible;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).SetLatestUpdates();
+                ViewModelBase.UpdateViewModel.IsUpdateFromFileVisible = Visibility.Collapsed;
+                ViewModelBase.UpdateViewModel.IsNormalModeVisible = Visibility.Visible;
+                ViewModelBase.UpdateViewModel.SetLatestUpdates();
             }
             catch (Exception ex)
             {
@@ -575,7 +575,7 @@ namespace HeadSetupProUI.ViewModel
                         // of the list shown in the status window. It is kept in dectHeadSet so
                         // that UpdateDevicesFromCheckforUpdates can put it back at the end of the
                         // list.
-                        this.dectHeadSet = updateInfoListForUptoDate.Where(x => x.IfwAdapter == 1 && x.DevicePath.Contains("Paired@")).FirstOrDefault();
+                        this.dectHeadSet = updateInfoListForUptoDate.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.Dect && x.DevicePath.Contains("Paired@")).FirstOrDefault();
                         if (this.dectHeadSet != null)
                         {
                             // All rows with the same DeviceId are removed, not only the first
@@ -585,7 +585,7 @@ namespace HeadSetupProUI.ViewModel
                         this.modiHeadSetDevice = new UpdateInfo();
                         // The same is done for a master-paired entry on adapter 5. It is kept in
                         // modiHeadSetDevice for re-adding later.
-                        this.modiHeadSetDevice = updateInfoListForUptoDate.Where(x => x.IfwAdapter == 5 && x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
+                        this.modiHeadSetDevice = updateInfoListForUptoDate.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.Modi && x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
                         if (modiHeadSetDevice != null)
                         {
                             updateInfoListForUptoDate.RemoveAll(x => x.DeviceId == modiHeadSetDevice.DeviceId);
@@ -606,10 +606,9 @@ namespace HeadSetupProUI.ViewModel
                 {
                     // An update-available event forces cloud (normal) mode when local-file mode is
                     // showing, so the results appear in the matching view.
-                    if (((UpdatesViewModel)ViewModelBase.UpdateViewModel).IsNormalModeVisible == System.Windows.Visibility.Collapsed)
+                    if (ViewModelBase.UpdateViewModel.IsNormalModeVisible == System.Windows.Visibility.Collapsed)
                     {
-                        object val = new System.Object();
-                        this.Normal_Click(val);
+                        this.Normal_Click(new object());
                     }
                     CommonService.LogMsg("UpdatesAvailable event received");
                     if (checkforupdatewindow != null)
@@ -658,12 +657,12 @@ namespace HeadSetupProUI.ViewModel
                         // This repeats the paired-device extraction for the update-available list.
                         // Both fields are overwritten, so they always reflect the most recent
                         // event.
-                        this.dectHeadSet = updateInfoListForUpdateAvailable.Where(x => x.IfwAdapter == 1 && x.DevicePath.Contains("Paired@")).FirstOrDefault();
+                        this.dectHeadSet = updateInfoListForUpdateAvailable.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.Dect && x.DevicePath.Contains("Paired@")).FirstOrDefault();
                         if (this.dectHeadSet != null)
                         {
                             updateInfoListForUpdateAvailable.RemoveAll(x => x.DeviceId == dectHeadSet.DeviceId);
                         }
-                        this.modiHeadSetDevice = updateInfoListForUpdateAvailable.Where(x => x.IfwAdapter == 5 && x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
+                        this.modiHeadSetDevice = updateInfoListForUpdateAvailable.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.Modi && x.DevicePath.Contains("MasterHSPaired@")).FirstOrDefault();
                         if (this.modiHeadSetDevice != null)
                         {
                             updateInfoListForUpdateAvailable.RemoveAll(x => x.DeviceId == modiHeadSetDevice.DeviceId);
@@ -824,12 +823,12 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                List<Process> allForms = Process.GetProcesses().Where(x => x.ProcessName.ToLower() == "acrord32").ToList();
-                foreach (Process notepad in allForms)
+                List<Process> allAcrobatReaders = Process.GetProcesses().Where(x => x.ProcessName.ToLower() == "acrord32").ToList();
+                foreach (Process acrobatReader in allAcrobatReaders)
                 {
-                    if (notepad.MainWindowTitle.Contains("HEADSETUP™ PRO GUIDE.pdf"))
+                    if (acrobatReader.MainWindowTitle.Contains("HEADSETUP™ PRO GUIDE.pdf"))
                     {
-                        notepad.Kill();
+                        acrobatReader.Kill();
                     }
                 }
             }
@@ -1207,12 +1206,12 @@ namespace HeadSetupProUI.ViewModel
                     updateInfoListForUpdateAvailable.RemoveAll(x => x.DeviceId == modiHeadSetDevice.DeviceId);
                     updateInfoListForUpdateAvailable.Add(modiHeadSetDevice);
                 }
-                System.Collections.Generic.List<HeadSetupProUI.Model.UpdateInfo> updatesviewlist = ((UpdatesViewModel)ViewModelBase.UpdateViewModel).UpdateDevices.ToList<UpdateInfo>();
+                System.Collections.Generic.List<HeadSetupProUI.Model.UpdateInfo> updatesviewlist = ViewModelBase.UpdateViewModel.UpdateDevices.ToList<UpdateInfo>();
                 // The updates view keeps only rows whose DeviceId is still in the update-available
                 // list. The view's own row objects are kept; they are not replaced by the list
                 // entries.
                 updatesviewlist.RemoveAll(a => !updateInfoListForUpdateAvailable.Exists(w => w.DeviceId == a.DeviceId));
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).UpdateAllDevices(updatesviewlist);
+                ViewModelBase.UpdateViewModel.UpdateAllDevices(updatesviewlist);
                 // Both saved paired devices are cleared, so a later call does not re-add stale
                 // entries.
                 dectHeadSet = null;
@@ -1375,11 +1374,11 @@ namespace HeadSetupProUI.ViewModel
                         newLang.LanguageCode = lang.LanguageCode;
                         if (!string.IsNullOrEmpty(lang.LanguageName) && languageNameInFile == lang.LanguageName)
                         {
-                            newLang.LanguageIsCheckedImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\Checkbox.png")); ;
+                            newLang.LanguageIsCheckedImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\Checkbox.png"));
                         }
                         else
                         {
-                            newLang.LanguageIsCheckedImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\UnCheckbox.png")); ;
+                            newLang.LanguageIsCheckedImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(OptionsMenuViewModel.localFolderPath + @"\Logos\UnCheckbox.png"));
                         }
                         actualLangList.Add(newLang);
                     }
