@@ -14,7 +14,6 @@ using Newtonsoft.Json.Linq;
 using Application = System.Windows.Application;
 using Cursors = System.Windows.Input.Cursors;
 using Clipboard = System.Windows.Clipboard;
-using Clipboard1 = System.Windows.Clipboard;
 using System.Runtime.InteropServices;
 using HeadSetupProUI.Model.Device;
 using System.Text;
