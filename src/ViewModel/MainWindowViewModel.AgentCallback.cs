@@ -647,7 +647,7 @@ namespace HeadSetupProUI.ViewModel
                             // The message is looked up in the language chosen in the options menu,
                             // not the thread culture, so it matches the rest of the user
                             // interface.
-                            var message = (string)Resources.ResourceManager.GetString("NoRedialHistory_Message", new
+                            var message = Resources.ResourceManager.GetString("NoRedialHistory_Message", new
                                 CultureInfo(OptionsMenuViewModel.GetLanguageCode()));
                             UpdateViewModel.ShowRemoveDeviceMessage(message);
                             break;

@@ -274,9 +274,9 @@ namespace HeadSetupProUI.ViewModel
                     // update cannot be started while this one is in progress.
                     UpdatesViewModel.currentDevice.IsButtonEnabled = false;
                     UpdatesViewModel.IsCloudUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableUpdateButtonOfAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsCloudUpdateAllButtonEnabled = false;
+                    UpdateViewModel.DisableUpdateButtonOfAllDevices();
+                    UpdateViewModel.DisableOtherControlDuringUpdate();
+                    UpdateViewModel.IsCloudUpdateAllButtonEnabled = false;
                     // The auto-update flag is used for a single request and cleared right after,
                     // so the next cloud update runs as manual unless the flag is set again.
                     if (UpdatesViewModel.isAutoUpdate)
@@ -306,9 +306,9 @@ namespace HeadSetupProUI.ViewModel
                     CommonService.LogMsg("CloudRecovery Started for Device: " + deviceName + " Mode: " + upgradeMode);
                     UpdatesViewModel.currentDevice.IsButtonEnabled = false;
                     UpdatesViewModel.IsCloudUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableUpdateButtonOfAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsCloudUpdateAllButtonEnabled = false;
+                    UpdateViewModel.DisableUpdateButtonOfAllDevices();
+                    UpdateViewModel.DisableOtherControlDuringUpdate();
+                    UpdateViewModel.IsCloudUpdateAllButtonEnabled = false;
                     IRecoverDeviceAsync(deviceUpdateFilePath, deviceName, upgradeMode);
                 }
 
@@ -329,10 +329,10 @@ namespace HeadSetupProUI.ViewModel
                     // Local updates set only the local flag and lock the browse and remove
                     // controls, unlike the cloud path, which locks the update buttons.
                     UpdatesViewModel.IsLocalUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableBrowseButtonForAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableRemoveButtonForDevicesInUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsLocalUpdateAllButtonEnabled = false;
+                    UpdateViewModel.DisableBrowseButtonForAllDevices();
+                    UpdateViewModel.DisableRemoveButtonForDevicesInUpdate();
+                    UpdateViewModel.DisableOtherControlDuringUpdate();
+                    UpdateViewModel.IsLocalUpdateAllButtonEnabled = false;
                     IDeviceUpdateAsync(filePath, deviceId, deviceAddress, upgradeMode, false);
                 }
 
@@ -351,10 +351,10 @@ namespace HeadSetupProUI.ViewModel
                 {
                     CommonService.LogMsg("LocalDeviceRecovery Started for Device: " + deviceName + " Mode: " + upgradeMode);
                     UpdatesViewModel.IsLocalUpdateStarted = true;
-                    ((UpdatesViewModel)UpdateViewModel).DisableBrowseButtonForAllDevices();
-                    ((UpdatesViewModel)UpdateViewModel).DisableRemoveButtonForDevicesInUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsLocalUpdateAllButtonEnabled = false;
+                    UpdateViewModel.DisableBrowseButtonForAllDevices();
+                    UpdateViewModel.DisableRemoveButtonForDevicesInUpdate();
+                    UpdateViewModel.DisableOtherControlDuringUpdate();
+                    UpdateViewModel.IsLocalUpdateAllButtonEnabled = false;
                     IRecoverDeviceAsync(deviceUpdateFilePath, deviceName, upgradeMode);
                 }
 
@@ -421,8 +421,8 @@ namespace HeadSetupProUI.ViewModel
                 // shuts down.
                 callback = null;
                 callbackNew = null;
-                ((OptionsMenuViewModel)OptionsMenuViewModel).CloseLogFile();
-                ((OptionsMenuViewModel)OptionsMenuViewModel).CloseGuideFile();
+                OptionsMenuViewModel.CloseLogFile();
+                OptionsMenuViewModel.CloseGuideFile();
                 CloseBackgroundWindow();
                 Application.Current.Shutdown();
             }
@@ -476,9 +476,9 @@ namespace HeadSetupProUI.ViewModel
                 window.Topmost = false;
                 window.ShowInTaskbar = true;
             }
-            ((OptionsMenuViewModel)OptionsMenuViewModel).ShowCheckForUpdatesWindow();
-            ((UpdatesViewModel)UpdateViewModel).ShowPostPoneWindow();
-            ((UpdatesViewModel)UpdateViewModel).ShowUpdatesTab();
+            OptionsMenuViewModel.ShowCheckForUpdatesWindow();
+            UpdateViewModel.ShowPostPoneWindow();
+            UpdateViewModel.ShowUpdatesTab();
         }
 
         public void SetLocalization(string languageName)
@@ -497,7 +497,7 @@ namespace HeadSetupProUI.ViewModel
                 // tray text uses the chosen language.
                 CreateUserPreferenceLanguageConfig(languageName);
                 SetTray();
-                ((OptionsMenuViewModel)OptionsMenuViewModel).UpdateLanguages(languageName);
+                OptionsMenuViewModel.UpdateLanguages(languageName);
                 CheckConnectedDevices();
             }
             catch (Exception ex)
@@ -638,7 +638,7 @@ namespace HeadSetupProUI.ViewModel
                     // The trademark symbol is inserted at character index 9 of the product name; a
                     // name shorter than nine characters throws here, and the catch logs it with
                     // the tooltip left unchanged.
-                    ni.Text = Resources.HeadSetupPro.ToString().Insert(9, tradeMarkSymbol) + " - " + toolTipMsg;
+                    ni.Text = Resources.HeadSetupPro.Insert(9, tradeMarkSymbol) + " - " + toolTipMsg;
                 }
             }
             catch (Exception ex)
@@ -652,7 +652,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 busyLight.Visible = isVisible;
-                ((OptionsMenuViewModel)OptionsMenuViewModel).EnableBusyLight(isVisible);
+                OptionsMenuViewModel.EnableBusyLight(isVisible);
             }
             catch (Exception ex)
             {
@@ -665,7 +665,7 @@ namespace HeadSetupProUI.ViewModel
             try
             {
                 advancedBusyLight.Visible = isVisible;
-                ((OptionsMenuViewModel)OptionsMenuViewModel).EnableAdvancedBusyLight(isVisible);
+                OptionsMenuViewModel.EnableAdvancedBusyLight(isVisible);
             }
             catch (Exception ex)
             {
@@ -707,7 +707,7 @@ namespace HeadSetupProUI.ViewModel
                         busyLightItem.Checked = value.Contains(busyLightItem.Text);
                     }
                 }
-                ((OptionsMenuViewModel)OptionsMenuViewModel).UpdateOptionMenuBusyLightValue(configSettings);
+                OptionsMenuViewModel.UpdateOptionMenuBusyLightValue(configSettings);
             }
             catch (Exception ex)
             {
@@ -773,7 +773,7 @@ namespace HeadSetupProUI.ViewModel
                             busyLightItem.Checked = value.Contains(busyLightItem.Text);
                         }
                     }
-                    ((OptionsMenuViewModel)OptionsMenuViewModel).UpdateOptionMenuAdvancedBusyLightValue(configSettings);
+                    OptionsMenuViewModel.UpdateOptionMenuAdvancedBusyLightValue(configSettings);
                 }
             }
             catch (Exception ex)

@@ -102,7 +102,7 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 if (!UpdatesViewModel.IsProgressBarEventRecieved)
                                 {
-                                    UpdatesViewModel updateViewModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
+                                    UpdatesViewModel updateViewModel = ViewModelBase.UpdateViewModel;
                                     updateViewModel.SetUpdatesPage();
                                 }
                             }
@@ -110,14 +110,14 @@ namespace HeadSetupProUI.ViewModel
                     }
                     ChangeBusyLightVisibility(false);
                     ChangeAdvancedBusyLightVisibility(false);
-                    HomeViewModel homeModel = (HomeViewModel)ViewModelBase.HomeViewModel;
+                    HomeViewModel homeModel = ViewModelBase.HomeViewModel;
                     // connectedDevices is null at this point, so every page receives null.
                     homeModel.SetHomePage(connectedDevices);
-                    DetailsViewModel detailsView = (DetailsViewModel)ViewModelBase.DetailsViewModel;
+                    DetailsViewModel detailsView = ViewModelBase.DetailsViewModel;
                     detailsView.SetDetailsPage(connectedDevices);
-                    UpdatesViewModel updateModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
+                    UpdatesViewModel updateModel = ViewModelBase.UpdateViewModel;
                     updateModel.UpdateDeviceList(connectedDevices);
-                    SettingsViewModel settingsModel = (SettingsViewModel)ViewModelBase.SettingsViewModel;
+                    SettingsViewModel settingsModel = ViewModelBase.SettingsViewModel;
                     settingsModel.UpdateSettingsPage(connectedDevices);
                     // Popups are closed only when no forced agent update is pending.
                     if (UpdatesViewModel.agentForceUpdate == null)
@@ -162,13 +162,13 @@ namespace HeadSetupProUI.ViewModel
                     ChangeBusyLightVisibility(false);
                 if (connectedDevices.Where(x => x.ifwAdapter == 7 && x.iIsUsb).Count() <= 0)
                     ChangeAdvancedBusyLightVisibility(false);
-                HomeViewModel homeView = (HomeViewModel)ViewModelBase.HomeViewModel;
+                HomeViewModel homeView = ViewModelBase.HomeViewModel;
                 homeView.SetHomePage(connectedDevices);
-                DetailsViewModel detailsViewModel = (DetailsViewModel)ViewModelBase.DetailsViewModel;
+                DetailsViewModel detailsViewModel = ViewModelBase.DetailsViewModel;
                 detailsViewModel.SetDetailsPage(connectedDevices);
-                UpdatesViewModel updatesModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
+                UpdatesViewModel updatesModel = ViewModelBase.UpdateViewModel;
                 updatesModel.UpdateDeviceList(connectedDevices);
-                SettingsViewModel settingsView = (SettingsViewModel)ViewModelBase.SettingsViewModel;
+                SettingsViewModel settingsView = ViewModelBase.SettingsViewModel;
                 settingsView.UpdateSettingsPage(connectedDevices);
             }
             catch (Exception ex)
@@ -233,10 +233,10 @@ namespace HeadSetupProUI.ViewModel
                         DisplayDisconnectedDevicesBallonPopup(device);
                         // The details page is rebuilt only when it is showing the device that just
                         // left.
-                        if (((DetailsViewModel)ViewModelBase.DetailsViewModel).DeviceDetails.ProductName != null &&
-                            ((DetailsViewModel)ViewModelBase.DetailsViewModel).DeviceDetails.ProductName == device.deviceName)
+                        if (ViewModelBase.DetailsViewModel.DeviceDetails.ProductName != null &&
+                            ViewModelBase.DetailsViewModel.DeviceDetails.ProductName == device.deviceName)
                         {
-                            DetailsViewModel detailsViewModel = (DetailsViewModel)ViewModelBase.DetailsViewModel;
+                            DetailsViewModel detailsViewModel = ViewModelBase.DetailsViewModel;
                             detailsViewModel.SetDetailsPage(connectedDevices);
                         }
                     }
@@ -279,7 +279,7 @@ namespace HeadSetupProUI.ViewModel
                             else
                             {
                                 CommonService.LogMsg("Device selected for update disconnected before starting update");
-                                UpdatesViewModel updateViewModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
+                                UpdatesViewModel updateViewModel = ViewModelBase.UpdateViewModel;
                                 updateViewModel.SetUpdatesPage();
                                 return;
                             }
@@ -519,7 +519,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         UpdatesViewModel.isCancelClicked = true;
                         IChangeState();
-                        UpdatesViewModel UVM = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
+                        UpdatesViewModel UVM = ViewModelBase.UpdateViewModel;
                         UVM.EnableOkButtonForProgressBar();
                     }
                 }
@@ -530,12 +530,12 @@ namespace HeadSetupProUI.ViewModel
                 {
                     if (disconnectedDevice.ifwAdapter == 1 || disconnectedDevice.ifwAdapter==5)
                     {
-                        UpdatesViewModel updateViewModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
+                        UpdatesViewModel updateViewModel = ViewModelBase.UpdateViewModel;
                         updateViewModel.RemoveDectHeadSetFromDeviceList(disconnectedDevice);
                     }
                     CommonService.SetMainWindowNormalOpacity();
                     deviceUpdateFailedWindow.Close();
-                    UpdatesViewModel updateModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
+                    UpdatesViewModel updateModel = ViewModelBase.UpdateViewModel;
                     updateModel.SetUpdatesPage();
                 }
                 if (removeDeviceWindow != null && RemoveDeviceWindow.SelectedDeviceId == disconnectedDevice.deviceId)

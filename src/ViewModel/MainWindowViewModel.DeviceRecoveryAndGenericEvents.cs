@@ -280,7 +280,7 @@ namespace HeadSetupProUI.ViewModel
 
                         case "Voice_Prompt_Activation":
                             CommonService.LogMsg("Event: Voice_Prompt_Activation - Recieved from Agent.");
-                            ((SettingsViewModel)SettingsViewModel).VoicePromptLanguageChangeCallback();
+                            SettingsViewModel.VoicePromptLanguageChangeCallback();
                             break;
 
                         case "Voice_Prompt_Change_Success":
@@ -288,7 +288,7 @@ namespace HeadSetupProUI.ViewModel
                             // The pending language-change flag is cleared before the settings page
                             // is refreshed from the connected devices.
                             HeadSetupProUI.ViewModel.SettingsViewModel.IsVPLangChangeCallbackOccured = false;
-                            ((SettingsViewModel)SettingsViewModel).UpdateSettingsPage(connectedDevices);
+                            SettingsViewModel.UpdateSettingsPage(connectedDevices);
                             DisplayBallonPopup(HeadSetupProUI.ViewModel.SettingsViewModel.VP_LanguageChange_Success_Msg);
                             break;
 
@@ -296,7 +296,7 @@ namespace HeadSetupProUI.ViewModel
                             CommonService.LogMsg("Event: Voice_Prompt_Change_Failed - Recieved from Agent.");
                             DisplayBallonPopup(Properties.Resources.VP_ChangeFailed_Msg);
                             HeadSetupProUI.ViewModel.SettingsViewModel.IsVPLangChangeCallbackOccured = false;
-                            ((SettingsViewModel)SettingsViewModel).UpdateSettingsPage(connectedDevices);
+                            SettingsViewModel.UpdateSettingsPage(connectedDevices);
                             break;
 
                         case "No_Update_Available_For_Incompatible_Device":
@@ -317,7 +317,7 @@ namespace HeadSetupProUI.ViewModel
                             }
                             // The popup is suppressed while a silent update or a cloud update is
                             // in progress.
-                            if (!((UpdatesViewModel)UpdateViewModel).IsSilentUpdate && !UpdatesViewModel.IsCloudUpdateStarted)
+                            if (!UpdateViewModel.IsSilentUpdate && !UpdatesViewModel.IsCloudUpdateStarted)
                             {
                                 ShowDeviceRecoveryMessageWindow(true, 531694);
                             }
@@ -335,7 +335,7 @@ namespace HeadSetupProUI.ViewModel
                                     break;
                                 }
                             }
-                            if (!((UpdatesViewModel)UpdateViewModel).IsSilentUpdate && !UpdatesViewModel.IsCloudUpdateStarted)
+                            if (!UpdateViewModel.IsSilentUpdate && !UpdatesViewModel.IsCloudUpdateStarted)
                             {
                                 ShowDeviceRecoveryMessageWindow(true, 51694);
                             }
@@ -346,7 +346,7 @@ namespace HeadSetupProUI.ViewModel
                             SilentUpdateStart(payloadDetails);
 
                             CommonService.LogMsg($"Event {AgentEventMap.EventMap.SHOW_PROGRESS_BAR} - Show Progress Bar " + " value1 0 " + " value2 0");
-                            ((UpdatesViewModel)UpdateViewModel).StartProgressBar();//to bring back the progress bar after agent process start for silent update.
+                            UpdateViewModel.StartProgressBar();//to bring back the progress bar after agent process start for silent update.
                             break;
 
                         default:

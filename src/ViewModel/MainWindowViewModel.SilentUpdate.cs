@@ -61,15 +61,15 @@ namespace HeadSetupProUI.ViewModel
         {
             CommonService.LogMsg("Payload silentupdate: " + JsonConvert.SerializeObject(payloadDetails));
 
-            (UpdateViewModel as UpdatesViewModel).IsSilentUpdate = true;
+            UpdateViewModel.IsSilentUpdate = true;
 
             //close the popupwindow at the time of silent update
-            (UpdateViewModel as UpdatesViewModel).ClosePopupWindowDuringUpdate();
+            UpdateViewModel.ClosePopupWindowDuringUpdate();
 
             (MainWindow as MainWindow).SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
 
             //Disable the other controls during update process
-            (UpdateViewModel as UpdatesViewModel).DisableOtherControlDuringUpdate();
+            UpdateViewModel.DisableOtherControlDuringUpdate();
 
             List<SilentUpdateDetails> silentUpdateDetails = null;
 
@@ -116,8 +116,8 @@ namespace HeadSetupProUI.ViewModel
                 // mark; the updates view shows the silent-update warning instead.
                 if (UpdatesViewModel.currentDevice == null)
                 {
-                    (UpdateViewModel as UpdatesViewModel).WarningMessageForUpdate = Visibility.Visible;
-                    (UpdateViewModel as UpdatesViewModel).WarningMessage = Resources.SilentUpdate_Progress;
+                    UpdateViewModel.WarningMessageForUpdate = Visibility.Visible;
+                    UpdateViewModel.WarningMessage = Resources.SilentUpdate_Progress;
                     return;
                 }
 
@@ -171,7 +171,7 @@ namespace HeadSetupProUI.ViewModel
                     // marker is taken as its base, set to waiting and queued after it.
                     if (UpdatesViewModel.currentDevice.DevicePath.Contains("MasterHSPaired@"))
                     {
-                        (UpdateViewModel as UpdatesViewModel).AddModiSilentUpdateDevices(UpdatesViewModel.currentDevice);
+                        UpdateViewModel.AddModiSilentUpdateDevices(UpdatesViewModel.currentDevice);
 
                         UpdatesViewModel.currentDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
 
@@ -202,7 +202,7 @@ namespace HeadSetupProUI.ViewModel
 
                         if (UpdatesViewModel.modiBaseDevice != null)
                         {
-                            (UpdateViewModel as UpdatesViewModel).AddModiSilentUpdateDevices(UpdatesViewModel.modiBaseDevice);
+                            UpdateViewModel.AddModiSilentUpdateDevices(UpdatesViewModel.modiBaseDevice);
                         }
                     }
                 }
@@ -269,13 +269,13 @@ namespace HeadSetupProUI.ViewModel
                 // same code path as the options menu's normal action.
                 var temp = new object();
 
-                (OptionsMenuViewModel as OptionsMenuViewModel).Normal_Click(temp);
+                OptionsMenuViewModel.Normal_Click(temp);
 
                 CommonService.LogMsg("Device Id is received and current device is updated");
             }
             else {
-                (UpdateViewModel as UpdatesViewModel).WarningMessageForUpdate = Visibility.Visible;
-                (UpdateViewModel as UpdatesViewModel).WarningMessage = Resources.SilentUpdate_Progress;
+                UpdateViewModel.WarningMessageForUpdate = Visibility.Visible;
+                UpdateViewModel.WarningMessage = Resources.SilentUpdate_Progress;
             }
         }
     }

@@ -264,7 +264,7 @@ namespace HeadSetupProUI.ViewModel
                 subMenu = new ToolStripMenuItem();
                 subMenu.Name = "Language";
                 subMenu.Text = CSTrans.Language;
-                foreach (Language language in ((OptionsMenuViewModel)OptionsMenuViewModel).LanguageItems)
+                foreach (Language language in OptionsMenuViewModel.LanguageItems)
                 {
                     menuItem = new ToolStripMenuItem();
                     menuItem.Name = language.LanguageName;
@@ -378,24 +378,24 @@ namespace HeadSetupProUI.ViewModel
         /// </summary>
         protected void BusyLight_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).BusyLight_Click(sender);
+            OptionsMenuViewModel.BusyLight_Click(sender);
         }
 
         protected void AdvancedBusyLight_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).AdvancedBusyLight_Click(sender);
+            OptionsMenuViewModel.AdvancedBusyLight_Click(sender);
         }
 
         protected void LogFile_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).LogFile_Click(sender);
+            OptionsMenuViewModel.LogFile_Click(sender);
         }
 
         protected void Email_Click(object sender, EventArgs e)
         {
             try
             {
-                ((OptionsMenuViewModel)OptionsMenuViewModel).Mail_Click(sender);
+                OptionsMenuViewModel.Mail_Click(sender);
                 // After the mail action runs, every application window whose title contains
                 // "HeadSetup" gets focus. The match is case-sensitive.
                 System.Windows.WindowCollection windowCollections = System.Windows.Application.Current.Windows;
@@ -416,7 +416,7 @@ namespace HeadSetupProUI.ViewModel
 
         protected void UserGuide_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).UserGuide_Click(sender);
+            OptionsMenuViewModel.UserGuide_Click(sender);
         }
 
         protected void Language_Click(object sender, EventArgs e)
@@ -442,7 +442,7 @@ namespace HeadSetupProUI.ViewModel
 
         protected void Exit_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).HandleExit();
+            OptionsMenuViewModel.HandleExit();
         }
 
         private void NotifyIcon_BalloonTipClicked(object sender, EventArgs e)
@@ -457,7 +457,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         CommonService.LogMsg("Focusing to Updates Page");
                         ((MainWindow)MainWindow).SwitchToOtherTab(HeadSetupProUI.Constants.TabItems.TabSelectionEnum.UpdatesTab);
-                        ((HeadSetupProUI.ViewModel.UpdatesViewModel)UpdateViewModel).IsCloudUpgradeChecked = true;
+                        UpdateViewModel.IsCloudUpgradeChecked = true;
                         // The flag is reset so that the next balloon click opens the Home tab
                         // unless the flag is set again.
                         IsUpdateTabFocus = false;

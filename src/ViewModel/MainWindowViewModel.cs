@@ -148,7 +148,7 @@ namespace HeadSetupProUI.ViewModel
                 SetNotifyIcon();
                 CreateValnevexPath();
                 MapLanguages();
-                ((OptionsMenuViewModel)OptionsMenuViewModel).MapLanguages();
+                OptionsMenuViewModel.MapLanguages();
                 
                 SetTray();
                 CommonService.LogMsg("HeadSetup Pro UI Loaded Succesfully");
@@ -180,8 +180,8 @@ namespace HeadSetupProUI.ViewModel
                     // Insert(9, ...) puts the trademark symbol at index 9 of the resource string.
                     // A string shorter than 9 characters throws, and the catch leaves the tooltip
                     // unset and the icon hidden.
-                    ni.Text = (Properties.Resources.HeadSetupPro.ToString()).Insert(9, tradeMarkSymbol) + " - " + HeadSetupProVersion;
-                    ni.BalloonTipTitle = (Properties.Resources.BallonPopupTitle).ToString().Insert(9, tradeMarkSymbol);
+                    ni.Text = Properties.Resources.HeadSetupPro.Insert(9, tradeMarkSymbol) + " - " + HeadSetupProVersion;
+                    ni.BalloonTipTitle = Properties.Resources.BallonPopupTitle.Insert(9, tradeMarkSymbol);
 
                     ni.Visible = true;
                 }
