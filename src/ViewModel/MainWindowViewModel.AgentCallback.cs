@@ -478,8 +478,7 @@ namespace HeadSetupProUI.ViewModel
                             // is shown.
                             if (UpdatesViewModel.currentDevice != null)
                             {
-                                var deviceData = UpdatesViewModel.currentDevice;
-                                UpdateViewModel.ShowConnectDeviceWindow(deviceData);
+                                UpdateViewModel.ShowConnectDeviceWindow(UpdatesViewModel.currentDevice);
                             }
                             break;
                         case EventMap.TRIGGER_DUPLEX_DEVICE_UPDATE:

@@ -102,27 +102,22 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 if (!UpdatesViewModel.IsProgressBarEventRecieved)
                                 {
-                                    UpdatesViewModel updateViewModel = ViewModelBase.UpdateViewModel;
-                                    updateViewModel.SetUpdatesPage();
+                                    ViewModelBase.UpdateViewModel.SetUpdatesPage();
                                 }
                             }
                         }
                     }
                     ChangeBusyLightVisibility(false);
                     ChangeAdvancedBusyLightVisibility(false);
-                    HomeViewModel homeModel = ViewModelBase.HomeViewModel;
                     // connectedDevices is null at this point, so every page receives null.
-                    homeModel.SetHomePage(connectedDevices);
-                    DetailsViewModel detailsView = ViewModelBase.DetailsViewModel;
-                    detailsView.SetDetailsPage(connectedDevices);
-                    UpdatesViewModel updateModel = ViewModelBase.UpdateViewModel;
-                    updateModel.UpdateDeviceList(connectedDevices);
-                    SettingsViewModel settingsModel = ViewModelBase.SettingsViewModel;
-                    settingsModel.UpdateSettingsPage(connectedDevices);
+                    ViewModelBase.HomeViewModel.SetHomePage(connectedDevices);
+                    ViewModelBase.DetailsViewModel.SetDetailsPage(connectedDevices);
+                    ViewModelBase.UpdateViewModel.UpdateDeviceList(connectedDevices);
+                    ViewModelBase.SettingsViewModel.UpdateSettingsPage(connectedDevices);
                     // Popups are closed only when no forced agent update is pending.
                     if (UpdatesViewModel.agentForceUpdate == null)
                     {
-                        updateModel.ClosePostPoneWindow();
+                        ViewModelBase.UpdateViewModel.ClosePostPoneWindow();
                         CommonService.SetMainWindowNormalOpacity();
                         WindowCollection windowCollection = System.Windows.Application.Current.Windows;
                         foreach (Window oWindow in windowCollection)
@@ -162,14 +157,10 @@ namespace HeadSetupProUI.ViewModel
                     ChangeBusyLightVisibility(false);
                 if (connectedDevices.Where(x => x.ifwAdapter == 7 && x.iIsUsb).Count() <= 0)
                     ChangeAdvancedBusyLightVisibility(false);
-                HomeViewModel homeView = ViewModelBase.HomeViewModel;
-                homeView.SetHomePage(connectedDevices);
-                DetailsViewModel detailsViewModel = ViewModelBase.DetailsViewModel;
-                detailsViewModel.SetDetailsPage(connectedDevices);
-                UpdatesViewModel updatesModel = ViewModelBase.UpdateViewModel;
-                updatesModel.UpdateDeviceList(connectedDevices);
-                SettingsViewModel settingsView = ViewModelBase.SettingsViewModel;
-                settingsView.UpdateSettingsPage(connectedDevices);
+                ViewModelBase.HomeViewModel.SetHomePage(connectedDevices);
+                ViewModelBase.DetailsViewModel.SetDetailsPage(connectedDevices);
+                ViewModelBase.UpdateViewModel.UpdateDeviceList(connectedDevices);
+                ViewModelBase.SettingsViewModel.UpdateSettingsPage(connectedDevices);
             }
             catch (Exception ex)
             {
@@ -236,8 +227,7 @@ namespace HeadSetupProUI.ViewModel
                         if (ViewModelBase.DetailsViewModel.DeviceDetails.ProductName != null &&
                             ViewModelBase.DetailsViewModel.DeviceDetails.ProductName == device.deviceName)
                         {
-                            DetailsViewModel detailsViewModel = ViewModelBase.DetailsViewModel;
-                            detailsViewModel.SetDetailsPage(connectedDevices);
+                            ViewModelBase.DetailsViewModel.SetDetailsPage(connectedDevices);
                         }
                     }
                     return;
@@ -279,8 +269,7 @@ namespace HeadSetupProUI.ViewModel
                             else
                             {
                                 CommonService.LogMsg("Device selected for update disconnected before starting update");
-                                UpdatesViewModel updateViewModel = ViewModelBase.UpdateViewModel;
-                                updateViewModel.SetUpdatesPage();
+                                ViewModelBase.UpdateViewModel.SetUpdatesPage();
                                 return;
                             }
                         }
@@ -519,8 +508,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         UpdatesViewModel.isCancelClicked = true;
                         IChangeState();
-                        UpdatesViewModel UVM = ViewModelBase.UpdateViewModel;
-                        UVM.EnableOkButtonForProgressBar();
+                        ViewModelBase.UpdateViewModel.EnableOkButtonForProgressBar();
                     }
                 }
 
@@ -530,13 +518,11 @@ namespace HeadSetupProUI.ViewModel
                 {
                     if (disconnectedDevice.ifwAdapter == 1 || disconnectedDevice.ifwAdapter==5)
                     {
-                        UpdatesViewModel updateViewModel = ViewModelBase.UpdateViewModel;
-                        updateViewModel.RemoveDectHeadSetFromDeviceList(disconnectedDevice);
+                        ViewModelBase.UpdateViewModel.RemoveDectHeadSetFromDeviceList(disconnectedDevice);
                     }
                     CommonService.SetMainWindowNormalOpacity();
                     deviceUpdateFailedWindow.Close();
-                    UpdatesViewModel updateModel = ViewModelBase.UpdateViewModel;
-                    updateModel.SetUpdatesPage();
+                    ViewModelBase.UpdateViewModel.SetUpdatesPage();
                 }
                 if (removeDeviceWindow != null && RemoveDeviceWindow.SelectedDeviceId == disconnectedDevice.deviceId)
                 {

@@ -95,9 +95,6 @@ namespace HeadSetupProUI.ViewModel
                     // A deserialization failure is logged and the details stay unset, so no device
                     // is found below.
                     CommonService.LogError("Error while Deserializing genericEvent received as JSON string : " + ex.Message + ex.StackTrace);
-                    GenericEventMapper responeJsonMapper = new GenericEventMapper();
-                    responeJsonMapper.EventType = "default_generic_event";
-                    responeJsonMapper.EventSubType = "default_generic_event";
                 }
 
                 CommonService convertdevicetoupdate = new CommonService();
@@ -267,9 +264,7 @@ namespace HeadSetupProUI.ViewModel
 
                 // Normal_Click takes an object argument; a placeholder is passed only to run the
                 // same code path as the options menu's normal action.
-                var temp = new object();
-
-                OptionsMenuViewModel.Normal_Click(temp);
+                OptionsMenuViewModel.Normal_Click(new object());
 
                 CommonService.LogMsg("Device Id is received and current device is updated");
             }

@@ -259,7 +259,6 @@ namespace HeadSetupProUI.ViewModel
                 string ValnevexFolderPath = Path.Combine(localAppDataFolderPath, "Fenlanix");
                 string HeadSetupProFolderPath = Path.Combine(localAppDataFolderPath, "Fenlanix", "HeadSetup Pro");
                 string JsonHeadSetupProPathUnderLocalAppDataFolder = Path.Combine(localAppDataFolderPath, "Fenlanix", "HeadSetup Pro", "Config");
-                string JsonHeadSetupProPath = Path.Combine(pathTillNamespace, "Fenlanix", "HeadSetup Pro", "Config");
 
                 // The checks go from the outermost folder inward, and each branch creates every
                 // level below the first missing one. If all three exist, nothing is created.
