@@ -161,30 +161,30 @@ namespace HeadSetupProUI.ViewModel
             windowHeight = 150;
             switch (MsgCode)
             {
-                case 2368:
+                case (int)RecoveryDevice.DeviceEnteringIntoDFU:
                     message = Properties.Resources.DeviceRecoveryMessage;
                     break;
-                case 2367:
+                case (int)RecoveryDevice.MultipleRecoveryDeviceFound:
                     message = Properties.Resources.MultipleRecoveryDevicesConnectedMsg;
                     break;
-                case 2369:
+                case (int)RecoveryDevice.UnableToContinueWithUpgradeProcess:
                     message = Properties.Resources.FileNotFound_ContactAdminMsg;
                     break;
-                case 2362:
+                case (int)RecoveryDevice.RingtoneUpgradeFailed:
                     message = Properties.Resources.IncorrectRingtoneFilenameMsg;
                     windowHeight = 250;
                     break;
-                case 2373:
+                case (int)RecoveryDevice.Sp30VoicePromptLanguageUpdateFailed:
                     message = Properties.Resources.SP30VPUPDATE_FAILURE_MSG;
                     break;
                 case 21453:
                     message = Properties.Resources.BTNameErrorMsg;
                     windowHeight = 200;
                     break;
-                case 2372:
+                case (int)RecoveryDevice.DeviceBusyFailureForConfig:
                     message = Properties.Resources.CallBack_DeviceBusy_Msg;
                     break;
-                case 2374:
+                case (int)RecoveryDevice.DeviceBusyFailureForUpgrade:
                     message = Properties.Resources.CallBack_DeviceBusyforUpdate_Msg;
                     break;
                 case 531694:
