@@ -714,20 +714,20 @@ namespace HeadSetupProUI.ViewModel
                                                  " - Recieved CALLBACK_INIATILIZATION_FAILED ");
                             // The first failure only shows the Try Again button on the home page.
                             // Every later failure also opens the notification window in its
-                            // failure mode. count is reset to 0 only when the service restarts
+                            // failure mode. initializationFailureCount is reset to 0 only when the service restarts
                             // successfully.
-                            if (count == 0)
+                            if (initializationFailureCount == 0)
                             {
                                 HomeViewModel.IsTryAgainButton = true;
                                 HomeViewModel.SetHomePage(connectedDevices);
-                                count += 1;
+                                initializationFailureCount += 1;
                             }
                             else
                             {
                                 HomeViewModel.IsTryAgainButton = true;
-                                // count > 0 always holds in this branch, so only the window check
+                                // initializationFailureCount > 0 always holds in this branch, so only the window check
                                 // matters.
-                                if (hSUNotificationWindow == null && count > 0)
+                                if (hSUNotificationWindow == null && initializationFailureCount > 0)
                                 {
                                     Dispatcher.CurrentDispatcher.BeginInvoke(
                                 DispatcherPriority.Send, new Action(() =>
@@ -748,7 +748,7 @@ namespace HeadSetupProUI.ViewModel
                             // A successful restart hides Try Again and resets the failure count,
                             // so the next initialization failure is again treated as the first.
                             HomeViewModel.IsTryAgainButton = false;
-                            count = 0;
+                            initializationFailureCount = 0;
                             break;
                         default:
                             break;

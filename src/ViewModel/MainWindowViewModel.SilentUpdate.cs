@@ -48,7 +48,7 @@ namespace HeadSetupProUI.ViewModel
 
         public static DeviceRecoveryMessageWindow deviceRecoveryMessageWindow = null;
 
-        private static int count = 0;
+        private static int initializationFailureCount = 0;
 
         public static HSUNotificationWindow hSUNotificationWindow = null;
 
