@@ -257,13 +257,13 @@ namespace HeadSetupProUI.ViewModel
                 // The handler runs synchronously on the application's UI thread because it opens
                 // windows and touches view models; the calling thread blocks until the switch
                 // finishes.
-                Application.Current.Dispatcher.Invoke(new Action(() => HandleXMLPayload()));
+                Application.Current.Dispatcher.Invoke(new Action(() => HandleGenericEvent()));
 
                 /// <summary>
                 /// Handle the payload in WPF UI
                 /// </summary>
 
-                void HandleXMLPayload()
+                void HandleGenericEvent()
                 {
                     switch (genericEvent.EventSubType) //EventSubType
                     {

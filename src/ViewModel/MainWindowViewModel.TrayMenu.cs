@@ -103,15 +103,15 @@ namespace HeadSetupProUI.ViewModel
 
         void SetTray()
         {
-            string selectedProfile = "English";
-            string selectedStandardDomain = "en-US";
+            string selectedLanguage = "English";
+            string defaultCultureName = "en-US";
             try
             {
                 CommonService commonServices = new CommonService();
-                selectedProfile = commonServices.GetSelectedLanguageFromConfigFile();
+                selectedLanguage = commonServices.GetSelectedLanguageFromConfigFile();
                 // languageMap maps a display name to a culture name. When nothing matches,
                 // FirstOrDefault returns a default pair whose Key is null.
-                var langPref = languageMap.Where(x => x.Key == selectedProfile).FirstOrDefault();
+                var langPref = languageMap.Where(x => x.Key == selectedLanguage).FirstOrDefault();
                 if (langPref.Key != null)
                 {
                     // The culture must change before the menu is built, because every CSTrans text
@@ -122,7 +122,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     // An unknown or missing stored language falls back to en-US and stores
                     // "English", so the next start finds a valid entry.
-                    CultureResources.ChangeCulture(new System.Globalization.CultureInfo(selectedStandardDomain));
+                    CultureResources.ChangeCulture(new System.Globalization.CultureInfo(defaultCultureName));
                     CreateUserPreferenceLanguageConfig("English");
                 }
 
@@ -269,7 +269,7 @@ namespace HeadSetupProUI.ViewModel
                     menuItem = new ToolStripMenuItem();
                     menuItem.Name = language.LanguageName;
                     menuItem.Text = CSTrans.ResourceManager.GetString(language.LanguageName, CSTrans.Culture);
-                    menuItem.Checked = language.LanguageName == selectedProfile;
+                    menuItem.Checked = language.LanguageName == selectedLanguage;
                     menuItem.Click += new EventHandler(Language_Click);
                     subMenu.DropDownItems.Add(menuItem);
                 }
