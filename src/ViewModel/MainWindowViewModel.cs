@@ -14,7 +14,6 @@ using Newtonsoft.Json.Linq;
 using Application = System.Windows.Application;
 using Cursors = System.Windows.Input.Cursors;
 using Clipboard = System.Windows.Clipboard;
-using Clipboard1 = System.Windows.Clipboard;
 using System.Runtime.InteropServices;
 using HeadSetupProUI.Model.Device;
 using System.Text;
@@ -149,7 +148,7 @@ namespace HeadSetupProUI.ViewModel
                 SetNotifyIcon();
                 CreateValnevexPath();
                 MapLanguages();
-                ((OptionsMenuViewModel)OptionsMenuViewModel).MapLanguages();
+                OptionsMenuViewModel.MapLanguages();
                 
                 SetTray();
                 CommonService.LogMsg("HeadSetup Pro UI Loaded Succesfully");
@@ -181,8 +180,8 @@ namespace HeadSetupProUI.ViewModel
                     // Insert(9, ...) puts the trademark symbol at index 9 of the resource string.
                     // A string shorter than 9 characters throws, and the catch leaves the tooltip
                     // unset and the icon hidden.
-                    ni.Text = (Properties.Resources.HeadSetupPro.ToString()).Insert(9, tradeMarkSymbol) + " - " + HeadSetupProVersion;
-                    ni.BalloonTipTitle = (Properties.Resources.BallonPopupTitle).ToString().Insert(9, tradeMarkSymbol);
+                    ni.Text = Properties.Resources.HeadSetupPro.Insert(9, tradeMarkSymbol) + " - " + HeadSetupProVersion;
+                    ni.BalloonTipTitle = Properties.Resources.BallonPopupTitle.Insert(9, tradeMarkSymbol);
 
                     ni.Visible = true;
                 }
@@ -260,7 +259,6 @@ namespace HeadSetupProUI.ViewModel
                 string ValnevexFolderPath = Path.Combine(localAppDataFolderPath, "Fenlanix");
                 string HeadSetupProFolderPath = Path.Combine(localAppDataFolderPath, "Fenlanix", "HeadSetup Pro");
                 string JsonHeadSetupProPathUnderLocalAppDataFolder = Path.Combine(localAppDataFolderPath, "Fenlanix", "HeadSetup Pro", "Config");
-                string JsonHeadSetupProPath = Path.Combine(pathTillNamespace, "Fenlanix", "HeadSetup Pro", "Config");
 
                 // The checks go from the outermost folder inward, and each branch creates every
                 // level below the first missing one. If all three exist, nothing is created.

@@ -48,7 +48,7 @@ namespace HeadSetupProUI.ViewModel
 
         public static DeviceRecoveryMessageWindow deviceRecoveryMessageWindow = null;
 
-        private static int count = 0;
+        private static int initializationFailureCount = 0;
 
         public static HSUNotificationWindow hSUNotificationWindow = null;
 
@@ -61,15 +61,15 @@ namespace HeadSetupProUI.ViewModel
         {
             CommonService.LogMsg("Payload silentupdate: " + JsonConvert.SerializeObject(payloadDetails));
 
-            (UpdateViewModel as UpdatesViewModel).IsSilentUpdate = true;
+            UpdateViewModel.IsSilentUpdate = true;
 
             //close the popupwindow at the time of silent update
-            (UpdateViewModel as UpdatesViewModel).ClosePopupWindowDuringUpdate();
+            UpdateViewModel.ClosePopupWindowDuringUpdate();
 
             (MainWindow as MainWindow).SwitchToOtherTab(TabSelectionEnum.UpdatesTab);
 
             //Disable the other controls during update process
-            (UpdateViewModel as UpdatesViewModel).DisableOtherControlDuringUpdate();
+            UpdateViewModel.DisableOtherControlDuringUpdate();
 
             List<SilentUpdateDetails> silentUpdateDetails = null;
 
@@ -95,9 +95,6 @@ namespace HeadSetupProUI.ViewModel
                     // A deserialization failure is logged and the details stay unset, so no device
                     // is found below.
                     CommonService.LogError("Error while Deserializing genericEvent received as JSON string : " + ex.Message + ex.StackTrace);
-                    GenericEventMapper responeJsonMapper = new GenericEventMapper();
-                    responeJsonMapper.EventType = "default_generic_event";
-                    responeJsonMapper.EventSubType = "default_generic_event";
                 }
 
                 CommonService convertdevicetoupdate = new CommonService();
@@ -116,8 +113,8 @@ namespace HeadSetupProUI.ViewModel
                 // mark; the updates view shows the silent-update warning instead.
                 if (UpdatesViewModel.currentDevice == null)
                 {
-                    (UpdateViewModel as UpdatesViewModel).WarningMessageForUpdate = Visibility.Visible;
-                    (UpdateViewModel as UpdatesViewModel).WarningMessage = Resources.SilentUpdate_Progress;
+                    UpdateViewModel.WarningMessageForUpdate = Visibility.Visible;
+                    UpdateViewModel.WarningMessage = Resources.SilentUpdate_Progress;
                     return;
                 }
 
@@ -171,7 +168,7 @@ namespace HeadSetupProUI.ViewModel
                     // marker is taken as its base, set to waiting and queued after it.
                     if (UpdatesViewModel.currentDevice.DevicePath.Contains("MasterHSPaired@"))
                     {
-                        (UpdateViewModel as UpdatesViewModel).AddModiSilentUpdateDevices(UpdatesViewModel.currentDevice);
+                        UpdateViewModel.AddModiSilentUpdateDevices(UpdatesViewModel.currentDevice);
 
                         UpdatesViewModel.currentDevice.CloudUpdateProgressBarVisibilty = Visibility.Visible;
 
@@ -202,7 +199,7 @@ namespace HeadSetupProUI.ViewModel
 
                         if (UpdatesViewModel.modiBaseDevice != null)
                         {
-                            (UpdateViewModel as UpdatesViewModel).AddModiSilentUpdateDevices(UpdatesViewModel.modiBaseDevice);
+                            UpdateViewModel.AddModiSilentUpdateDevices(UpdatesViewModel.modiBaseDevice);
                         }
                     }
                 }
@@ -267,15 +264,13 @@ namespace HeadSetupProUI.ViewModel
 
                 // Normal_Click takes an object argument; a placeholder is passed only to run the
                 // same code path as the options menu's normal action.
-                var temp = new object();
-
-                (OptionsMenuViewModel as OptionsMenuViewModel).Normal_Click(temp);
+                OptionsMenuViewModel.Normal_Click(new object());
 
                 CommonService.LogMsg("Device Id is received and current device is updated");
             }
             else {
-                (UpdateViewModel as UpdatesViewModel).WarningMessageForUpdate = Visibility.Visible;
-                (UpdateViewModel as UpdatesViewModel).WarningMessage = Resources.SilentUpdate_Progress;
+                UpdateViewModel.WarningMessageForUpdate = Visibility.Visible;
+                UpdateViewModel.WarningMessage = Resources.SilentUpdate_Progress;
             }
         }
     }

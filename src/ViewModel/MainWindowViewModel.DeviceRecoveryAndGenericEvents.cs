@@ -161,30 +161,30 @@ namespace HeadSetupProUI.ViewModel
             windowHeight = 150;
             switch (MsgCode)
             {
-                case 2368:
+                case (int)RecoveryDevice.DeviceEnteringIntoDFU:
                     message = Properties.Resources.DeviceRecoveryMessage;
                     break;
-                case 2367:
+                case (int)RecoveryDevice.MultipleRecoveryDeviceFound:
                     message = Properties.Resources.MultipleRecoveryDevicesConnectedMsg;
                     break;
-                case 2369:
+                case (int)RecoveryDevice.UnableToContinueWithUpgradeProcess:
                     message = Properties.Resources.FileNotFound_ContactAdminMsg;
                     break;
-                case 2362:
+                case (int)RecoveryDevice.RingtoneUpgradeFailed:
                     message = Properties.Resources.IncorrectRingtoneFilenameMsg;
                     windowHeight = 250;
                     break;
-                case 2373:
+                case (int)RecoveryDevice.Sp30VoicePromptLanguageUpdateFailed:
                     message = Properties.Resources.SP30VPUPDATE_FAILURE_MSG;
                     break;
                 case 21453:
                     message = Properties.Resources.BTNameErrorMsg;
                     windowHeight = 200;
                     break;
-                case 2372:
+                case (int)RecoveryDevice.DeviceBusyFailureForConfig:
                     message = Properties.Resources.CallBack_DeviceBusy_Msg;
                     break;
-                case 2374:
+                case (int)RecoveryDevice.DeviceBusyFailureForUpgrade:
                     message = Properties.Resources.CallBack_DeviceBusyforUpdate_Msg;
                     break;
                 case 531694:
@@ -257,13 +257,13 @@ namespace HeadSetupProUI.ViewModel
                 // The handler runs synchronously on the application's UI thread because it opens
                 // windows and touches view models; the calling thread blocks until the switch
                 // finishes.
-                Application.Current.Dispatcher.Invoke(new Action(() => HandleXMLPayload()));
+                Application.Current.Dispatcher.Invoke(new Action(() => HandleGenericEvent()));
 
                 /// <summary>
                 /// Handle the payload in WPF UI
                 /// </summary>
 
-                void HandleXMLPayload()
+                void HandleGenericEvent()
                 {
                     switch (genericEvent.EventSubType) //EventSubType
                     {
@@ -280,7 +280,7 @@ namespace HeadSetupProUI.ViewModel
 
                         case "Voice_Prompt_Activation":
                             CommonService.LogMsg("Event: Voice_Prompt_Activation - Recieved from Agent.");
-                            ((SettingsViewModel)SettingsViewModel).VoicePromptLanguageChangeCallback();
+                            SettingsViewModel.VoicePromptLanguageChangeCallback();
                             break;
 
                         case "Voice_Prompt_Change_Success":
@@ -288,7 +288,7 @@ namespace HeadSetupProUI.ViewModel
                             // The pending language-change flag is cleared before the settings page
                             // is refreshed from the connected devices.
                             HeadSetupProUI.ViewModel.SettingsViewModel.IsVPLangChangeCallbackOccured = false;
-                            ((SettingsViewModel)SettingsViewModel).UpdateSettingsPage(connectedDevices);
+                            SettingsViewModel.UpdateSettingsPage(connectedDevices);
                             DisplayBallonPopup(HeadSetupProUI.ViewModel.SettingsViewModel.VP_LanguageChange_Success_Msg);
                             break;
 
@@ -296,7 +296,7 @@ namespace HeadSetupProUI.ViewModel
                             CommonService.LogMsg("Event: Voice_Prompt_Change_Failed - Recieved from Agent.");
                             DisplayBallonPopup(Properties.Resources.VP_ChangeFailed_Msg);
                             HeadSetupProUI.ViewModel.SettingsViewModel.IsVPLangChangeCallbackOccured = false;
-                            ((SettingsViewModel)SettingsViewModel).UpdateSettingsPage(connectedDevices);
+                            SettingsViewModel.UpdateSettingsPage(connectedDevices);
                             break;
 
                         case "No_Update_Available_For_Incompatible_Device":
@@ -317,7 +317,7 @@ namespace HeadSetupProUI.ViewModel
                             }
                             // The popup is suppressed while a silent update or a cloud update is
                             // in progress.
-                            if (!((UpdatesViewModel)UpdateViewModel).IsSilentUpdate && !UpdatesViewModel.IsCloudUpdateStarted)
+                            if (!UpdateViewModel.IsSilentUpdate && !UpdatesViewModel.IsCloudUpdateStarted)
                             {
                                 ShowDeviceRecoveryMessageWindow(true, 531694);
                             }
@@ -335,7 +335,7 @@ namespace HeadSetupProUI.ViewModel
                                     break;
                                 }
                             }
-                            if (!((UpdatesViewModel)UpdateViewModel).IsSilentUpdate && !UpdatesViewModel.IsCloudUpdateStarted)
+                            if (!UpdateViewModel.IsSilentUpdate && !UpdatesViewModel.IsCloudUpdateStarted)
                             {
                                 ShowDeviceRecoveryMessageWindow(true, 51694);
                             }
@@ -346,7 +346,7 @@ namespace HeadSetupProUI.ViewModel
                             SilentUpdateStart(payloadDetails);
 
                             CommonService.LogMsg($"Event {AgentEventMap.EventMap.SHOW_PROGRESS_BAR} - Show Progress Bar " + " value1 0 " + " value2 0");
-                            ((UpdatesViewModel)UpdateViewModel).StartProgressBar();//to bring back the progress bar after agent process start for silent update.
+                            UpdateViewModel.StartProgressBar();//to bring back the progress bar after agent process start for silent update.
                             break;
 
                         default:

@@ -103,15 +103,15 @@ namespace HeadSetupProUI.ViewModel
 
         void SetTray()
         {
-            string selectedProfile = "English";
-            string selectedStandardDomain = "en-US";
+            string selectedLanguage = "English";
+            string defaultCultureName = "en-US";
             try
             {
                 CommonService commonServices = new CommonService();
-                selectedProfile = commonServices.GetSelectedLanguageFromConfigFile();
+                selectedLanguage = commonServices.GetSelectedLanguageFromConfigFile();
                 // languageMap maps a display name to a culture name. When nothing matches,
                 // FirstOrDefault returns a default pair whose Key is null.
-                var langPref = languageMap.Where(x => x.Key == selectedProfile).FirstOrDefault();
+                var langPref = languageMap.Where(x => x.Key == selectedLanguage).FirstOrDefault();
                 if (langPref.Key != null)
                 {
                     // The culture must change before the menu is built, because every CSTrans text
@@ -122,7 +122,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     // An unknown or missing stored language falls back to en-US and stores
                     // "English", so the next start finds a valid entry.
-                    CultureResources.ChangeCulture(new System.Globalization.CultureInfo(selectedStandardDomain));
+                    CultureResources.ChangeCulture(new System.Globalization.CultureInfo(defaultCultureName));
                     CreateUserPreferenceLanguageConfig("English");
                 }
 
@@ -264,12 +264,12 @@ namespace HeadSetupProUI.ViewModel
                 subMenu = new ToolStripMenuItem();
                 subMenu.Name = "Language";
                 subMenu.Text = CSTrans.Language;
-                foreach (Language language in ((OptionsMenuViewModel)OptionsMenuViewModel).LanguageItems)
+                foreach (Language language in OptionsMenuViewModel.LanguageItems)
                 {
                     menuItem = new ToolStripMenuItem();
                     menuItem.Name = language.LanguageName;
                     menuItem.Text = CSTrans.ResourceManager.GetString(language.LanguageName, CSTrans.Culture);
-                    menuItem.Checked = language.LanguageName == selectedProfile;
+                    menuItem.Checked = language.LanguageName == selectedLanguage;
                     menuItem.Click += new EventHandler(Language_Click);
                     subMenu.DropDownItems.Add(menuItem);
                 }
@@ -378,24 +378,24 @@ namespace HeadSetupProUI.ViewModel
         /// </summary>
         protected void BusyLight_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).BusyLight_Click(sender);
+            OptionsMenuViewModel.BusyLight_Click(sender);
         }
 
         protected void AdvancedBusyLight_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).AdvancedBusyLight_Click(sender);
+            OptionsMenuViewModel.AdvancedBusyLight_Click(sender);
         }
 
         protected void LogFile_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).LogFile_Click(sender);
+            OptionsMenuViewModel.LogFile_Click(sender);
         }
 
         protected void Email_Click(object sender, EventArgs e)
         {
             try
             {
-                ((OptionsMenuViewModel)OptionsMenuViewModel).Mail_Click(sender);
+                OptionsMenuViewModel.Mail_Click(sender);
                 // After the mail action runs, every application window whose title contains
                 // "HeadSetup" gets focus. The match is case-sensitive.
                 System.Windows.WindowCollection windowCollections = System.Windows.Application.Current.Windows;
@@ -416,7 +416,7 @@ namespace HeadSetupProUI.ViewModel
 
         protected void UserGuide_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).UserGuide_Click(sender);
+            OptionsMenuViewModel.UserGuide_Click(sender);
         }
 
         protected void Language_Click(object sender, EventArgs e)
@@ -442,7 +442,7 @@ namespace HeadSetupProUI.ViewModel
 
         protected void Exit_Click(object sender, EventArgs e)
         {
-            ((OptionsMenuViewModel)OptionsMenuViewModel).HandleExit();
+            OptionsMenuViewModel.HandleExit();
         }
 
         private void NotifyIcon_BalloonTipClicked(object sender, EventArgs e)
@@ -457,7 +457,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         CommonService.LogMsg("Focusing to Updates Page");
                         ((MainWindow)MainWindow).SwitchToOtherTab(HeadSetupProUI.Constants.TabItems.TabSelectionEnum.UpdatesTab);
-                        ((HeadSetupProUI.ViewModel.UpdatesViewModel)UpdateViewModel).IsCloudUpgradeChecked = true;
+                        UpdateViewModel.IsCloudUpgradeChecked = true;
                         // The flag is reset so that the next balloon click opens the Home tab
                         // unless the flag is set again.
                         IsUpdateTabFocus = false;

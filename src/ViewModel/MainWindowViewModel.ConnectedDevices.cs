@@ -102,27 +102,22 @@ namespace HeadSetupProUI.ViewModel
                             {
                                 if (!UpdatesViewModel.IsProgressBarEventRecieved)
                                 {
-                                    UpdatesViewModel updateViewModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
-                                    updateViewModel.SetUpdatesPage();
+                                    ViewModelBase.UpdateViewModel.SetUpdatesPage();
                                 }
                             }
                         }
                     }
                     ChangeBusyLightVisibility(false);
                     ChangeAdvancedBusyLightVisibility(false);
-                    HomeViewModel homeModel = (HomeViewModel)ViewModelBase.HomeViewModel;
                     // connectedDevices is null at this point, so every page receives null.
-                    homeModel.SetHomePage(connectedDevices);
-                    DetailsViewModel detailsView = (DetailsViewModel)ViewModelBase.DetailsViewModel;
-                    detailsView.SetDetailsPage(connectedDevices);
-                    UpdatesViewModel updateModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
-                    updateModel.UpdateDeviceList(connectedDevices);
-                    SettingsViewModel settingsModel = (SettingsViewModel)ViewModelBase.SettingsViewModel;
-                    settingsModel.UpdateSettingsPage(connectedDevices);
+                    ViewModelBase.HomeViewModel.SetHomePage(connectedDevices);
+                    ViewModelBase.DetailsViewModel.SetDetailsPage(connectedDevices);
+                    ViewModelBase.UpdateViewModel.UpdateDeviceList(connectedDevices);
+                    ViewModelBase.SettingsViewModel.UpdateSettingsPage(connectedDevices);
                     // Popups are closed only when no forced agent update is pending.
                     if (UpdatesViewModel.agentForceUpdate == null)
                     {
-                        updateModel.ClosePostPoneWindow();
+                        ViewModelBase.UpdateViewModel.ClosePostPoneWindow();
                         CommonService.SetMainWindowNormalOpacity();
                         WindowCollection windowCollection = System.Windows.Application.Current.Windows;
                         foreach (Window oWindow in windowCollection)
@@ -162,14 +157,10 @@ namespace HeadSetupProUI.ViewModel
                     ChangeBusyLightVisibility(false);
                 if (connectedDevices.Where(x => x.ifwAdapter == 7 && x.iIsUsb).Count() <= 0)
                     ChangeAdvancedBusyLightVisibility(false);
-                HomeViewModel homeView = (HomeViewModel)ViewModelBase.HomeViewModel;
-                homeView.SetHomePage(connectedDevices);
-                DetailsViewModel detailsViewModel = (DetailsViewModel)ViewModelBase.DetailsViewModel;
-                detailsViewModel.SetDetailsPage(connectedDevices);
-                UpdatesViewModel updatesModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
-                updatesModel.UpdateDeviceList(connectedDevices);
-                SettingsViewModel settingsView = (SettingsViewModel)ViewModelBase.SettingsViewModel;
-                settingsView.UpdateSettingsPage(connectedDevices);
+                ViewModelBase.HomeViewModel.SetHomePage(connectedDevices);
+                ViewModelBase.DetailsViewModel.SetDetailsPage(connectedDevices);
+                ViewModelBase.UpdateViewModel.UpdateDeviceList(connectedDevices);
+                ViewModelBase.SettingsViewModel.UpdateSettingsPage(connectedDevices);
             }
             catch (Exception ex)
             {
@@ -233,11 +224,10 @@ namespace HeadSetupProUI.ViewModel
                         DisplayDisconnectedDevicesBallonPopup(device);
                         // The details page is rebuilt only when it is showing the device that just
                         // left.
-                        if (((DetailsViewModel)ViewModelBase.DetailsViewModel).DeviceDetails.ProductName != null &&
-                            ((DetailsViewModel)ViewModelBase.DetailsViewModel).DeviceDetails.ProductName == device.deviceName)
+                        if (ViewModelBase.DetailsViewModel.DeviceDetails.ProductName != null &&
+                            ViewModelBase.DetailsViewModel.DeviceDetails.ProductName == device.deviceName)
                         {
-                            DetailsViewModel detailsViewModel = (DetailsViewModel)ViewModelBase.DetailsViewModel;
-                            detailsViewModel.SetDetailsPage(connectedDevices);
+                            ViewModelBase.DetailsViewModel.SetDetailsPage(connectedDevices);
                         }
                     }
                     return;
@@ -279,8 +269,7 @@ namespace HeadSetupProUI.ViewModel
                             else
                             {
                                 CommonService.LogMsg("Device selected for update disconnected before starting update");
-                                UpdatesViewModel updateViewModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
-                                updateViewModel.SetUpdatesPage();
+                                ViewModelBase.UpdateViewModel.SetUpdatesPage();
                                 return;
                             }
                         }
@@ -519,8 +508,7 @@ namespace HeadSetupProUI.ViewModel
                     {
                         UpdatesViewModel.isCancelClicked = true;
                         IChangeState();
-                        UpdatesViewModel UVM = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
-                        UVM.EnableOkButtonForProgressBar();
+                        ViewModelBase.UpdateViewModel.EnableOkButtonForProgressBar();
                     }
                 }
 
@@ -530,13 +518,11 @@ namespace HeadSetupProUI.ViewModel
                 {
                     if (disconnectedDevice.ifwAdapter == 1 || disconnectedDevice.ifwAdapter==5)
                     {
-                        UpdatesViewModel updateViewModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
-                        updateViewModel.RemoveDectHeadSetFromDeviceList(disconnectedDevice);
+                        ViewModelBase.UpdateViewModel.RemoveDectHeadSetFromDeviceList(disconnectedDevice);
                     }
                     CommonService.SetMainWindowNormalOpacity();
                     deviceUpdateFailedWindow.Close();
-                    UpdatesViewModel updateModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
-                    updateModel.SetUpdatesPage();
+                    ViewModelBase.UpdateViewModel.SetUpdatesPage();
                 }
                 if (removeDeviceWindow != null && RemoveDeviceWindow.SelectedDeviceId == disconnectedDevice.deviceId)
                 {
