@@ -316,7 +316,7 @@ namespace HeadSetupProUI.ViewModel
                 postPoneAttemps = 0;
                 // Counts come from the forced list, while the checks below use the
                 // connected-device list. Both are 0 when their list is null or empty.
-                int iDectDeviceCount = forceUpdatesDeviceList != null && forceUpdatesDeviceList.Count > 0 ? forceUpdatesDeviceList.Where(x => x.IfwAdapter == 3).Count() : 0;
+                int iForcedSCDeviceCount = forceUpdatesDeviceList != null && forceUpdatesDeviceList.Count > 0 ? forceUpdatesDeviceList.Where(x => x.IfwAdapter == 3).Count() : 0;
                 int iDectSecDeviceCount = forceUpdatesDeviceList != null && forceUpdatesDeviceList.Count > 0 ? forceUpdatesDeviceList.Where(x => (x.IfwAdapter == 1 || x.IfwAdapter == 5) && (!x.DevicePath.Contains("Paired@") && !x.DevicePath.Contains("MasterHSPaired@"))).Count() : 0;
                 int iHSDevicesCount = connectedDevicesList != null && connectedDevicesList.Count > 0 ? connectedDevicesList.Where(x => x.ifwAdapter == 5 && x.iIsUsb).Count() : 0;
                 int iEmbeddedDevicesCount = connectedDevicesList != null && connectedDevicesList.Count > 0 ? connectedDevicesList.Where(x => x.ifwAdapter == 1 && x.iIsUsb).Count() : 0;
@@ -331,7 +331,7 @@ namespace HeadSetupProUI.ViewModel
                 // Updates with adapter 3 are blocked when more than one adapter-3 device is
                 // connected. The user gets a message and the force-update flag is cleared so it
                 // can be started again later.
-                if (iDectDeviceCount > 0 && iSCDeviceCount > 1)
+                if (iForcedSCDeviceCount > 0 && iSCDeviceCount > 1)
                 {
                     ShowRemoveDeviceMessage(Resources.RemoveSCDeviceMessage);
                     PostponeUpdateWindow.IsForceUpdateStarted = false;

@@ -76,8 +76,8 @@ namespace HeadSetupProUI.ViewModel
                         return;
                     }
 
-                    var ifwAdapters = localUpdateDevicesList.Where(x => x.IfwAdapter == (int)FwAdapter.DECT).Count();
-                    if (ifwAdapters > 1)
+                    var dectAdapters = localUpdateDevicesList.Where(x => x.IfwAdapter == (int)FwAdapter.DECT).Count();
+                    if (dectAdapters > 1)
                     {
                         // With more than one DECT entry, the first "Paired@" DECT device is moved
                         // to the position of the first USB DECT device, shifting the USB one down

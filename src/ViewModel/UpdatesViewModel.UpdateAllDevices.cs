@@ -79,8 +79,8 @@ namespace HeadSetupProUI.ViewModel
                     }
 
                     //Reordering Duplex_BT devices in cloudUpdateDevicesList. Paired@ item in list to be changed to 1st position and should be followed by USB Duplex_BT.
-                    int index = cloudUpdateDevicesList.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.Duplex_BT).Count();
-                    if (index > 1)
+                    int duplexBtCount = cloudUpdateDevicesList.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.Duplex_BT).Count();
+                    if (duplexBtCount > 1)
                     { 
                         var tempDuplexItem = cloudUpdateDevicesList.FirstOrDefault(x => x.IfwAdapter == (int)DeviceAdapterEnum.Duplex_BT && x.DevicePath.Contains("Paired@"));
                         int pairedItemIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)DeviceAdapterEnum.Duplex_BT && x.DevicePath.Contains("Paired@"));
@@ -98,8 +98,8 @@ namespace HeadSetupProUI.ViewModel
                         }
                     }
                     //Reordering RIG devices in cloudUpdateDevicesList. MasterHSPaired@ item in list to be changed to 1st position and should be followed by USB RIG.
-                    int indexRIG = cloudUpdateDevicesList.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.RIG).Count();
-                    if (indexRIG > 1)
+                    int rigCount = cloudUpdateDevicesList.Where(x => x.IfwAdapter == (int)DeviceAdapterEnum.RIG).Count();
+                    if (rigCount > 1)
                     {
                         var tempRIGItem = cloudUpdateDevicesList.FirstOrDefault(x => x.IfwAdapter == (int)DeviceAdapterEnum.RIG && x.DevicePath.Contains("MasterHSPaired@"));
                         int pairedItemIndex = cloudUpdateDevicesList.FindIndex(x => x.IfwAdapter == (int)DeviceAdapterEnum.RIG && x.DevicePath.Contains("MasterHSPaired@"));
@@ -283,7 +283,7 @@ namespace HeadSetupProUI.ViewModel
             string language = string.Empty;
             try
             {
-                dynamic o1;
+                dynamic installationPreferences;
                 string data = string.Empty;
                 // The path is built by joining strings, so pathTillNamespace must not end in a
                 // separator, or the result gets a doubled backslash.
@@ -299,10 +299,10 @@ namespace HeadSetupProUI.ViewModel
                         data = sr.ReadToEnd();
                         sr.Close();
                     }
-                    o1 = JsonConvert.DeserializeObject(data);
+                    installationPreferences = JsonConvert.DeserializeObject(data);
                     // This expects a JSON array whose first object has a "Language Prefered" key,
                     // spelled exactly as shown. Any other shape throws and is logged.
-                    language = o1[0]["Language Prefered"];
+                    language = installationPreferences[0]["Language Prefered"];
                 }
             }
             catch (Exception ex)

@@ -257,9 +257,9 @@ namespace HeadSetupProUI.ViewModel
                     // stripping the prefix finds the base, and the base becomes the device that is
                     // actually updated.
                     var baseDevicePath = selectedDevice.DevicePath.Replace("Paired@", "").TrimEnd();
-                    var dec = lstUpdateInfo.FirstOrDefault(x => x.DevicePath == baseDevicePath);
-                    if (dec != null)
-                        selectedDevice = dec;
+                    var dectBase = lstUpdateInfo.FirstOrDefault(x => x.DevicePath == baseDevicePath);
+                    if (dectBase != null)
+                        selectedDevice = dectBase;
                 }
 
                 // For Modi headsets, only one device (that is Headset Device) should be taken for update
@@ -268,9 +268,9 @@ namespace HeadSetupProUI.ViewModel
                     // For adapter 5, a headset's path is "MasterHSPaired@" plus the base path, so
                     // the base selection is swapped for its headset entry when one is listed.
                     var modiheadsetpath = "MasterHSPaired@" + selectedDevice.DevicePath;
-                    var dec2 = lstUpdateInfo.FirstOrDefault(x => x.DevicePath == modiheadsetpath);
-                    if (dec2 != null)
-                        selectedDevice = dec2;
+                    var modiHeadset = lstUpdateInfo.FirstOrDefault(x => x.DevicePath == modiheadsetpath);
+                    if (modiHeadset != null)
+                        selectedDevice = modiHeadset;
                 }
                 // Keeps only entries sharing the chosen DeviceId. The paired partner is added back
                 // below, so a single click updates the whole base and headset set.
@@ -501,14 +501,14 @@ namespace HeadSetupProUI.ViewModel
                 // The buffer is filled with the installer path by IGetNewAgentExe. If the
                 // application is exiting, it stays empty, File.Exists fails, and "file not
                 // available" is shown.
-                StringBuilder sb1 = new StringBuilder(4096);
+                StringBuilder newAgentExePath = new StringBuilder(4096);
 
                 if (!MainWindowViewModel.IsApplicationExit)
                 {                                 
-                    IGetNewAgentExe(sb1);                                           
+                    IGetNewAgentExe(newAgentExePath);                                           
                 }
 
-                string path = sb1.ToString();
+                string path = newAgentExePath.ToString();
                 if (File.Exists(path))
                 {
                     string lang = GetLanguagePreferenceFromInstallationFile();
