@@ -207,13 +207,13 @@ namespace HeadSetupProUI.ViewModel
                               updateDetailsList?.Where(x => x.UpdateSchedulerId == iSchedulerID).Select(x => x.UpdateMessage).
                               FirstOrDefault();
                 // Writes to the class field rather than a local; a missing message empties it.
-                text = CommonService.ConvertHexToString(hexadecimalStrValue, Encoding.UTF8);
+                customText = CommonService.ConvertHexToString(hexadecimalStrValue, Encoding.UTF8);
             }
             catch (Exception e)
             {
                 CommonService.LogError("getCustomText : " + e.Message + e.StackTrace);
             }
-            return text;
+            return customText;
         }
 
         /// <summary>

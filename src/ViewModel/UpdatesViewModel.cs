@@ -26,7 +26,7 @@ namespace HeadSetupProUI.ViewModel
         /// <summary>
         /// This field is public and mutable, so any holder of this view model can change it.
         /// </summary>
-        public string text = string.Empty;
+        public string customText = string.Empty;
         /// <summary>
         /// string to store the common application data path
         /// </summary>
