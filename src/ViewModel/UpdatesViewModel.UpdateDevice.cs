@@ -228,7 +228,7 @@ namespace HeadSetupProUI.ViewModel
                 // has no device id to target and only one can be recovered at a time.
                 if (UpdateDevices.ToList().Where(x => x.IsRecoveryDevice).ToList().Count > 1)
                 {
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, 2367);
+                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
                     return;
                 }
                 UpdateInfo selectedDevice = (UpdateInfo)obj;
