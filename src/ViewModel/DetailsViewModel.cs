@@ -368,9 +368,9 @@ namespace HeadSetupProUI.ViewModel
             CommonService commonService = new CommonService();
             try
             {
-                // OptionsMenuViewModel is cast from the base-class reference. If it has a
-                // different runtime type, the cast throws and the description is left unchanged.
-                languageCode = ((OptionsMenuViewModel)OptionsMenuViewModel).GetLanguageCode();
+                // If OptionsMenuViewModel is not set yet, this throws and the description is left
+                // unchanged.
+                languageCode = OptionsMenuViewModel.GetLanguageCode();
 
                 if (String.IsNullOrEmpty(languageCode))
                 {
@@ -664,7 +664,7 @@ namespace HeadSetupProUI.ViewModel
                 // throw, and the error is only logged.
                 UpdateInfo updateInfo = ConvertDetailInfoToUpdateInfo((Details)obj);
 
-                var updatesViewModel = (UpdatesViewModel)UpdateViewModel;
+                var updatesViewModel = UpdateViewModel;
                 updatesViewModel.UpdateDevice_Click(updateInfo);
 
             }
@@ -1075,7 +1075,7 @@ namespace HeadSetupProUI.ViewModel
                     // The warning is informational only. The settings are saved either way.
                     CommonService.DisplayWarningWindow(HeadSetupProUI.Properties.Resources.DualSPNotSupported);    
                 }
-                var settingsViewModel = (SettingsViewModel)SettingsViewModel;
+                var settingsViewModel = SettingsViewModel;
                 settingsViewModel.SaveSoftPhoneSettings(updateInfo);
             }
             catch (Exception e)

@@ -65,7 +65,7 @@ namespace HeadSetupProUI.ViewModel
                         if (IsNormalModeVisible == Visibility.Collapsed)
                         {
                             object obj = new object();
-                            ((OptionsMenuViewModel)OptionsMenuViewModel).Normal_Click(obj);
+                            OptionsMenuViewModel.Normal_Click(obj);
                         }
 
                         // Fetched before the window is built. When a custom message exists, it
@@ -403,7 +403,7 @@ namespace HeadSetupProUI.ViewModel
                         // CheckForPostponeUpdate then adds the fresh one through agentForceUpdate.
                         forceUpdatesList.RemoveAll(x => x.ProductName.Contains("HeadSetup"));
                     }
-                    ((MainWindowViewModel)MainWindowViewModel).CheckConnectedDevices();
+                    MainWindowViewModel.CheckConnectedDevices();
                 }
             }
             catch (Exception ex)
@@ -479,7 +479,7 @@ namespace HeadSetupProUI.ViewModel
                                         if (IsNormalModeVisible == Visibility.Collapsed)
                                         {
                                             object obj = new object();
-                                            ((OptionsMenuViewModel)OptionsMenuViewModel).Normal_Click(obj);
+                                            OptionsMenuViewModel.Normal_Click(obj);
                                         }
                                         currentDevice = new UpdateInfo();
                                         currentDeviceUpdateMode = "Cloud";

@@ -127,19 +127,19 @@ namespace HeadSetupProUI.ViewModel
                     DisableUpdateButtonOfAllDevices();
                     DisableOtherControlDuringUpdate();
                 }
-                else if ((((SettingsViewModel)(ViewModelBase.SettingsViewModel)).IsRingtoneUploadStarted))
+                else if (ViewModelBase.SettingsViewModel.IsRingtoneUploadStarted)
                 {
                     // Changes a copy and then assigns a new collection, so the settings binding
                     // sees a replaced collection and refreshes. Throws if the selected device, the
                     // Ringtone group or the Upload control is missing, and the catch logs it.
-                    List<DeviceConfigurationSettings> clonedDeviceConfiguration = ((SettingsViewModel)(ViewModelBase.SettingsViewModel)).ConfigurationSettings.ToList();
-                    var selectedDevice = clonedDeviceConfiguration.FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).SelectedDevice.DeviceName));
+                    List<DeviceConfigurationSettings> clonedDeviceConfiguration = ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();
+                    var selectedDevice = clonedDeviceConfiguration.FirstOrDefault(x => x.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName));
                     var selectedGroup = selectedDevice.GroupConfigurationSettings.FirstOrDefault(y => y.FeatureGroupName.Equals("Ringtone"));
                     var element = selectedGroup.DeviceSettings.FirstOrDefault(c => c.ControlType.Equals("Upload"));
                     element.UploadProgressBarVisible = Visibility.Visible;
                     element.UploadProgressBarStatusVisible = Visibility.Visible;
                     element.RingtoneUploadStatusChanged = Visibility.Visible;
-                    ((SettingsViewModel)(ViewModelBase.SettingsViewModel)).ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(clonedDeviceConfiguration);
+                    ViewModelBase.SettingsViewModel.ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(clonedDeviceConfiguration);
                 }
             }
             catch (Exception ex)
@@ -255,7 +255,7 @@ namespace HeadSetupProUI.ViewModel
             WarningMessageForUpdate = Visibility.Visible;
             WarningMessage = Resources.Warning;
             ShowUpdatesTab();
-            ((OptionsMenuViewModel)(ViewModelBase.OptionsMenuViewModel)).IsOptionsMenuEnabled = false;
+            ViewModelBase.OptionsMenuViewModel.IsOptionsMenuEnabled = false;
             ((MainWindow)ViewModelBase.MainWindow).SetTabAccessibilty(false, true);
             BackButtonEnabled = false;
         }
@@ -402,10 +402,10 @@ namespace HeadSetupProUI.ViewModel
                         currentDevice.UpdateStatus = state;
                     }
                 }
-                else if ((((SettingsViewModel)(ViewModelBase.SettingsViewModel)).IsRingtoneUploadStarted))
+                else if (ViewModelBase.SettingsViewModel.IsRingtoneUploadStarted)
                 {
-                    List<DeviceConfigurationSettings> clonedDeviceConfiguration = ((SettingsViewModel)(ViewModelBase.SettingsViewModel)).ConfigurationSettings.ToList();
-                    var selectedDevice = clonedDeviceConfiguration.FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)(ViewModelBase.SettingsViewModel)).SelectedDevice.DeviceName));
+                    List<DeviceConfigurationSettings> clonedDeviceConfiguration = ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();
+                    var selectedDevice = clonedDeviceConfiguration.FirstOrDefault(x => x.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName));
                     var selectedGroup = selectedDevice.GroupConfigurationSettings.FirstOrDefault(y => y.FeatureGroupName.Equals("Ringtone"));
                     var element = selectedGroup.DeviceSettings.FirstOrDefault(c => c.ControlType.Equals("Upload"));
                     element.RingtoneUploadProgress = (int)lParam;
@@ -414,7 +414,7 @@ namespace HeadSetupProUI.ViewModel
                         element.IsProgressBarIndeterminate = true;
                     else
                         element.IsProgressBarIndeterminate = false;
-                    ((SettingsViewModel)(ViewModelBase.SettingsViewModel)).ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(clonedDeviceConfiguration);
+                    ViewModelBase.SettingsViewModel.ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(clonedDeviceConfiguration);
                 }
             }
             catch (Exception ex)
@@ -571,7 +571,7 @@ namespace HeadSetupProUI.ViewModel
                 // The IDs are kept and matched once CheckConnectedDevices refreshes the device
                 // list.
                 forceUpdates = strDeviceIds.Split('/').ToList();
-                ((MainWindowViewModel)(ViewModelBase.MainWindowViewModel)).CheckConnectedDevices();
+                ViewModelBase.MainWindowViewModel.CheckConnectedDevices();
             }
             catch (Exception ex)
             {

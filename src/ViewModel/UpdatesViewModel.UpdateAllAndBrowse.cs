@@ -26,7 +26,7 @@ namespace HeadSetupProUI.ViewModel
                 // is updated.
                 if (updateDevicesList.Where(x => x.IsRecoveryDevice).ToList().Count > 1)
                 {
-                    ((MainWindowViewModel)MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
+                    MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
                     return;
                 }
                 localUpdateDevicesList = new List<UpdateInfo>();
@@ -239,7 +239,7 @@ namespace HeadSetupProUI.ViewModel
                 // Same one-recovery-device rule as the local update.
                 if (updateDevicesList.Where(x => x.IsRecoveryDevice).ToList().Count > 1)
                 {
-                    ((MainWindowViewModel)MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
+                    MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
                     return;
                 }
                 UpdateAllDevices(updateDevicesList);

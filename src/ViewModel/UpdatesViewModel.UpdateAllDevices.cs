@@ -35,7 +35,7 @@ namespace HeadSetupProUI.ViewModel
                     object param = new object {
 
             };
-        ((OptionsMenuViewModel)(ViewModelBase.OptionsMenuViewModel)).Normal_Click(param);
+        ViewModelBase.OptionsMenuViewModel.Normal_Click(param);
                 }
                 var devicesInUpdatePage = UpdateDevices.ToList();
                 cloudUpdateDevicesList = new List<UpdateInfo>();

@@ -398,7 +398,7 @@ namespace HeadSetupProUI.ViewModel
                 IsBaseStarted = false;
                 IsCloudUpdateStarted = false;
                 IsLocalUpdateStarted = false;
-                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).IsOptionsMenuEnabled = true;
+                ViewModelBase.OptionsMenuViewModel.IsOptionsMenuEnabled = true;
                 ((MainWindow)ViewModelBase.MainWindow).SetTabAccessibilty(true, true);
                 BackButtonEnabled = true;
                 if (updateSuccessfulList != null && updateSuccessfulList.Count > 0)
@@ -444,8 +444,8 @@ namespace HeadSetupProUI.ViewModel
                 cloudUpdateDevicesList = null;
                 forceUpdatesList = null;
                 IsDeviceNotInList = false;
-                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).dectHeadSet = null;
-                ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).modiHeadSetDevice = null;
+                ViewModelBase.OptionsMenuViewModel.dectHeadSet = null;
+                ViewModelBase.OptionsMenuViewModel.modiHeadSetDevice = null;
                 // Refreshes the device list now that no update owns the devices.
                 mainWindowViewModel.CheckConnectedDevices();
             }

@@ -228,7 +228,7 @@ namespace HeadSetupProUI.ViewModel
                 // has no device id to target and only one can be recovered at a time.
                 if (UpdateDevices.ToList().Where(x => x.IsRecoveryDevice).ToList().Count > 1)
                 {
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
+                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
                     return;
                 }
                 UpdateInfo selectedDevice = (UpdateInfo)obj;
@@ -410,7 +410,7 @@ namespace HeadSetupProUI.ViewModel
                 if (IsNormalModeVisible == System.Windows.Visibility.Collapsed)
                 {
                     object obj = new object();
-                    ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).Normal_Click(obj);
+                    ViewModelBase.OptionsMenuViewModel.Normal_Click(obj);
                 }
                 if (updateDevice == null)
                 {

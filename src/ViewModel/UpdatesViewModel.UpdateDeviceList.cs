@@ -531,7 +531,7 @@ namespace HeadSetupProUI.ViewModel
                     if(tempUpdateDevicesList != null && !PostponeUpdateWindow.IsForceUpdateStarted)
                     {
                         CheckForPostponeUpdate(tempUpdateDevicesList);
-                        ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).UpdateCheckUpdatesStatusWindow(tempUpdateDevicesList);
+                        ViewModelBase.OptionsMenuViewModel.UpdateCheckUpdatesStatusWindow(tempUpdateDevicesList);
                     }
                     CommonService.LogMsg("Updates Page Loaded Successfully");
                 }
