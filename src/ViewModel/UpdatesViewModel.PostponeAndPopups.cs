@@ -13,7 +13,7 @@ using System.ComponentModel;
 using HeadSetupProUI.Model.Device;
 using HeadSetupProUI.PopupWindows;
 using Newtonsoft.Json;
-using AppResources = HeadSetupProUI.Properties.Resources;
+using HeadSetupProUI.Properties;
 
 namespace HeadSetupProUI.ViewModel
 {
@@ -466,7 +466,7 @@ namespace HeadSetupProUI.ViewModel
                         alertWindow.txtSpDeviceMsg.Visibility = Visibility.Visible;
                         // Appends to the window's existing text, which supplies the start of the
                         // message.
-                        alertWindow.txtSpDeviceMsg.Text += " " + device.deviceName + " " + AppResources.AlertMessageTextDuplexDevicesSecond;
+                        alertWindow.txtSpDeviceMsg.Text += " " + device.deviceName + " " + Resources.AlertMessageTextDuplexDevicesSecond;
                         Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Send,
                                 new Action(() =>
                                 {
@@ -484,7 +484,7 @@ namespace HeadSetupProUI.ViewModel
                                         currentDevice = new UpdateInfo();
                                         currentDeviceUpdateMode = "Cloud";
                                         currentDevice = CommonService.ConvertDeviceInfoToUpdateInfo(device);
-                                        currentDevice.UpdateFileName = AppResources.SelectFirmware;
+                                        currentDevice.UpdateFileName = Resources.SelectFirmware;
                                         currentDevice.ProductNameColumnWidth = currentDevice.ProductName.Contains("HeadSetup") ? 90 : 65;
                                         string modiProductName = currentDevice.ProductName.Split('(').FirstOrDefault().TrimEnd().Replace(' ', '_');
                                         // Looks for a per-product image named after the normalised
@@ -497,7 +497,7 @@ namespace HeadSetupProUI.ViewModel
                                     }
                                     else if (!AlertWindow.IsBtnContinueClicked && AlertWindow.IsBtnCancelClicked)
                                     {
-                                        mainWindowViewModel.ShowBallonPopUp(AppResources.UpdateCancelled);
+                                        mainWindowViewModel.ShowBallonPopUp(Resources.UpdateCancelled);
                                     }
 
                                     // The static flags are reset so the next alert does not
@@ -664,7 +664,7 @@ namespace HeadSetupProUI.ViewModel
                             ConnectDeviceWindow.SelectedDeviceId = pairedDevice.DeviceId;
                             if (connnectDeviceWindow == null)
                             {
-                                connnectDeviceWindow = new ConnectDeviceWindow(AppResources.PlacingHeadsetOntoCradle);
+                                connnectDeviceWindow = new ConnectDeviceWindow(Resources.PlacingHeadsetOntoCradle);
                                 connnectDeviceWindow.Closing += connnectDeviceWindow_Closing;
                             }
                             else
@@ -732,12 +732,12 @@ namespace HeadSetupProUI.ViewModel
                     else if (mbConnnectdeviceWindow == null)
                     {
                         mbConnnectdeviceWindow = new MBConnectDeviceWindow();
-                        mbConnnectdeviceWindow.pluginMB660DeviceTextBlock1.Text = AppResources.PluginMB660DeviceWindowText1 + " " + pairedDevice.ProductName + " " + AppResources.PluginMB660DeviceWindowText2;
+                        mbConnnectdeviceWindow.pluginMB660DeviceTextBlock1.Text = Resources.PluginMB660DeviceWindowText1 + " " + pairedDevice.ProductName + " " + Resources.PluginMB660DeviceWindowText2;
                         mbConnnectdeviceWindow.Closing += connnectDeviceWindow_Closing;
                     }
                     else
                     {
-                        mbConnnectdeviceWindow.pluginMB660DeviceTextBlock1.Text = AppResources.PluginMB660DeviceWindowText1 + " " + pairedDevice.ProductName + " " + AppResources.PluginMB660DeviceWindowText2;
+                        mbConnnectdeviceWindow.pluginMB660DeviceTextBlock1.Text = Resources.PluginMB660DeviceWindowText1 + " " + pairedDevice.ProductName + " " + Resources.PluginMB660DeviceWindowText2;
                         mbConnnectdeviceWindow.connectDeviceWindowContinueBtn.IsEnabled = false;
                     }
                     // The shown window must match the branch above. Products other than Presence,
