@@ -32,10 +32,8 @@ namespace HeadSetupProUI.ViewModel
                 // normal mode so the cloud update runs there.
                 if (IsNormalModeVisible == Visibility.Collapsed) 
                 { //added to work in normal mode if user performs cloud update after safemode update
-                    object param = new object {
-
-            };
-        ViewModelBase.OptionsMenuViewModel.Normal_Click(param);
+                    object param = new object();
+                    ViewModelBase.OptionsMenuViewModel.Normal_Click(param);
                 }
                 var devicesInUpdatePage = UpdateDevices.ToList();
                 cloudUpdateDevicesList = new List<UpdateInfo>();
