@@ -156,7 +156,7 @@ namespace HeadSetupProUI.ViewModel
         /// <returns>recovery Device List.</returns>
         public List<DeviceRecovery> GetRecoveryDeviceListForUpdate(List<DeviceInfoConfig> _productList)
         {
-            DeviceRecovery deviceList = null;
+            DeviceRecovery recoveryDevice = null;
             string imgPath = string.Empty;
             // The list is created once and then appended to on every call, so repeated calls add
             // duplicate entries. A null _productList throws.
@@ -166,14 +166,14 @@ namespace HeadSetupProUI.ViewModel
             }
             foreach (var product in _productList)
             {
-                deviceList = new DeviceRecovery();
+                recoveryDevice = new DeviceRecovery();
                 // Recovery image names use the config's name as it stands, without the underscore
                 // conversion applied to connected devices. The shown name turns underscores back
                 // into spaces.
                 imgPath = pathTillNamespace + @"\Fenlanix\HeadSetup Pro\Images\UpdatesImages\" + product.USB_userfriendly_Name + ".png";
-                deviceList.ProductImage = File.Exists(imgPath) ? new BitmapImage(new Uri(imgPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
-                deviceList.ProductName = product.USB_userfriendly_Name.TrimEnd().Replace('_', ' ');
-                _recoveryDeviceList.Add(deviceList);
+                recoveryDevice.ProductImage = File.Exists(imgPath) ? new BitmapImage(new Uri(imgPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
+                recoveryDevice.ProductName = product.USB_userfriendly_Name.TrimEnd().Replace('_', ' ');
+                _recoveryDeviceList.Add(recoveryDevice);
             }
             return _recoveryDeviceList.OrderBy(x => x.ProductName).ToList();
         }
