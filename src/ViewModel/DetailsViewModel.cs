@@ -664,8 +664,7 @@ namespace HeadSetupProUI.ViewModel
                 // throw, and the error is only logged.
                 UpdateInfo updateInfo = ConvertDetailInfoToUpdateInfo((Details)obj);
 
-                var updatesViewModel = UpdateViewModel;
-                updatesViewModel.UpdateDevice_Click(updateInfo);
+                UpdateViewModel.UpdateDevice_Click(updateInfo);
 
             }
             catch (Exception e)
@@ -1075,8 +1074,7 @@ namespace HeadSetupProUI.ViewModel
                     // The warning is informational only. The settings are saved either way.
                     CommonService.DisplayWarningWindow(HeadSetupProUI.Properties.Resources.DualSPNotSupported);    
                 }
-                var settingsViewModel = SettingsViewModel;
-                settingsViewModel.SaveSoftPhoneSettings(updateInfo);
+                SettingsViewModel.SaveSoftPhoneSettings(updateInfo);
             }
             catch (Exception e)
             {
