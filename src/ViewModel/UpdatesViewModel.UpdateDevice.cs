@@ -156,7 +156,7 @@ namespace HeadSetupProUI.ViewModel
         /// <returns>recovery Device List.</returns>
         public List<DeviceRecovery> GetRecoveryDeviceListForUpdate(List<DeviceInfoConfig> _productList)
         {
-            DeviceRecovery deviceList = null;
+            DeviceRecovery recoveryDevice = null;
             string imgPath = string.Empty;
             // The list is created once and then appended to on every call, so repeated calls add
             // duplicate entries. A null _productList throws.
@@ -166,14 +166,14 @@ namespace HeadSetupProUI.ViewModel
             }
             foreach (var product in _productList)
             {
-                deviceList = new DeviceRecovery();
+                recoveryDevice = new DeviceRecovery();
                 // Recovery image names use the config's name as it stands, without the underscore
                 // conversion applied to connected devices. The shown name turns underscores back
                 // into spaces.
                 imgPath = pathTillNamespace + @"\Fenlanix\HeadSetup Pro\Images\UpdatesImages\" + product.USB_userfriendly_Name + ".png";
-                deviceList.ProductImage = File.Exists(imgPath) ? new BitmapImage(new Uri(imgPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
-                deviceList.ProductName = product.USB_userfriendly_Name.TrimEnd().Replace('_', ' ');
-                _recoveryDeviceList.Add(deviceList);
+                recoveryDevice.ProductImage = File.Exists(imgPath) ? new BitmapImage(new Uri(imgPath)) : new BitmapImage(new Uri(defaultDeviceImagePath));
+                recoveryDevice.ProductName = product.USB_userfriendly_Name.TrimEnd().Replace('_', ' ');
+                _recoveryDeviceList.Add(recoveryDevice);
             }
             return _recoveryDeviceList.OrderBy(x => x.ProductName).ToList();
         }
@@ -228,7 +228,7 @@ namespace HeadSetupProUI.ViewModel
                 // has no device id to target and only one can be recovered at a time.
                 if (UpdateDevices.ToList().Where(x => x.IsRecoveryDevice).ToList().Count > 1)
                 {
-                    ((MainWindowViewModel)ViewModelBase.MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, 2367);
+                    ViewModelBase.MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
                     return;
                 }
                 UpdateInfo selectedDevice = (UpdateInfo)obj;
@@ -257,9 +257,9 @@ namespace HeadSetupProUI.ViewModel
                     // stripping the prefix finds the base, and the base becomes the device that is
                     // actually updated.
                     var baseDevicePath = selectedDevice.DevicePath.Replace("Paired@", "").TrimEnd();
-                    var dec = lstUpdateInfo.FirstOrDefault(x => x.DevicePath == baseDevicePath);
-                    if (dec != null)
-                        selectedDevice = dec;
+                    var dectBase = lstUpdateInfo.FirstOrDefault(x => x.DevicePath == baseDevicePath);
+                    if (dectBase != null)
+                        selectedDevice = dectBase;
                 }
 
                 // For Modi headsets, only one device (that is Headset Device) should be taken for update
@@ -268,9 +268,9 @@ namespace HeadSetupProUI.ViewModel
                     // For adapter 5, a headset's path is "MasterHSPaired@" plus the base path, so
                     // the base selection is swapped for its headset entry when one is listed.
                     var modiheadsetpath = "MasterHSPaired@" + selectedDevice.DevicePath;
-                    var dec2 = lstUpdateInfo.FirstOrDefault(x => x.DevicePath == modiheadsetpath);
-                    if (dec2 != null)
-                        selectedDevice = dec2;
+                    var modiHeadset = lstUpdateInfo.FirstOrDefault(x => x.DevicePath == modiheadsetpath);
+                    if (modiHeadset != null)
+                        selectedDevice = modiHeadset;
                 }
                 // Keeps only entries sharing the chosen DeviceId. The paired partner is added back
                 // below, so a single click updates the whole base and headset set.
@@ -410,7 +410,7 @@ namespace HeadSetupProUI.ViewModel
                 if (IsNormalModeVisible == System.Windows.Visibility.Collapsed)
                 {
                     object obj = new object();
-                    ((OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).Normal_Click(obj);
+                    ViewModelBase.OptionsMenuViewModel.Normal_Click(obj);
                 }
                 if (updateDevice == null)
                 {
@@ -501,14 +501,14 @@ namespace HeadSetupProUI.ViewModel
                 // The buffer is filled with the installer path by IGetNewAgentExe. If the
                 // application is exiting, it stays empty, File.Exists fails, and "file not
                 // available" is shown.
-                StringBuilder sb1 = new StringBuilder(4096);
+                StringBuilder newAgentExePath = new StringBuilder(4096);
 
                 if (!MainWindowViewModel.IsApplicationExit)
                 {                                 
-                    IGetNewAgentExe(sb1);                                           
+                    IGetNewAgentExe(newAgentExePath);                                           
                 }
 
-                string path = sb1.ToString();
+                string path = newAgentExePath.ToString();
                 if (File.Exists(path))
                 {
                     string lang = GetLanguagePreferenceFromInstallationFile();

@@ -26,7 +26,7 @@ namespace HeadSetupProUI.ViewModel
                 // is updated.
                 if (updateDevicesList.Where(x => x.IsRecoveryDevice).ToList().Count > 1)
                 {
-                    ((MainWindowViewModel)MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
+                    MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
                     return;
                 }
                 localUpdateDevicesList = new List<UpdateInfo>();
@@ -76,8 +76,8 @@ namespace HeadSetupProUI.ViewModel
                         return;
                     }
 
-                    var ifwAdapters = localUpdateDevicesList.Where(x => x.IfwAdapter == (int)FwAdapter.DECT).Count();
-                    if (ifwAdapters > 1)
+                    var dectAdapters = localUpdateDevicesList.Where(x => x.IfwAdapter == (int)FwAdapter.DECT).Count();
+                    if (dectAdapters > 1)
                     {
                         // With more than one DECT entry, the first "Paired@" DECT device is moved
                         // to the position of the first USB DECT device, shifting the USB one down
@@ -239,7 +239,7 @@ namespace HeadSetupProUI.ViewModel
                 // Same one-recovery-device rule as the local update.
                 if (updateDevicesList.Where(x => x.IsRecoveryDevice).ToList().Count > 1)
                 {
-                    ((MainWindowViewModel)MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
+                    MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, (int)MessageType.OneRecoveryDevice);
                     return;
                 }
                 UpdateAllDevices(updateDevicesList);
