@@ -83,7 +83,7 @@ namespace HeadSetupProUI.ViewModel
                     // Adapter types 1 and 3 cannot be configured while more than one device of the
                     // same family and connection type is attached; the user is told to remove one
                     // and nothing is sent.
-                    if (deviceSelected.IfwAdapter == 3 || deviceSelected.IfwAdapter == 1)
+                    if (deviceSelected.IfwAdapter == (int)DeviceAdapterEnum.Connexant || deviceSelected.IfwAdapter == (int)DeviceAdapterEnum.Dect)
                     {
                         // Counts the selected device itself, so a single device gives 1 and
                         // passes; two matching devices give 2 and stop the save.

@@ -151,7 +151,7 @@ namespace HeadSetupProUI.ViewModel
                                     // Adapter type 5 is the only one for which the busy-light menu
                                     // and tray icon are updated. That matches the rule in
                                     // AddGeneralConfiguration that enables this whole group.
-                                    if (ifwAdapter.Equals(5))
+                                    if (ifwAdapter.Equals((int)DeviceAdapterEnum.Modi))
                                     {
                                         ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(true);
                                         ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconBusyLightValue(MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs);
@@ -608,7 +608,7 @@ namespace HeadSetupProUI.ViewModel
 
                                 if (connectedDevicesList != null)
                                 {
-                                    var foundHeadset = connectedDevicesList.Where(x => x.ifwAdapter == 5);
+                                    var foundHeadset = connectedDevicesList.Where(x => x.ifwAdapter == (int)DeviceAdapterEnum.Modi);
                                     // With no adapter-5 headset connected the option is hidden;
                                     // with one it is shown. This overrides the value taken from
                                     // the default headset just above it.
@@ -634,7 +634,7 @@ namespace HeadSetupProUI.ViewModel
                         if (defaultHeadsetInfo != null && defaultHeadsetInfo.HasValue)
                         {
                             int ifwAdapter = defaultHeadsetInfo.Value.ifwAdapter;
-                            if (ifwAdapter.Equals(5))
+                            if (ifwAdapter.Equals((int)DeviceAdapterEnum.Modi))
                             {
                                 isSISupported = true;
                             }

@@ -111,7 +111,7 @@ namespace HeadSetupProUI.ViewModel
                     // Softphone groups. It is inserted if missing, or replaced if present so it
                     // picks up the current language and device. Insert needs at least two groups
                     // ahead of it.
-                    if (deviceInfos.HasValue && deviceInfos.Value.ifwAdapter.Equals(5))
+                    if (deviceInfos.HasValue && deviceInfos.Value.ifwAdapter.Equals((int)DeviceAdapterEnum.Modi))
                     {
                         if (softphoneDevice != null && !isGroupAlreadyExits)
                         {
