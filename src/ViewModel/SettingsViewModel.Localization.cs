@@ -21,7 +21,7 @@ namespace HeadSetupProUI.ViewModel
         /// and the result may hold only what was set before the failure, with no device id or
         /// groups.
         /// </summary>
-        public DeviceConfigurationSettings PopulateLocalizedFeatureNameValuesAndGroup(DeviceConfigurationSettings deviceConfigurationSettingsList, List<Configuration> configurationsListFromDevice)
+        public DeviceConfigurationSettings PopulateLocalizedFeatureNameValuesAndGroup(DeviceConfigurationSettings deviceConfigurationSettings, List<Configuration> configurationsListFromDevice)
         {
             var languageCode = "en-US";
             // The "en-US" default is always overwritten by the options menu language, so the
@@ -40,9 +40,9 @@ namespace HeadSetupProUI.ViewModel
 
                 // A null or empty group list skips translation, and the result then carries only
                 // the device identity fields with no groups.
-                if (deviceConfigurationSettingsList.GroupConfigurationSettings != null && deviceConfigurationSettingsList.GroupConfigurationSettings.Count > 0)
+                if (deviceConfigurationSettings.GroupConfigurationSettings != null && deviceConfigurationSettings.GroupConfigurationSettings.Count > 0)
                 {
-                    foreach (var groupConfigItem in deviceConfigurationSettingsList.GroupConfigurationSettings)
+                    foreach (var groupConfigItem in deviceConfigurationSettings.GroupConfigurationSettings)
                     {
                         // The count stays 0, so the group header is collapsed only when the group
                         // ends with no entries. Such groups are then removed from the list anyway.
@@ -69,7 +69,7 @@ namespace HeadSetupProUI.ViewModel
                             // Other device names keep the generic localized description.
                             if (conf != null && (conf.FeatureName == SelectedFeatureName.Boom_Arm_Placement_Modi.ToString()))
                             {
-                                switch (deviceConfigurationSettingsList.DeviceName)
+                                switch (deviceConfigurationSettings.DeviceName)
                                 {
                                     case "SDW 30 HS":
                                         devSettingItemToUI.FeatureDescription = Properties.Resources.Boom_Arm_Placement_Description_Modi_SDW_30;
@@ -310,7 +310,7 @@ namespace HeadSetupProUI.ViewModel
 
                                     // This searches the unlocalized input for a setting whose
                                     // selected item is the personal pairing-list mode.
-                                    var personalConfigurations = deviceConfigurationSettingsList.GroupConfigurationSettings.SelectMany(y => y.DeviceSettings).ToList()
+                                    var personalConfigurations = deviceConfigurationSettings.GroupConfigurationSettings.SelectMany(y => y.DeviceSettings).ToList()
                                         .FirstOrDefault(name => name.SelectedFeatureItem == SelectedFeatureValue.PdlMode_Personal_Duplex_BT.ToString());
 
                                     if (!string.IsNullOrWhiteSpace(conf.FeatureValue))
@@ -433,10 +433,10 @@ namespace HeadSetupProUI.ViewModel
 
                 }
 
-                deviceConfigSettingsToUI.DeviceId = deviceConfigurationSettingsList.DeviceId;
-                deviceConfigSettingsToUI.DeviceName = deviceConfigurationSettingsList.DeviceName;
-                deviceConfigSettingsToUI.IfwAdapter = deviceConfigurationSettingsList.IfwAdapter;
-                deviceConfigSettingsToUI.IsUSB = deviceConfigurationSettingsList.IsUSB;
+                deviceConfigSettingsToUI.DeviceId = deviceConfigurationSettings.DeviceId;
+                deviceConfigSettingsToUI.DeviceName = deviceConfigurationSettings.DeviceName;
+                deviceConfigSettingsToUI.IfwAdapter = deviceConfigurationSettings.IfwAdapter;
+                deviceConfigSettingsToUI.IsUSB = deviceConfigurationSettings.IsUSB;
                 deviceConfigSettingsToUI.GroupConfigurationSettings = groupConfigurations;
 
             }

@@ -325,10 +325,10 @@ namespace HeadSetupProUI.ViewModel
 
             if (device == null)
             {
-                var deviceSelected = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices;
-                if (!string.IsNullOrWhiteSpace(defaultDeviceSelected) && deviceSelected != null)
+                var connectedDevices = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices;
+                if (!string.IsNullOrWhiteSpace(defaultDeviceSelected) && connectedDevices != null)
                 {
-                    deviceInfo = deviceSelected.Where(x => x.deviceName == defaultDeviceSelected).Cast<DeviceInfo?>().FirstOrDefault();
+                    deviceInfo = connectedDevices.Where(x => x.deviceName == defaultDeviceSelected).Cast<DeviceInfo?>().FirstOrDefault();
                 }
                 // When no connected device matches the name, or the name is blank, an empty path
                 // is returned.

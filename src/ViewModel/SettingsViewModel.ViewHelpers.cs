@@ -83,23 +83,23 @@ namespace HeadSetupProUI.ViewModel
         {
             if (!string.IsNullOrEmpty(changedHS))
             {
-                List<DeviceConfigurationSettings> DeviceConfigurationSettingsList = null;
+                List<DeviceConfigurationSettings> changedConfigurationSettingsList = null;
                 
 
                 // DeviceInfo is a struct, so FirstOrDefault returns a default value when nothing
                 // matches and the nullable cast still has a value. The empty deviceName check
                 // below is what rules out the no-match case. A headset offered as "name (btname)"
                 // is matched by the part before the '('.
-                DeviceInfo? deviceInfos = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices != null && HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices.Count > 0 ? (DeviceInfo?)HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices.Where(x => x.showInCCSettings == true && x.deviceName == changedHS.Split('(').FirstOrDefault().Trim()).FirstOrDefault() : null;
+                DeviceInfo? headsetInfo = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices != null && HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices.Count > 0 ? (DeviceInfo?)HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices.Where(x => x.showInCCSettings == true && x.deviceName == changedHS.Split('(').FirstOrDefault().Trim()).FirstOrDefault() : null;
 
 
-                if (deviceInfos.HasValue && !string.IsNullOrEmpty(deviceInfos.Value.deviceName) && DEVICE_FOR_SI != null)
+                if (headsetInfo.HasValue && !string.IsNullOrEmpty(headsetInfo.Value.deviceName) && DEVICE_FOR_SI != null)
                 {                    
                     string languageCode = ((OptionsMenuViewModel)OptionsMenuViewModel).GetLanguageCode();
 
                     var deviceSettings = DEVICE_FOR_SI;
 
-                    GroupConfigurationSettings groupConfigurationSettingsForSI = GetSoftphoneIntegration(deviceSettings.GroupConfigurationSettings.FirstOrDefault(nme => nme.FeatureGroupName == SoftphoneTabGroups.Softphone_Integration_HSUP.ToString()), languageCode, deviceInfos);
+                    GroupConfigurationSettings groupConfigurationSettingsForSI = GetSoftphoneIntegration(deviceSettings.GroupConfigurationSettings.FirstOrDefault(nme => nme.FeatureGroupName == SoftphoneTabGroups.Softphone_Integration_HSUP.ToString()), languageCode, headsetInfo);
 
                     DeviceConfigurationSettings softphoneDevice = deviceConfigurationSettingsList.FirstOrDefault(y => y.DeviceName.Equals(Properties.Resources.Softphone));
 
@@ -111,18 +111,18 @@ namespace HeadSetupProUI.ViewModel
                     // Softphone groups. It is inserted if missing, or replaced if present so it
                     // picks up the current language and device. Insert needs at least two groups
                     // ahead of it.
-                    if (deviceInfos.HasValue && deviceInfos.Value.ifwAdapter.Equals((int)DeviceAdapterEnum.Modi))
+                    if (headsetInfo.HasValue && headsetInfo.Value.ifwAdapter.Equals((int)DeviceAdapterEnum.Modi))
                     {
                         if (softphoneDevice != null && !isGroupAlreadyExits)
                         {
                             deviceConfigurationSettingsList.FirstOrDefault(y => y.DeviceName.Equals(Properties.Resources.Softphone)).GroupConfigurationSettings.Insert(2, groupConfigurationSettingsForSI);
-                            DeviceConfigurationSettingsList = deviceConfigurationSettingsList;
+                            changedConfigurationSettingsList = deviceConfigurationSettingsList;
                         }
                         else if (softphoneDevice != null)
                         {
                             deviceConfigurationSettingsList.FirstOrDefault(y => y.DeviceName.Equals(Properties.Resources.Softphone)).GroupConfigurationSettings.RemoveAt(2);
                             deviceConfigurationSettingsList.FirstOrDefault(y => y.DeviceName.Equals(Properties.Resources.Softphone)).GroupConfigurationSettings.Insert(2, groupConfigurationSettingsForSI);
-                            DeviceConfigurationSettingsList = deviceConfigurationSettingsList;
+                            changedConfigurationSettingsList = deviceConfigurationSettingsList;
                         }
                     }
                     else if (softphoneDevice != null)
@@ -132,18 +132,18 @@ namespace HeadSetupProUI.ViewModel
                         if (isGroupAlreadyExits)
                         {
                             deviceConfigurationSettingsList.FirstOrDefault(y => y.DeviceName.Equals(Properties.Resources.Softphone)).GroupConfigurationSettings.RemoveAt(2);
-                            DeviceConfigurationSettingsList = deviceConfigurationSettingsList;
+                            changedConfigurationSettingsList = deviceConfigurationSettingsList;
                             ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(false);
                         }
                     }
 
                     // The local list stays null unless a branch above changed it, so
                     // ConfigurationSettings is rebuilt only when something changed.
-                    if (DeviceConfigurationSettingsList != null)
+                    if (changedConfigurationSettingsList != null)
                     {
                         // Building a new collection instead of editing it in place makes bindings
                         // see the change.
-                        ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(DeviceConfigurationSettingsList);
+                        ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(changedConfigurationSettingsList);
 
                         if (SelectedDevice != null && ConfigurationSettings.Count > 0)
                         {
