@@ -75,7 +75,7 @@ namespace HeadSetupProUI.ViewModel
             // suffix. When no device matches, dualSoftphoneSupport keeps its default of true.
             DeviceInfo? device = deviceList?
                                   .Where(x => x.deviceName == deviceName.Split('(').FirstOrDefault().Trim()).Cast<DeviceInfo?>().FirstOrDefault();
-            if (device.HasValue  && device.HasValue)
+            if (device.HasValue)
             {
                 dualSoftphoneSupport = device.Value.dualSoftphoneSupport;
             }
@@ -269,7 +269,7 @@ namespace HeadSetupProUI.ViewModel
                 bool dualSoftphoneSupport = true;
                 DeviceInfo? device = connectedDevices?
                                       .Where(x => x.deviceName == deviceName.Split('(').FirstOrDefault().Trim()).Cast<DeviceInfo?>().FirstOrDefault();
-                if (device.HasValue && device.HasValue)
+                if (device.HasValue)
                 {
                     dualSoftphoneSupport = device.Value.dualSoftphoneSupport;
                 }

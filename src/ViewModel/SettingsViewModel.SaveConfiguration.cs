@@ -332,7 +332,7 @@ namespace HeadSetupProUI.ViewModel
                 }
                 // When no connected device matches the name, or the name is blank, an empty path
                 // is returned.
-                if (deviceInfo.HasValue && deviceInfo.HasValue)
+                if (deviceInfo.HasValue)
                 {
                     telephonyPath = deviceInfo.Value.telephonyPath;
                 }
