@@ -371,10 +371,9 @@ namespace HeadSetupProUI.ViewModel
                 // This throws if connectedSoftPhoneSettings or CCConfigs is null; the exception is
                 // caught and an empty string is returned. If no Default_Softphone_HSUP entry
                 // exists, the result is null, not empty.
-                string spType = softphoneSetting.CCConfigs
+                defaultSoftPhone = softphoneSetting.CCConfigs
                                 .Where(sp => sp.FeatureName == SP_FeatureName.Default_Softphone_HSUP.ToString())
                                 .Select(sp => sp.FeatureValue).FirstOrDefault();
-                defaultSoftPhone = spType;
             }
             catch (Exception ex)
             {

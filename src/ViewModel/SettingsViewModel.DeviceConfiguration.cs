@@ -19,8 +19,7 @@ namespace HeadSetupProUI.ViewModel
             List<Model.GroupConfigurationSettings> groupSettings = null;
             try
             {
-                List<Model.Configuration> configurationsList = null;
-                configurationsList = this.DeserializeConfigValues(deviceInfo.configs);
+                List<Model.Configuration> configurationsList = this.DeserializeConfigValues(deviceInfo.configs);
 
                 if (deviceConfigurationList != null && deviceConfigurationList.Count > 0)
                 {
@@ -165,11 +164,10 @@ namespace HeadSetupProUI.ViewModel
             List<Model.GroupConfigurationSettings> groupSettings = null;
             try
             {
-                string deviceName = "";
                 // Builds the key matched against SupportedDevices, e.g. "Fenlanix Pro 930 (USB)"
                 // becomes "Pro_930": the word is removed, everything from the first '(' is
                 // dropped, leading spaces are trimmed and spaces turn into underscores.
-                deviceName = (deviceInfo.deviceName.Replace("Fenlanix", string.Empty).Split(new char[] { '(' })).FirstOrDefault().TrimStart().Replace(' ', '_');
+                string deviceName = (deviceInfo.deviceName.Replace("Fenlanix", string.Empty).Split(new char[] { '(' })).FirstOrDefault().TrimStart().Replace(' ', '_');
 
                 if (settings != null && settings.Count > 0)
                 {

@@ -23,9 +23,6 @@ namespace HeadSetupProUI.ViewModel
             {
                 CommonService.LogMsg("Updating Settings Page");
 
-                List<Model.Device.DeviceInfo> connectedSettingDevices = new List<Model.Device.DeviceInfo>();
-                connectedSettingDevices = connectedDevices;
-
                 #region Enable/Disable SettingsTab
                 // This list is kept across calls. Entries for devices that are still connected are
                 // updated in place rather than rebuilt.
@@ -33,7 +30,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     deviceConfigurationSettingsList = new List<DeviceConfigurationSettings>();
                 }
-                if (connectedSettingDevices == null)
+                if (connectedDevices == null)
                 {
                     IsSaveButtonEnabled = false;
                     if (!CommonService.IsCallControlAvailable)
@@ -46,7 +43,7 @@ namespace HeadSetupProUI.ViewModel
                     ConfigurationSettings = null;
                 }
                 else
-                if (connectedSettingDevices != null && connectedSettingDevices.Where(x => !string.IsNullOrWhiteSpace(x.configs)).Count() <= 0)
+                if (connectedDevices != null && connectedDevices.Where(x => !string.IsNullOrWhiteSpace(x.configs)).Count() <= 0)
                 {
                     IsSaveButtonEnabled = false;
                     if (!CommonService.IsCallControlAvailable)
@@ -58,7 +55,7 @@ namespace HeadSetupProUI.ViewModel
                     SelectedDevice = null;
                     ConfigurationSettings = null;
                 }
-                else if (connectedSettingDevices != null && connectedSettingDevices.Where(x => !string.IsNullOrWhiteSpace(x.configs)).Count() > 0)
+                else if (connectedDevices != null && connectedDevices.Where(x => !string.IsNullOrWhiteSpace(x.configs)).Count() > 0)
                 {
                     ((MainWindow)MainWindow).EnableSettingsTab(true);
                     NoDeviceConnectedLabel = System.Windows.Visibility.Collapsed;
@@ -72,10 +69,9 @@ namespace HeadSetupProUI.ViewModel
 
                     if (deviceConfigurationsList != null && deviceConfigurationsList.Count > 0)
                     {
-                        foreach (var device in connectedSettingDevices)
+                        foreach (var device in connectedDevices)
                         {
-                            DeviceConfigurationSettings deviceConfigurationSettings = new DeviceConfigurationSettings();
-                            deviceConfigurationSettings = GetDeviceConfiguration(deviceConfigurationsList, device);
+                            DeviceConfigurationSettings deviceConfigurationSettings = GetDeviceConfiguration(deviceConfigurationsList, device);
 
                             // Devices whose configuration has no setting groups are skipped
                             // entirely.
@@ -142,17 +138,17 @@ namespace HeadSetupProUI.ViewModel
 
                 // A device that is still connected but now reports empty configs has its old entry
                 // removed.
-                if (connectedSettingDevices != null && connectedSettingDevices.Where(x => string.IsNullOrWhiteSpace(x.configs)).ToList().Count > 0)
+                if (connectedDevices != null && connectedDevices.Where(x => string.IsNullOrWhiteSpace(x.configs)).ToList().Count > 0)
                 {
-                    deviceConfigurationSettingsList.RemoveAll(x => connectedSettingDevices.Any(y => string.IsNullOrWhiteSpace(y.configs) && (y.deviceId == x.DeviceId)));
+                    deviceConfigurationSettingsList.RemoveAll(x => connectedDevices.Any(y => string.IsNullOrWhiteSpace(y.configs) && (y.deviceId == x.DeviceId)));
                 }
 
-                if (connectedSettingDevices != null)
+                if (connectedDevices != null)
                 {
                     // Entries for devices that are no longer in the connected list are removed.
-                    deviceConfigurationSettingsList.RemoveAll(x => !connectedSettingDevices.Any(y => y.deviceId == x.DeviceId));
+                    deviceConfigurationSettingsList.RemoveAll(x => !connectedDevices.Any(y => y.deviceId == x.DeviceId));
                 }
-                else if (connectedSettingDevices == null)
+                else if (connectedDevices == null)
                 {
                     deviceConfigurationSettingsList.Clear();
                 }

@@ -97,9 +97,7 @@ namespace HeadSetupProUI.ViewModel
                 {                    
                     string languageCode = ((OptionsMenuViewModel)OptionsMenuViewModel).GetLanguageCode();
 
-                    var deviceSettings = DEVICE_FOR_SI;
-
-                    GroupConfigurationSettings groupConfigurationSettingsForSI = GetSoftphoneIntegration(deviceSettings.GroupConfigurationSettings.FirstOrDefault(nme => nme.FeatureGroupName == SoftphoneTabGroups.Softphone_Integration_HSUP.ToString()), languageCode, headsetInfo);
+                    GroupConfigurationSettings groupConfigurationSettingsForSI = GetSoftphoneIntegration(DEVICE_FOR_SI.GroupConfigurationSettings.FirstOrDefault(nme => nme.FeatureGroupName == SoftphoneTabGroups.Softphone_Integration_HSUP.ToString()), languageCode, headsetInfo);
 
                     DeviceConfigurationSettings softphoneDevice = deviceConfigurationSettingsList.FirstOrDefault(y => y.DeviceName.Equals(Properties.Resources.Softphone));
 
