@@ -1,3 +1,5 @@
+using HeadSetupProUI.Model;
+using HeadSetupProUI.Model.Device;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -5,7 +7,7 @@ using System.Linq;
 
 namespace HeadSetupProUI.ViewModel
 {
-    public partial class SettingsViewModel : Model.ViewModelBase
+    public partial class SettingsViewModel : ViewModelBase
     {
 
         /// <summary>
@@ -13,29 +15,29 @@ namespace HeadSetupProUI.ViewModel
         /// USB flag, fills their settings with the device's reported values, and updates busy-light
         /// tray visibility as a side effect.
         /// </summary>
-        public Model.DeviceConfigurationSettings GetDeviceConfiguration(List<Model.DeviceConfiguration> deviceConfigurationList, Model.Device.DeviceInfo deviceInfo)
+        public DeviceConfigurationSettings GetDeviceConfiguration(List<DeviceConfiguration> deviceConfigurationList, DeviceInfo deviceInfo)
         {
-            Model.DeviceConfigurationSettings deviceConfigurationSettings = new Model.DeviceConfigurationSettings();
-            List<Model.GroupConfigurationSettings> groupSettings = null;
+            DeviceConfigurationSettings deviceConfigurationSettings = new DeviceConfigurationSettings();
+            List<GroupConfigurationSettings> groupSettings = null;
             try
             {
-                List<Model.Configuration> configurationsList = this.DeserializeConfigValues(deviceInfo.configs);
+                List<Configuration> configurationsList = this.DeserializeConfigValues(deviceInfo.configs);
 
                 if (deviceConfigurationList != null && deviceConfigurationList.Count > 0)
                 {
-                    foreach (Model.DeviceConfiguration configuration in deviceConfigurationList)
+                    foreach (DeviceConfiguration configuration in deviceConfigurationList)
                     {
-                        if ((deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.DECT || deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.EMEA_MIM) && configuration.DeviceType.Contains("Wireless DECT"))
+                        if ((deviceInfo.ifwAdapter == (int)SP_IFWAdapter.DECT || deviceInfo.ifwAdapter == (int)SP_IFWAdapter.EMEA_MIM) && configuration.DeviceType.Contains("Wireless DECT"))
                         {
-                            foreach (Model.DeviceFamily family in configuration.DeviceFamily)
+                            foreach (DeviceFamily family in configuration.DeviceFamily)
                             {
-                                if (deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.DECT && family.FamilyName.Contains("DWoffice"))
+                                if (deviceInfo.ifwAdapter == (int)SP_IFWAdapter.DECT && family.FamilyName.Contains("DWoffice"))
                                 {
                                     // Each matching family overwrites groupSettings, so when
                                     // several families match, the last one in list order wins.
                                     groupSettings = this.GetDeviceConfigurationBasedOnFamily(family.Settings, configurationsList, deviceInfo);
                                 }
-                                else if (deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.EMEA_MIM && family.FamilyName.Equals("MODI") && deviceInfo.iIsUsb)
+                                else if (deviceInfo.ifwAdapter == (int)SP_IFWAdapter.EMEA_MIM && family.FamilyName.Equals("MODI") && deviceInfo.iIsUsb)
                                 {
                                     groupSettings = this.GetDeviceConfigurationBasedOnFamily(family.Settings, configurationsList, deviceInfo);
 
@@ -47,16 +49,16 @@ namespace HeadSetupProUI.ViewModel
                                         // visibility is left unchanged.
                                         if (configurationsList.Where(x => x.FeatureName == "Busy_Light_Modi" && x.FeatureValue == "Busy_Light_Enable_Modi").Count() > 0)
                                         {
-                                            ((MainWindowViewModel)Model.ViewModelBase.MainWindowViewModel).ChangeBusyLightVisibility(true);
-                                            ((MainWindowViewModel)Model.ViewModelBase.MainWindowViewModel).UpdateTrayIconBusyLightValue(configurationsList);
+                                            ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(true);
+                                            ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconBusyLightValue(configurationsList);
                                         }
                                         else
                                         {
-                                            ((MainWindowViewModel)Model.ViewModelBase.MainWindowViewModel).ChangeBusyLightVisibility(false);
+                                            ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(false);
                                         }
                                     }
                                 }
-                                else if (deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.EMEA_MIM && family.FamilyName.Equals("MODI_Headset") && !deviceInfo.iIsUsb)
+                                else if (deviceInfo.ifwAdapter == (int)SP_IFWAdapter.EMEA_MIM && family.FamilyName.Equals("MODI_Headset") && !deviceInfo.iIsUsb)
                                 {
                                     if (configurationsList != null)
                                     {
@@ -72,9 +74,9 @@ namespace HeadSetupProUI.ViewModel
 
                             }
                         }
-                        else if ((deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.USB_HID || deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.JABRA_HID) && configuration.DeviceType.Contains("Wired USB"))
+                        else if ((deviceInfo.ifwAdapter == (int)SP_IFWAdapter.USB_HID || deviceInfo.ifwAdapter == (int)SP_IFWAdapter.JABRA_HID) && configuration.DeviceType.Contains("Wired USB"))
                         {
-                            foreach (Model.DeviceFamily family in configuration.DeviceFamily)
+                            foreach (DeviceFamily family in configuration.DeviceFamily)
                             {
                                 // A device with no configs matches no family.
                                 if (configurationsList != null && family.Settings.Any(x => configurationsList.Select(y => y.FeatureName).Contains(x.FeatureName)))
@@ -82,26 +84,26 @@ namespace HeadSetupProUI.ViewModel
                                     groupSettings = this.GetDeviceConfigurationBasedOnFamily(family.Settings, configurationsList, deviceInfo);
                                 }
                             }
-                            if (deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.JABRA_HID)
+                            if (deviceInfo.ifwAdapter == (int)SP_IFWAdapter.JABRA_HID)
                             {
                                 // Only tray visibility is set here, and only for JABRA_HID; it
                                 // shows when LED_Color_ABL exists with non-null Options and a
                                 // value that is neither empty nor "NA". Any other outcome hides
                                 // it.
-                                if (((configurationsList != null && configurationsList.Where(x => x.FeatureName == Model.SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault() != null) && (configurationsList.Where(x => x.FeatureName == Model.SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault().Options != null) && (configurationsList.Where(x => x.FeatureName == Model.SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault().FeatureValue != "NA") && (!string.IsNullOrEmpty(configurationsList.Where(x => x.FeatureName == Model.SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault().FeatureValue))))
+                                if (((configurationsList != null && configurationsList.Where(x => x.FeatureName == SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault() != null) && (configurationsList.Where(x => x.FeatureName == SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault().Options != null) && (configurationsList.Where(x => x.FeatureName == SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault().FeatureValue != "NA") && (!string.IsNullOrEmpty(configurationsList.Where(x => x.FeatureName == SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault().FeatureValue))))
                                 {
-                                    ((MainWindowViewModel)Model.ViewModelBase.MainWindowViewModel).ChangeAdvancedBusyLightVisibility(true);
-                                    ((MainWindowViewModel)Model.ViewModelBase.MainWindowViewModel).UpdateTrayIconAdvancedBusyLightValue(configurationsList);
+                                    ((MainWindowViewModel)MainWindowViewModel).ChangeAdvancedBusyLightVisibility(true);
+                                    ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconAdvancedBusyLightValue(configurationsList);
                                 }
                                 else
                                 {
-                                    ((MainWindowViewModel)Model.ViewModelBase.MainWindowViewModel).ChangeAdvancedBusyLightVisibility(false);
+                                    ((MainWindowViewModel)MainWindowViewModel).ChangeAdvancedBusyLightVisibility(false);
                                 }
                             }
                         }
-                        else if ((deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.BT_HFP && configuration.DeviceType.Contains("Wireless BT")) || (deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.BT_HFP && configuration.DeviceType.Contains("Speakerphone")))
+                        else if ((deviceInfo.ifwAdapter == (int)SP_IFWAdapter.BT_HFP && configuration.DeviceType.Contains("Wireless BT")) || (deviceInfo.ifwAdapter == (int)SP_IFWAdapter.BT_HFP && configuration.DeviceType.Contains("Speakerphone")))
                         {
-                            foreach (Model.DeviceFamily family in configuration.DeviceFamily)
+                            foreach (DeviceFamily family in configuration.DeviceFamily)
                             {
                                 if (configurationsList != null)
                                 {
@@ -112,14 +114,14 @@ namespace HeadSetupProUI.ViewModel
                                 }
                             }
                         }
-                        else if (deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.SOFTWARE_ONLY && configuration.DeviceType.Contains("Software Config"))
+                        else if (deviceInfo.ifwAdapter == (int)SP_IFWAdapter.SOFTWARE_ONLY && configuration.DeviceType.Contains("Software Config"))
                         {
                             // Only this branch copies the device identity into the result; for
                             // other adapters these fields keep their defaults.
                             deviceConfigurationSettings.DeviceId = deviceInfo.deviceId;
                             deviceConfigurationSettings.DeviceName = deviceInfo.deviceName;
                             deviceConfigurationSettings.IfwAdapter = deviceInfo.ifwAdapter;
-                            foreach (Model.DeviceFamily family in configuration.DeviceFamily)
+                            foreach (DeviceFamily family in configuration.DeviceFamily)
                             {
                                 // Software-only devices take their values from the connected
                                 // softphone's CCConfigs, not from the device's own configs, and
@@ -127,11 +129,11 @@ namespace HeadSetupProUI.ViewModel
                                 groupSettings = this.GetDeviceConfigurationBasedOnFamily(family.Settings, MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs, deviceInfo);
                             }
                         }
-                        else if (deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.EMEA_MIM && configuration.DeviceType.Contains("Wireless BT"))
+                        else if (deviceInfo.ifwAdapter == (int)SP_IFWAdapter.EMEA_MIM && configuration.DeviceType.Contains("Wireless BT"))
                         {
-                            foreach (Model.DeviceFamily family in configuration.DeviceFamily)
+                            foreach (DeviceFamily family in configuration.DeviceFamily)
                             {
-                                if (deviceInfo.ifwAdapter == (int)Model.SP_IFWAdapter.EMEA_MIM && family.FamilyName.Equals("Capricon") && !deviceInfo.iIsUsb)
+                                if (deviceInfo.ifwAdapter == (int)SP_IFWAdapter.EMEA_MIM && family.FamilyName.Equals("Capricon") && !deviceInfo.iIsUsb)
                                 {
                                     if (configurationsList != null)
                                     {
@@ -159,9 +161,9 @@ namespace HeadSetupProUI.ViewModel
             return deviceConfigurationSettings;
         }
 
-        public List<Model.GroupConfigurationSettings> GetDeviceConfigurationBasedOnFamily(List<Model.DeviceSetting> settings, List<Model.Configuration> configurationsList, Model.Device.DeviceInfo deviceInfo)
+        public List<GroupConfigurationSettings> GetDeviceConfigurationBasedOnFamily(List<DeviceSetting> settings, List<Configuration> configurationsList, DeviceInfo deviceInfo)
         {
-            List<Model.GroupConfigurationSettings> groupSettings = null;
+            List<GroupConfigurationSettings> groupSettings = null;
             try
             {
                 // Builds the key matched against SupportedDevices, e.g. "Fenlanix Pro 930 (USB)"
@@ -179,11 +181,11 @@ namespace HeadSetupProUI.ViewModel
                         // are shared, so the values written below change the caller's
                         // configuration entries.
                         settings = settings.Where(x => x.SupportedDevices.Contains(deviceName)).ToList();
-                        foreach (Model.DeviceSetting setting in settings)
+                        foreach (DeviceSetting setting in settings)
                         {
                             // Feature names are compared without regard to case; with duplicates,
                             // the first reported entry wins.
-                            Model.Configuration configuration = configurationsList.FirstOrDefault(x => string.Compare(x.FeatureName, setting.FeatureName, true) == 0);
+                            Configuration configuration = configurationsList.FirstOrDefault(x => string.Compare(x.FeatureName, setting.FeatureName, true) == 0);
                             if (configuration != null)
                             {
                                 setting.SelectedFeatureItem = configuration.FeatureValue;
@@ -197,7 +199,7 @@ namespace HeadSetupProUI.ViewModel
 
                         // Groups are ordered by the first setting's FeatureGroupOrder in each
                         // group, and settings within a group by their own FeatureGroupOrder.
-                        groupSettings = settings.GroupBy(x => x.FeatureGroupName).Select(y => new Model.GroupConfigurationSettings
+                        groupSettings = settings.GroupBy(x => x.FeatureGroupName).Select(y => new GroupConfigurationSettings
                         {
                             FeatureGroupName = y.Key,
                             FeatureGroupOrder = y.FirstOrDefault().FeatureGroupOrder,
@@ -213,9 +215,9 @@ namespace HeadSetupProUI.ViewModel
             return groupSettings;
         }
 
-        public List<Model.Configuration> DeserializeConfigValues(string deviceConfig)
+        public List<Configuration> DeserializeConfigValues(string deviceConfig)
         {
-            List<Model.Configuration> configurationsList = null;
+            List<Configuration> configurationsList = null;
 
             try
             {
@@ -223,7 +225,7 @@ namespace HeadSetupProUI.ViewModel
                 {
                     // Malformed JSON is logged in the catch below and yields null, the same result
                     // as empty input.
-                    configurationsList = JsonConvert.DeserializeObject<List<Model.Configuration>>(deviceConfig);
+                    configurationsList = JsonConvert.DeserializeObject<List<Configuration>>(deviceConfig);
                 }
             }
             catch (Exception ex)
