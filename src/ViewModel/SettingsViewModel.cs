@@ -70,7 +70,7 @@ namespace HeadSetupProUI.ViewModel
         public List<DeviceConfigurationSettings> deviceConfigurationSettingsList;
         private DeviceConfigurationSettings generalConfigurationSettings = null;
         /// <summary>
-        /// Static, like the field above, so its value is shared across instances and is not reset
+        /// Static, so its value is shared across instances and is not reset
         /// by constructing a new view model.
         /// </summary>
         private static bool isCallTransferEnabled;
