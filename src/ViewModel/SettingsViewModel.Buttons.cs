@@ -473,10 +473,10 @@ namespace HeadSetupProUI.ViewModel
                 // A copy of the list is edited, and a new collection is then assigned, so the view
                 // receives a fresh instance to bind.
                 var settingsTabInfo = ConfigurationSettings.ToList();
-                var anyDevice = settingsTabInfo.FirstOrDefault(x => x.DeviceName.Equals(this.SelectedDevice.DeviceName));
+                var selectedDeviceSettings = settingsTabInfo.FirstOrDefault(x => x.DeviceName.Equals(this.SelectedDevice.DeviceName));
                 // The containment test runs in this direction: the group name must be a substring
                 // of the Sidetone_Modi name, not the other way round.
-                var groupItem = anyDevice.GroupConfigurationSettings.FirstOrDefault(y => Constants.SelectedFeatureName.Sidetone_Modi.ToString().Contains(y.FeatureGroupName));
+                var groupItem = selectedDeviceSettings.GroupConfigurationSettings.FirstOrDefault(y => Constants.SelectedFeatureName.Sidetone_Modi.ToString().Contains(y.FeatureGroupName));
                 var settingsRow = groupItem.DeviceSettings.FirstOrDefault(c => c.FeatureName.Equals(Constants.SelectedFeatureName.Sidetone_Modi.ToString()));
                 settingsRow.IsDeleteButtonEnabled = true;
                 // Both the displayed and the selected value follow the slider, so they stay in

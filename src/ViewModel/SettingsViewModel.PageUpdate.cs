@@ -88,13 +88,13 @@ namespace HeadSetupProUI.ViewModel
                                 List<Configuration> featureConfigList = DeserializeConfigValues(device.configs);
 
                                 // Localize the Settings Page Labels
-                                DeviceConfigurationSettings localizedDectConfiguartion = PopulateLocalizedFeatureNameValuesAndGroup(deviceConfigurationSettings, featureConfigList);
+                                DeviceConfigurationSettings localizedConfiguration = PopulateLocalizedFeatureNameValuesAndGroup(deviceConfigurationSettings, featureConfigList);
 
                                 // If every feature value is "NA" (for example three features all
                                 // "NA"), the device has nothing to show, so its entry is dropped.
                                 if (featureConfigList.Where(x => x.FeatureValue != "NA").ToList().Count <= 0)
                                 {
-                                    localizedDectConfiguartion = null;
+                                    localizedConfiguration = null;
                                 }
 
                                 // Null entries are cleared so the DeviceId lookups below cannot
@@ -103,19 +103,19 @@ namespace HeadSetupProUI.ViewModel
 
                                 // A device with nothing to show, or whose localized groups came
                                 // out empty, loses any entry it already had.
-                                if (localizedDectConfiguartion == null || localizedDectConfiguartion.GroupConfigurationSettings.Count <= 0)
+                                if (localizedConfiguration == null || localizedConfiguration.GroupConfigurationSettings.Count <= 0)
                                     deviceConfigurationSettingsList.RemoveAll(x => x.DeviceId == device.deviceId);
-                                else if (deviceConfigurationSettingsList != null && deviceConfigurationSettingsList.Count == 0 && localizedDectConfiguartion != null)
+                                else if (deviceConfigurationSettingsList != null && deviceConfigurationSettingsList.Count == 0 && localizedConfiguration != null)
                                 {
-                                    deviceConfigurationSettingsList.Add(localizedDectConfiguartion);
+                                    deviceConfigurationSettingsList.Add(localizedConfiguration);
                                 }
                                 else
                                 {
                                     // A device seen for the first time is appended. The continue
                                     // skips the in-place update meant for known devices.
-                                    if (localizedDectConfiguartion != null && deviceConfigurationSettingsList.Find(x => x.DeviceId == localizedDectConfiguartion.DeviceId) == null)
+                                    if (localizedConfiguration != null && deviceConfigurationSettingsList.Find(x => x.DeviceId == localizedConfiguration.DeviceId) == null)
                                     {
-                                        deviceConfigurationSettingsList.Add(localizedDectConfiguartion);
+                                        deviceConfigurationSettingsList.Add(localizedConfiguration);
                                         continue;
                                     }
                                     // Known devices are updated field by field, so the object the
@@ -123,12 +123,12 @@ namespace HeadSetupProUI.ViewModel
                                     DeviceConfigurationSettings deviceConfigurationSettings_to_update = deviceConfigurationSettingsList.FirstOrDefault(x => x.DeviceId == device.deviceId);
                                     if (deviceConfigurationSettings_to_update != null)
                                     {
-                                        deviceConfigurationSettings_to_update.DeviceId = localizedDectConfiguartion.DeviceId;
-                                        deviceConfigurationSettings_to_update.DeviceName = localizedDectConfiguartion.DeviceName;
-                                        deviceConfigurationSettings_to_update.IfwAdapter = localizedDectConfiguartion.IfwAdapter;
-                                        deviceConfigurationSettings_to_update.IsUSB = localizedDectConfiguartion.IsUSB;
-                                        deviceConfigurationSettings_to_update.IsModeHeaderVisible = localizedDectConfiguartion.IsModeHeaderVisible;
-                                        deviceConfigurationSettings_to_update.GroupConfigurationSettings = localizedDectConfiguartion.GroupConfigurationSettings;
+                                        deviceConfigurationSettings_to_update.DeviceId = localizedConfiguration.DeviceId;
+                                        deviceConfigurationSettings_to_update.DeviceName = localizedConfiguration.DeviceName;
+                                        deviceConfigurationSettings_to_update.IfwAdapter = localizedConfiguration.IfwAdapter;
+                                        deviceConfigurationSettings_to_update.IsUSB = localizedConfiguration.IsUSB;
+                                        deviceConfigurationSettings_to_update.IsModeHeaderVisible = localizedConfiguration.IsModeHeaderVisible;
+                                        deviceConfigurationSettings_to_update.GroupConfigurationSettings = localizedConfiguration.GroupConfigurationSettings;
                                     }
                                 }
                             }
@@ -238,9 +238,9 @@ namespace HeadSetupProUI.ViewModel
                 // True when at least one selected item from the captured device is not among the
                 // refreshed device's selected items. For example, old {"A","B"} against new {"A"}
                 // gives true.
-                bool noChangesInFeature = oldSFI.Any(s => !newSFI.Contains(s));
+                bool hasUnsavedChanges = oldSFI.Any(s => !newSFI.Contains(s));
 
-                if(noChangesInFeature)
+                if(hasUnsavedChanges)
                 {
                     // The index is taken before removal so the captured device goes back into the
                     // same position and the list order is preserved.

@@ -429,11 +429,11 @@ namespace HeadSetupProUI.ViewModel
                     configFeature.Preference = ConfigurationPreference.User;
                     configs.Add(configFeature);
                     DeviceInfo softphoneInfo = new DeviceInfo { deviceName = "HeadSetupPro", deviceId = "HeadSetupPro", ifwAdapter = 0 };
-                    GroupConfigurationSettings Softphone_Integration_HSUP = GetSoftphoneIntegration(GetDeviceConfiguration(ReadDeviceConfigFromFile(), softphoneInfo).GroupConfigurationSettings
+                    GroupConfigurationSettings softphoneIntegrationGroup = GetSoftphoneIntegration(GetDeviceConfiguration(ReadDeviceConfigFromFile(), softphoneInfo).GroupConfigurationSettings
                         .FirstOrDefault(nme => nme.FeatureGroupName == SoftphoneTabGroups.Softphone_Integration_HSUP.ToString()),
                         langCode, softphoneInfo);
 
-                    foreach (var featureItem in Softphone_Integration_HSUP.DeviceSettings)
+                    foreach (var featureItem in softphoneIntegrationGroup.DeviceSettings)
                     {
                         if (featureItem.FeatureName == SP_FeatureName.Busy_Light_HSUP.ToString())
                         {
