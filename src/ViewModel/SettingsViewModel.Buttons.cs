@@ -476,8 +476,8 @@ namespace HeadSetupProUI.ViewModel
                 var selectedDeviceSettings = settingsTabInfo.FirstOrDefault(x => x.DeviceName.Equals(this.SelectedDevice.DeviceName));
                 // The containment test runs in this direction: the group name must be a substring
                 // of the Sidetone_Modi name, not the other way round.
-                var groupItem = selectedDeviceSettings.GroupConfigurationSettings.FirstOrDefault(y => Constants.SelectedFeatureName.Sidetone_Modi.ToString().Contains(y.FeatureGroupName));
-                var settingsRow = groupItem.DeviceSettings.FirstOrDefault(c => c.FeatureName.Equals(Constants.SelectedFeatureName.Sidetone_Modi.ToString()));
+                var groupItem = selectedDeviceSettings.GroupConfigurationSettings.FirstOrDefault(y => SelectedFeatureName.Sidetone_Modi.ToString().Contains(y.FeatureGroupName));
+                var settingsRow = groupItem.DeviceSettings.FirstOrDefault(c => c.FeatureName.Equals(SelectedFeatureName.Sidetone_Modi.ToString()));
                 settingsRow.IsDeleteButtonEnabled = true;
                 // Both the displayed and the selected value follow the slider, so they stay in
                 // step.
@@ -485,11 +485,11 @@ namespace HeadSetupProUI.ViewModel
                 settingsRow.IntegerUpDownSelectedValue = sliderValue;
 
                 // Mute status values other than Mute and UnMute leave the current icon unchanged.
-                if (muteStatus == (int)Constants.HeadsetMuteStatus.Mute)
+                if (muteStatus == (int)HeadsetMuteStatus.Mute)
                 {
                     settingsRow.ButtonImage = new BitmapImage(new Uri($@"{localFolderPath}\Logos\sidetone_mute.png"));
                 }
-                else if (muteStatus == (int)Constants.HeadsetMuteStatus.UnMute)
+                else if (muteStatus == (int)HeadsetMuteStatus.UnMute)
                 {
                     settingsRow.ButtonImage = new BitmapImage(new Uri($@"{localFolderPath}\Logos\sidetone_unmute.png"));
                 }

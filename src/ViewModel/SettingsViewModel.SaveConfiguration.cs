@@ -29,7 +29,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                if (!HeadSetupProUI.ViewModel.MainWindowViewModel.IsApplicationExit)
+                if (!MainWindowViewModel.IsApplicationExit)
                 {
                     DeviceSetting deviceConfigurationFeatures = ((DeviceSetting)obj);
                     var currentDevice = this.SelectedDevice;
@@ -325,7 +325,7 @@ namespace HeadSetupProUI.ViewModel
 
             if (device == null)
             {
-                var connectedDevices = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices;
+                var connectedDevices = MainWindowViewModel.connectedDevices;
                 if (!string.IsNullOrWhiteSpace(defaultDeviceSelected) && connectedDevices != null)
                 {
                     deviceInfo = connectedDevices.Where(x => x.deviceName == defaultDeviceSelected).Cast<DeviceInfo?>().FirstOrDefault();

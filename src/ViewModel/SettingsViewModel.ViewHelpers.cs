@@ -90,7 +90,7 @@ namespace HeadSetupProUI.ViewModel
                 // matches and the nullable cast still has a value. The empty deviceName check
                 // below is what rules out the no-match case. A headset offered as "name (btname)"
                 // is matched by the part before the '('.
-                DeviceInfo? headsetInfo = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices != null && HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices.Count > 0 ? (DeviceInfo?)HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices.Where(x => x.showInCCSettings == true && x.deviceName == changedHS.Split('(').FirstOrDefault().Trim()).FirstOrDefault() : null;
+                DeviceInfo? headsetInfo = MainWindowViewModel.connectedDevices != null && MainWindowViewModel.connectedDevices.Count > 0 ? (DeviceInfo?)MainWindowViewModel.connectedDevices.Where(x => x.showInCCSettings == true && x.deviceName == changedHS.Split('(').FirstOrDefault().Trim()).FirstOrDefault() : null;
 
 
                 if (headsetInfo.HasValue && !string.IsNullOrEmpty(headsetInfo.Value.deviceName) && DEVICE_FOR_SI != null)
@@ -162,7 +162,7 @@ namespace HeadSetupProUI.ViewModel
                 if (SelectedDevice == null)
                     return;
 
-                var deviceDetails = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices?.FirstOrDefault(x => x.deviceName != null && x.deviceName.Contains(SelectedDevice.DeviceName));
+                var deviceDetails = MainWindowViewModel.connectedDevices?.FirstOrDefault(x => x.deviceName != null && x.deviceName.Contains(SelectedDevice.DeviceName));
 
                 if (deviceDetails.HasValue && deviceDetails != null)
                 {
