@@ -29,7 +29,7 @@ namespace HeadSetupProUI.ViewModel
         {
             try
             {
-                if (!HeadSetupProUI.ViewModel.MainWindowViewModel.IsApplicationExit)
+                if (!MainWindowViewModel.IsApplicationExit)
                 {
                     DeviceSetting deviceConfigurationFeatures = ((DeviceSetting)obj);
                     var currentDevice = this.SelectedDevice;
@@ -83,7 +83,7 @@ namespace HeadSetupProUI.ViewModel
                     // Adapter types 1 and 3 cannot be configured while more than one device of the
                     // same family and connection type is attached; the user is told to remove one
                     // and nothing is sent.
-                    if (deviceSelected.IfwAdapter == 3 || deviceSelected.IfwAdapter == 1)
+                    if (deviceSelected.IfwAdapter == (int)DeviceAdapterEnum.Connexant || deviceSelected.IfwAdapter == (int)DeviceAdapterEnum.Dect)
                     {
                         // Counts the selected device itself, so a single device gives 1 and
                         // passes; two matching devices give 2 and stop the save.
@@ -325,14 +325,14 @@ namespace HeadSetupProUI.ViewModel
 
             if (device == null)
             {
-                var deviceSelected = HeadSetupProUI.ViewModel.MainWindowViewModel.connectedDevices;
-                if (!string.IsNullOrWhiteSpace(defaultDeviceSelected) && deviceSelected != null)
+                var connectedDevices = MainWindowViewModel.connectedDevices;
+                if (!string.IsNullOrWhiteSpace(defaultDeviceSelected) && connectedDevices != null)
                 {
-                    deviceInfo = deviceSelected.Where(x => x.deviceName == defaultDeviceSelected).Cast<DeviceInfo?>().FirstOrDefault();
+                    deviceInfo = connectedDevices.Where(x => x.deviceName == defaultDeviceSelected).Cast<DeviceInfo?>().FirstOrDefault();
                 }
                 // When no connected device matches the name, or the name is blank, an empty path
                 // is returned.
-                if (deviceInfo.HasValue && deviceInfo.HasValue)
+                if (deviceInfo.HasValue)
                 {
                     telephonyPath = deviceInfo.Value.telephonyPath;
                 }
@@ -429,11 +429,11 @@ namespace HeadSetupProUI.ViewModel
                     configFeature.Preference = ConfigurationPreference.User;
                     configs.Add(configFeature);
                     DeviceInfo softphoneInfo = new DeviceInfo { deviceName = "HeadSetupPro", deviceId = "HeadSetupPro", ifwAdapter = 0 };
-                    GroupConfigurationSettings Softphone_Integration_HSUP = GetSoftphoneIntegration(GetDeviceConfiguration(ReadDeviceConfigFromFile(), softphoneInfo).GroupConfigurationSettings
+                    GroupConfigurationSettings softphoneIntegrationGroup = GetSoftphoneIntegration(GetDeviceConfiguration(ReadDeviceConfigFromFile(), softphoneInfo).GroupConfigurationSettings
                         .FirstOrDefault(nme => nme.FeatureGroupName == SoftphoneTabGroups.Softphone_Integration_HSUP.ToString()),
                         langCode, softphoneInfo);
 
-                    foreach (var featureItem in Softphone_Integration_HSUP.DeviceSettings)
+                    foreach (var featureItem in softphoneIntegrationGroup.DeviceSettings)
                     {
                         if (featureItem.FeatureName == SP_FeatureName.Busy_Light_HSUP.ToString())
                         {

@@ -75,7 +75,7 @@ namespace HeadSetupProUI.ViewModel
             // suffix. When no device matches, dualSoftphoneSupport keeps its default of true.
             DeviceInfo? device = deviceList?
                                   .Where(x => x.deviceName == deviceName.Split('(').FirstOrDefault().Trim()).Cast<DeviceInfo?>().FirstOrDefault();
-            if (device.HasValue  && device.HasValue)
+            if (device.HasValue)
             {
                 dualSoftphoneSupport = device.Value.dualSoftphoneSupport;
             }
@@ -269,7 +269,7 @@ namespace HeadSetupProUI.ViewModel
                 bool dualSoftphoneSupport = true;
                 DeviceInfo? device = connectedDevices?
                                       .Where(x => x.deviceName == deviceName.Split('(').FirstOrDefault().Trim()).Cast<DeviceInfo?>().FirstOrDefault();
-                if (device.HasValue && device.HasValue)
+                if (device.HasValue)
                 {
                     dualSoftphoneSupport = device.Value.dualSoftphoneSupport;
                 }
@@ -371,10 +371,9 @@ namespace HeadSetupProUI.ViewModel
                 // This throws if connectedSoftPhoneSettings or CCConfigs is null; the exception is
                 // caught and an empty string is returned. If no Default_Softphone_HSUP entry
                 // exists, the result is null, not empty.
-                string spType = softphoneSetting.CCConfigs
+                defaultSoftPhone = softphoneSetting.CCConfigs
                                 .Where(sp => sp.FeatureName == SP_FeatureName.Default_Softphone_HSUP.ToString())
                                 .Select(sp => sp.FeatureValue).FirstOrDefault();
-                defaultSoftPhone = spType;
             }
             catch (Exception ex)
             {
