@@ -49,12 +49,12 @@ namespace HeadSetupProUI.ViewModel
                                         // visibility is left unchanged.
                                         if (configurationsList.Where(x => x.FeatureName == "Busy_Light_Modi" && x.FeatureValue == "Busy_Light_Enable_Modi").Count() > 0)
                                         {
-                                            ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(true);
-                                            ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconBusyLightValue(configurationsList);
+                                            MainWindowViewModel.ChangeBusyLightVisibility(true);
+                                            MainWindowViewModel.UpdateTrayIconBusyLightValue(configurationsList);
                                         }
                                         else
                                         {
-                                            ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(false);
+                                            MainWindowViewModel.ChangeBusyLightVisibility(false);
                                         }
                                     }
                                 }
@@ -92,12 +92,12 @@ namespace HeadSetupProUI.ViewModel
                                 // it.
                                 if (((configurationsList != null && configurationsList.Where(x => x.FeatureName == SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault() != null) && (configurationsList.Where(x => x.FeatureName == SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault().Options != null) && (configurationsList.Where(x => x.FeatureName == SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault().FeatureValue != "NA") && (!string.IsNullOrEmpty(configurationsList.Where(x => x.FeatureName == SP_FeatureName.LED_Color_ABL.ToString()).FirstOrDefault().FeatureValue))))
                                 {
-                                    ((MainWindowViewModel)MainWindowViewModel).ChangeAdvancedBusyLightVisibility(true);
-                                    ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconAdvancedBusyLightValue(configurationsList);
+                                    MainWindowViewModel.ChangeAdvancedBusyLightVisibility(true);
+                                    MainWindowViewModel.UpdateTrayIconAdvancedBusyLightValue(configurationsList);
                                 }
                                 else
                                 {
-                                    ((MainWindowViewModel)MainWindowViewModel).ChangeAdvancedBusyLightVisibility(false);
+                                    MainWindowViewModel.ChangeAdvancedBusyLightVisibility(false);
                                 }
                             }
                         }

@@ -23,7 +23,7 @@ namespace HeadSetupProUI.ViewModel
         /// </summary>
         public DeviceConfigurationSettings PopulateLocalizedFeatureNameValuesAndGroup(DeviceConfigurationSettings deviceConfigurationSettings, List<Configuration> configurationsListFromDevice)
         {
-            var languageCode = ((OptionsMenuViewModel)OptionsMenuViewModel).GetLanguageCode();
+            var languageCode = OptionsMenuViewModel.GetLanguageCode();
             DeviceConfigurationSettings deviceConfigSettingsToUI = new DeviceConfigurationSettings();
             List<GroupConfigurationSettings> groupConfigurations = new List<GroupConfigurationSettings>();
             // This holds the extra factory reset or clear paired list button entry built for the

@@ -45,8 +45,8 @@ namespace HeadSetupProUI.ViewModel
                     // the disabled flags set on the copied list.
                     ConfigurationSettings = new ObservableCollection<DeviceConfigurationSettings>(configurationSetting);
 
-                    ((UpdatesViewModel)UpdateViewModel).DisableOtherControlDuringUpdate();
-                    ((UpdatesViewModel)UpdateViewModel).IsCloudUpdateAllButtonEnabled = false;
+                    UpdateViewModel.DisableOtherControlDuringUpdate();
+                    UpdateViewModel.IsCloudUpdateAllButtonEnabled = false;
                     ((MainWindow)MainWindow).SwitchToOtherTab(TabSelectionEnum.SettingsTab);
                     // These flags lock the settings grid until the upload finishes; they are not
                     // reset in this method on failure.
@@ -76,7 +76,7 @@ namespace HeadSetupProUI.ViewModel
 
                 var devices = ((SettingsViewModel)obj).ConfigurationSettings.ToList();
                 deviceSelected = ((SettingsViewModel)obj).SelectedDevice;
-                ((OptionsMenuViewModel)OptionsMenuViewModel).GetLanguageCode();
+                OptionsMenuViewModel.GetLanguageCode();
                 if (deviceSelected != null && devices != null)
                 {
                     devId = deviceSelected.DeviceId;
@@ -153,7 +153,7 @@ namespace HeadSetupProUI.ViewModel
                                 if (string.IsNullOrEmpty(configFeature.FeatureValue) || CommonService.ConvertHexToString(configFeature.FeatureValue, System.Text.Encoding.ASCII).Length > 32)
                                 {
                                     var errorCode = 21453;
-                                    ((MainWindowViewModel)MainWindowViewModel).ShowDeviceRecoveryMessageWindow(true, errorCode);
+                                    MainWindowViewModel.ShowDeviceRecoveryMessageWindow(true, errorCode);
                                     return;
                                 }
                             }
@@ -351,7 +351,7 @@ namespace HeadSetupProUI.ViewModel
         /// <param name="device"></param>
         public void SaveSoftPhoneSettings(UpdateInfo device = null)
         {
-            string langCode = ((OptionsMenuViewModel)OptionsMenuViewModel).GetLanguageCode();
+            string langCode = OptionsMenuViewModel.GetLanguageCode();
             List<Configuration> configs = new List<Configuration>();// specify a list of items
 
             Configuration configFeature = null;
@@ -592,7 +592,7 @@ namespace HeadSetupProUI.ViewModel
             // so the two calls must stay paired.
             IsRestoreButtonEnabled = isEnable;
             IsTabControlEnabled = isEnable;
-            ((OptionsMenuViewModel)OptionsMenuViewModel).IsOptionsMenuEnabled = isEnable;
+            OptionsMenuViewModel.IsOptionsMenuEnabled = isEnable;
             ((MainWindow)MainWindow).SetTabAccessibilty(isEnable, false);
         }
         #endregion

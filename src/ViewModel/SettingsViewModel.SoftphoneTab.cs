@@ -153,8 +153,8 @@ namespace HeadSetupProUI.ViewModel
                                     // AddGeneralConfiguration that enables this whole group.
                                     if (ifwAdapter.Equals((int)DeviceAdapterEnum.Modi))
                                     {
-                                        ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(true);
-                                        ((MainWindowViewModel)MainWindowViewModel).UpdateTrayIconBusyLightValue(MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs);
+                                        MainWindowViewModel.ChangeBusyLightVisibility(true);
+                                        MainWindowViewModel.UpdateTrayIconBusyLightValue(MainWindowViewModel.connectedSoftPhoneSettings.CCConfigs);
                                     }
                                 }
 
@@ -374,7 +374,7 @@ namespace HeadSetupProUI.ViewModel
 
                 List<GroupConfigurationSettings> groupSettingsList = new List<GroupConfigurationSettings>();
 
-                string languagePreference = ((OptionsMenuViewModel)OptionsMenuViewModel).GetLanguageCode();
+                string languagePreference = OptionsMenuViewModel.GetLanguageCode();
 
                 SoftPhoneSettings softPhoneSettings = MainWindowViewModel.connectedSoftPhoneSettings;
 

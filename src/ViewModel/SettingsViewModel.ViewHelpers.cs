@@ -28,7 +28,7 @@ namespace HeadSetupProUI.ViewModel
             //Enable SettingsViewModel tab control
             IsTabControlEnabled = isEnable;
 
-            ((OptionsMenuViewModel)OptionsMenuViewModel).IsOptionsMenuEnabled = isEnable;
+            OptionsMenuViewModel.IsOptionsMenuEnabled = isEnable;
             ((MainWindow)MainWindow).SetTabAccessibilty(isEnable, false);
             // The settings tab control is always switched on, whatever isEnable is.
             EnableSettingsTabControl = true;
@@ -95,7 +95,7 @@ namespace HeadSetupProUI.ViewModel
 
                 if (headsetInfo.HasValue && !string.IsNullOrEmpty(headsetInfo.Value.deviceName) && DEVICE_FOR_SI != null)
                 {                    
-                    string languageCode = ((OptionsMenuViewModel)OptionsMenuViewModel).GetLanguageCode();
+                    string languageCode = OptionsMenuViewModel.GetLanguageCode();
 
                     GroupConfigurationSettings groupConfigurationSettingsForSI = GetSoftphoneIntegration(DEVICE_FOR_SI.GroupConfigurationSettings.FirstOrDefault(nme => nme.FeatureGroupName == SoftphoneTabGroups.Softphone_Integration_HSUP.ToString()), languageCode, headsetInfo);
 
@@ -131,7 +131,7 @@ namespace HeadSetupProUI.ViewModel
                         {
                             deviceConfigurationSettingsList.FirstOrDefault(y => y.DeviceName.Equals(Properties.Resources.Softphone)).GroupConfigurationSettings.RemoveAt(2);
                             changedConfigurationSettingsList = deviceConfigurationSettingsList;
-                            ((MainWindowViewModel)MainWindowViewModel).ChangeBusyLightVisibility(false);
+                            MainWindowViewModel.ChangeBusyLightVisibility(false);
                         }
                     }
 
