@@ -63,9 +63,9 @@ namespace HeadSetupProUI.PopupWindows
         {
             try
             {              
-                List<DeviceConfigurationSettings> listConfigurationSettings = ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList();
+                List<DeviceConfigurationSettings> listConfigurationSettings = ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();
 
-                DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName));
+                DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName));
 
                 GroupConfigurationSettings featureGroup = selectedConfigSettings.GroupConfigurationSettings.FirstOrDefault(a => a.FeatureGroupName.Equals(featureGroupName));
 
@@ -84,7 +84,7 @@ namespace HeadSetupProUI.PopupWindows
                     }
                 }
 
-                ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
+                ViewModelBase.SettingsViewModel.ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
             }
             catch (Exception ex)
             {
@@ -106,12 +106,12 @@ namespace HeadSetupProUI.PopupWindows
                 IsBtnOKClicked = true;
                 RGBCode = "Custom - R:" + colorCanvas1.R + ", G:" + colorCanvas1.G + ", B:" + colorCanvas1.B;
 
-                List<DeviceConfigurationSettings> listConfigurationSettings = ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList();
+                List<DeviceConfigurationSettings> listConfigurationSettings = ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();
 
                 // Each lookup takes the first match and assumes it exists. If no device, group or
                 // feature matches, the next line throws, the catch only logs, and the window stays
                 // open.
-                DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName));
+                DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName));
 
                 GroupConfigurationSettings featureGroup = selectedConfigSettings.GroupConfigurationSettings.FirstOrDefault(a => a.FeatureGroupName.Equals(featureGroupName));
 
@@ -137,8 +137,8 @@ namespace HeadSetupProUI.PopupWindows
                 // that was just removed.
                 featureSettings.SelectedFeatureItem = newFeatureValue;
 
-                ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
-                ((SettingsViewModel)ViewModelBase.SettingsViewModel).IsSaveButtonEnabled = true;
+                ViewModelBase.SettingsViewModel.ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
+                ViewModelBase.SettingsViewModel.IsSaveButtonEnabled = true;
 
                 // Every close path runs the same three steps in this order: restore opacity,
                 // close, reset opacity.
@@ -167,18 +167,18 @@ namespace HeadSetupProUI.PopupWindows
                
                 // The connected name only needs to contain the selected name, not match it
                 // exactly.
-                var connectedDevice = connectedDevices.FirstOrDefault(x => x.deviceName.Contains(((SettingsViewModel)ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName));
+                var connectedDevice = connectedDevices.FirstOrDefault(x => x.deviceName.Contains(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName));
 
                 // If the device is not connected, nothing is restored and the window just closes.
                 if (connectedDevice.deviceName != null)
                 {
-                    var deviceConfigurations = ((SettingsViewModel)ViewModelBase.SettingsViewModel).DeserializeConfigValues(connectedDevice.configs);
+                    var deviceConfigurations = ViewModelBase.SettingsViewModel.DeserializeConfigValues(connectedDevice.configs);
 
                     Configuration selectedFeatureConfig = deviceConfigurations.FirstOrDefault(y => y.FeatureName.Equals(featureName));
 
-                    List<DeviceConfigurationSettings> listConfigurationSettings = ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList();                    
+                    List<DeviceConfigurationSettings> listConfigurationSettings = ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();                    
 
-                    DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName));
+                    DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName));
 
                     GroupConfigurationSettings featureGroup = selectedConfigSettings.GroupConfigurationSettings.FirstOrDefault(a => a.FeatureGroupName.Equals(featureGroupName));
 
@@ -201,7 +201,7 @@ namespace HeadSetupProUI.PopupWindows
                         featureSettings.ComboBoxWidth = 170;
                     }
 
-                    ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
+                    ViewModelBase.SettingsViewModel.ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
                 }
 
                 CommonService.SetMainWindowNormalOpacity();

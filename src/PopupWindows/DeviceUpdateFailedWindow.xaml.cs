@@ -70,7 +70,7 @@ namespace HeadSetupProUI.PopupWindows
             {
                 CommonService.PopupWindowClose((Window)sender);
                 e.Handled = true;
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).SetUpdatesPage();
+                ViewModelBase.UpdateViewModel.SetUpdatesPage();
             }
             catch (Exception ex)
             {
@@ -91,7 +91,7 @@ namespace HeadSetupProUI.PopupWindows
             {
                 CommonService.SetMainWindowNormalOpacity();
                 Close();
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).SetUpdatesPage();
+                ViewModelBase.UpdateViewModel.SetUpdatesPage();
             }
             catch (Exception ex)
             {
@@ -113,7 +113,7 @@ namespace HeadSetupProUI.PopupWindows
                 // new failure popup is not stacked on this one.
                 Close();
                 CommonService.SetMainWindowNormalOpacity();
-                ((UpdatesViewModel)ViewModelBase.UpdateViewModel).CallAgentMethodUpdateFailed();
+                ViewModelBase.UpdateViewModel.CallAgentMethodUpdateFailed();
             }
             catch (Exception ex)
             {

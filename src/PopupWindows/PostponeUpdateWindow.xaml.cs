@@ -62,10 +62,10 @@ namespace HeadSetupProUI.PopupWindows {
 		public static extern void IUILogError(string errorLogMsg);
 
 		/// <summary>
-		/// Cast once at construction; ForceUpdate and StartPostPoneTimer use this instance to
+		/// Taken once at construction; ForceUpdate and StartPostPoneTimer use this instance to
 		/// control the one-hour timer and start the update.
 		/// </summary>
-		UpdatesViewModel updatesViewModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
+		UpdatesViewModel updatesViewModel = ViewModelBase.UpdateViewModel;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PostponeUpdateWindow"/> class.
@@ -204,7 +204,7 @@ namespace HeadSetupProUI.PopupWindows {
 				Close();
 				CommonService.ResetMainWindowOpacity();
 				this.updatesViewModel.ShowMainWindow();
-				((UpdatesViewModel)ViewModelBase.UpdateViewModel).ClosePostPoneWindow();
+				ViewModelBase.UpdateViewModel.ClosePostPoneWindow();
                 if (postPoneforceUpdatesList != null) {
 					// Finds a device on adapter 5 whose path has no paired prefix. Its
 					// "MasterHSPaired@" counterpart is looked up and put first, so it is updated

@@ -50,8 +50,8 @@ namespace HeadSetupProUI.View
             }
             else if (e.Key == Key.Return)
             {
-                ((ViewModel.OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).Normal_Click(sender);
-                ((ViewModel.OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).IsOptionsMenuOpened = false;
+                ViewModelBase.OptionsMenuViewModel.Normal_Click(sender);
+                ViewModelBase.OptionsMenuViewModel.IsOptionsMenuOpened = false;
             }
         }
 
@@ -64,8 +64,8 @@ namespace HeadSetupProUI.View
             }
             else if (e.Key == Key.Return)
             {
-                ((ViewModel.OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).UpdateFromFile_Click(sender);
-                ((ViewModel.OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).IsOptionsMenuOpened = false;
+                ViewModelBase.OptionsMenuViewModel.UpdateFromFile_Click(sender);
+                ViewModelBase.OptionsMenuViewModel.IsOptionsMenuOpened = false;
             }
         }
 
@@ -86,8 +86,8 @@ namespace HeadSetupProUI.View
             }
             else if (e.Key == Key.Return)
             {
-                ((ViewModel.OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).LogFile_Click(sender);
-                ((ViewModel.OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).IsOptionsMenuOpened = false;
+                ViewModelBase.OptionsMenuViewModel.LogFile_Click(sender);
+                ViewModelBase.OptionsMenuViewModel.IsOptionsMenuOpened = false;
             }
         }
 
@@ -99,8 +99,8 @@ namespace HeadSetupProUI.View
             }
             else if (e.Key == Key.Return)
             {
-                ((ViewModel.OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).UserGuide_Click(sender);
-                ((ViewModel.OptionsMenuViewModel)ViewModelBase.OptionsMenuViewModel).IsOptionsMenuOpened = false;
+                ViewModelBase.OptionsMenuViewModel.UserGuide_Click(sender);
+                ViewModelBase.OptionsMenuViewModel.IsOptionsMenuOpened = false;
             }
         }
     }

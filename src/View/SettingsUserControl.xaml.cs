@@ -59,10 +59,10 @@ namespace HeadSetupProUI.View
                 string tabText = deviceTabName.Text;
                 // newIndex is -1 when no device has this tab text, so the prompt below also shows
                 // for an unknown name.
-                int newIndex = ((SettingsViewModel)ViewModelBase.SettingsViewModel).deviceConfigurationSettingsList.IndexOf(((SettingsViewModel)ViewModelBase.SettingsViewModel).deviceConfigurationSettingsList.FirstOrDefault(d => d.DeviceName == tabText));
+                int newIndex = ViewModelBase.SettingsViewModel.deviceConfigurationSettingsList.IndexOf(ViewModelBase.SettingsViewModel.deviceConfigurationSettingsList.FirstOrDefault(d => d.DeviceName == tabText));
                 // The prompt is shown only with unsaved changes (save enabled) and when the
                 // clicked tab differs from the current one.
-                if (isUserClickedTab && ((SettingsViewModel)ViewModelBase.SettingsViewModel).IsSaveButtonEnabled && settingsTabControl.Items.Count > 0 && settingsTabControl.SelectedIndex != newIndex)
+                if (isUserClickedTab && ViewModelBase.SettingsViewModel.IsSaveButtonEnabled && settingsTabControl.Items.Count > 0 && settingsTabControl.SelectedIndex != newIndex)
                 {
                     var confirmationStatus = new ConfigurationStatusWindow(Properties.Resources.ConfigurationSwitchToOtherTab, "SwitchToOtherTab", null);
                     // Invoked at Send priority so the popup runs before the flags below are read;
@@ -81,7 +81,7 @@ namespace HeadSetupProUI.View
                     }
                     else
                     {
-                        ((SettingsViewModel)ViewModelBase.SettingsViewModel).RefreshSettingsPage();
+                        ViewModelBase.SettingsViewModel.RefreshSettingsPage();
                         isSwitch = true;
                         ConfigurationStatusWindow.IsYesButtonClicked = false;
                         settingsTabControl.SelectedIndex = newIndex;
@@ -104,7 +104,7 @@ namespace HeadSetupProUI.View
                     // Releasing the slider applies the sidetone value at once, with no save step.
                     DeviceSetting deviceSetting = null;
                     // Getting the sidetone feature object of the selected device.
-                    deviceSetting = ((SettingsViewModel)ViewModelBase.SettingsViewModel).SelectedDevice.GroupConfigurationSettings.SelectMany(x => x.DeviceSettings).ToList().FirstOrDefault(y => y.FeatureName == SelectedFeatureName.Sidetone_Modi.ToString());
+                    deviceSetting = ViewModelBase.SettingsViewModel.SelectedDevice.GroupConfigurationSettings.SelectMany(x => x.DeviceSettings).ToList().FirstOrDefault(y => y.FeatureName == SelectedFeatureName.Sidetone_Modi.ToString());
                     // A device without the sidetone feature is logged and skipped instead of
                     // throwing.
                     if (deviceSetting == null)
@@ -113,7 +113,7 @@ namespace HeadSetupProUI.View
                         return;
                     }
                     // Setting the Selected Option 
-                    ((SettingsViewModel)ViewModelBase.SettingsViewModel).ExecuteDeviceFeaturesCommand(deviceSetting, string.Empty);
+                    ViewModelBase.SettingsViewModel.ExecuteDeviceFeaturesCommand(deviceSetting, string.Empty);
                 
             }
             catch (Exception ex)
