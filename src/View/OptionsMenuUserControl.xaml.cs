@@ -31,7 +31,7 @@ namespace HeadSetupProUI.View
             }
         }
 
-        private void Menu_PreviewKeyDown1(object sender, KeyEventArgs e)
+        private void CommandItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // Both horizontal keys are swallowed so focus stays on this item; only vertical
             // movement and Return act here.
@@ -41,7 +41,7 @@ namespace HeadSetupProUI.View
             }
         }
 
-        private void Menu_PreviewKeyDown2(object sender, KeyEventArgs e)
+        private void NormalModeItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // Right is blocked here, while Left is still allowed to reach the menu.
             if (e.Key == Key.Right)
@@ -55,7 +55,7 @@ namespace HeadSetupProUI.View
             }
         }
 
-        private void Menu_PreviewKeyDown3(object sender, KeyEventArgs e)
+        private void UpdateFromFileItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // Left and Right are swallowed, so the keyboard cannot leave this item sideways.
             if (e.Key == Key.Left || e.Key == Key.Right)
@@ -69,7 +69,7 @@ namespace HeadSetupProUI.View
             }
         }
 
-        private void Menu_PreviewKeyDown4(object sender, KeyEventArgs e)
+        private void MailItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // Only Right is suppressed; every other key reaches the menu unchanged.
             if (e.Key == Key.Right)
@@ -78,7 +78,7 @@ namespace HeadSetupProUI.View
             }
         }
 
-        private void MenuItem_PreviewKeyDown(object sender, KeyEventArgs e)
+        private void LogFileItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Right)
             {
@@ -91,7 +91,7 @@ namespace HeadSetupProUI.View
             }
         }
 
-        private void MenuItem_PreviewKeyDown_1(object sender, KeyEventArgs e)
+        private void UserGuideItem_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Left || e.Key == Key.Right)
             {
