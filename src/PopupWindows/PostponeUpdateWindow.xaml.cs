@@ -33,14 +33,14 @@ namespace HeadSetupProUI.PopupWindows {
 		public static bool IsForceUpdateStarted = false;
 
 		/// <summary>
-		/// The one minute time
+		/// The end of the ten-minute countdown
 		/// </summary>
-		private static DateTime oneMinuteTime;
+		private static DateTime tenMinuteEndTime;
 
 		/// <summary>
-		/// The one mintimer
+		/// The ten-minute countdown timer
 		/// </summary>
-		public static DispatcherTimer oneMintimer;
+		public static DispatcherTimer tenMinuteTimer;
 
 		/// <summary>
 		/// Informs the agent that the updates are postponed.
@@ -83,18 +83,18 @@ namespace HeadSetupProUI.PopupWindows {
 				// The ten-minute countdown only starts when no postpone hour is running, so
 				// reopening the dialog during a postpone does not restart the countdown.
 				if (UpdatesViewModel.oneHourTimer == null || !UpdatesViewModel.oneHourTimer.IsEnabled) {
-					oneMinuteTime = DateTime.Now.AddMinutes(10);
-					if (oneMintimer == null) {
-						oneMintimer = new DispatcherTimer();
+					tenMinuteEndTime = DateTime.Now.AddMinutes(10);
+					if (tenMinuteTimer == null) {
+						tenMinuteTimer = new DispatcherTimer();
 					}
 					// Ticks every second so the mm:ss label counts down smoothly; the deadline is
-					// kept in oneMinuteTime rather than counted in ticks.
-					oneMintimer.Interval = new TimeSpan(0, 0, 1);
+					// kept in tenMinuteEndTime rather than counted in ticks.
+					tenMinuteTimer.Interval = new TimeSpan(0, 0, 1);
 					// The timer is static, but the handler belongs to this instance. A reused
-					// timer keeps any earlier handlers, and StopOneMinTimer sets the field to null
+					// timer keeps any earlier handlers, and StopTenMinuteTimer sets the field to null
 					// so the next dialog makes a new timer.
-					oneMintimer.Tick += new EventHandler(this.oneMintimer_Tick);
-					oneMintimer.Start();
+					tenMinuteTimer.Tick += new EventHandler(this.tenMinuteTimer_Tick);
+					tenMinuteTimer.Start();
 				}
 			}  catch (Exception ex) {
 				CommonService.LogError("PostponeException - " + ex.Message + ex.StackTrace);
@@ -150,25 +150,25 @@ namespace HeadSetupProUI.PopupWindows {
 			// for use by ForceUpdate and postpone.
 			PostponeUpdateWindow.postPoneforceUpdatesList = UpdatesViewModel.forceUpdatesList;
 			if (UpdatesViewModel.oneHourTimer == null || !UpdatesViewModel.oneHourTimer.IsEnabled) {
-				oneMinuteTime = DateTime.Now.AddMinutes(10);
-				if (oneMintimer == null) {
-					oneMintimer = new DispatcherTimer();
+				tenMinuteEndTime = DateTime.Now.AddMinutes(10);
+				if (tenMinuteTimer == null) {
+					tenMinuteTimer = new DispatcherTimer();
 				}
-				oneMintimer.Interval = new TimeSpan(0, 0, 1);
-				oneMintimer.Tick += new EventHandler(this.oneMintimer_Tick);
-				oneMintimer.Start();
+				tenMinuteTimer.Interval = new TimeSpan(0, 0, 1);
+				tenMinuteTimer.Tick += new EventHandler(this.tenMinuteTimer_Tick);
+				tenMinuteTimer.Start();
 			}
 		}
 
 		/// <summary>
-		/// Ones the mintimer tick.
+		/// Ten-minute timer tick.
 		/// </summary>
 		/// <param name="sender">The sender.</param>
 		/// <param name="e">The event argument.</param>
-		private void oneMintimer_Tick(object sender, EventArgs e) {
+		private void tenMinuteTimer_Tick(object sender, EventArgs e) {
 			// The deadline is compared with the wall clock on every tick, so the countdown keeps
 			// its pace even if ticks are delayed.
-			TimeSpan duration = oneMinuteTime - DateTime.Now;
+			TimeSpan duration = tenMinuteEndTime - DateTime.Now;
 			this.txtBlockTimerValue.Text = duration.ToString(@"mm\:ss");
 
 			// Fires when the remaining time rounds down to 00:00. IsForceUpdateStarted prevents a
@@ -198,7 +198,7 @@ namespace HeadSetupProUI.PopupWindows {
                 CommonService.LogMsg("ForceUpdate Triggered");
 				// This is set first so a tick that is already queued cannot start a second update.
 				IsForceUpdateStarted = true;
-                StopOneMinTimer();
+                StopTenMinuteTimer();
 				this.updatesViewModel.StopOneHourTimer();
 				CommonService.SetMainWindowNormalOpacity();
 				Close();
@@ -250,7 +250,7 @@ namespace HeadSetupProUI.PopupWindows {
 					CommonService.LogMsg("Postpone Button Clicked at : " + DateTime.Now);
 					string deviceID = string.Empty;
 					string deviceName = string.Empty;
-					this.StopOneMinTimer();
+					this.StopTenMinuteTimer();
 					// The postpone hour takes over from the ten-minute countdown, and the button
 					// is disabled so only one postpone is sent per dialog.
 					this.updatesViewModel.SetOneHourTimer();
@@ -309,12 +309,12 @@ namespace HeadSetupProUI.PopupWindows {
 		}
 
 		/// <summary>
-		/// Stops the one minute timer.
+		/// Stops the ten-minute timer.
 		/// </summary>
-		public void StopOneMinTimer() {
-			if (oneMintimer != null) {
-				oneMintimer.Stop();
-				oneMintimer = null;
+		public void StopTenMinuteTimer() {
+			if (tenMinuteTimer != null) {
+				tenMinuteTimer.Stop();
+				tenMinuteTimer = null;
 			}
 		}
 

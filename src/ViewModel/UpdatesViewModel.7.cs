@@ -226,7 +226,7 @@ namespace HeadSetupProUI.ViewModel
             {
                 // The window's own one-minute timer is stopped first. It is not left ticking
                 // against a window that is closing.
-                postponeUpdateWindow.StopOneMinTimer();
+                postponeUpdateWindow.StopTenMinuteTimer();
                 postponeUpdateWindow = null;
                 CommonService.SetMainWindowNormalOpacity();
                 CommonService.LogMsg("postponeUpdateWindow_Closing ");
