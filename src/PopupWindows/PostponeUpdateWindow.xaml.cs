@@ -209,9 +209,9 @@ namespace HeadSetupProUI.PopupWindows {
 					// Finds a device on adapter 5 whose path has no paired prefix. Its
 					// "MasterHSPaired@" counterpart is looked up and put first, so it is updated
 					// before the listed devices.
-					UpdateInfo isHeadphone = postPoneforceUpdatesList.FirstOrDefault(x => x.IfwAdapter == 5 && !x.DevicePath.Contains("MasterHSPaired@") && !x.DevicePath.Contains("USBPaired@") && !x.DevicePath.Contains("Paired@USBPaired@"));
-					if (isHeadphone != null) {
-						string modiHeadsetDevicePath = "MasterHSPaired@" + isHeadphone.DevicePath;
+					UpdateInfo headphone = postPoneforceUpdatesList.FirstOrDefault(x => x.IfwAdapter == 5 && !x.DevicePath.Contains("MasterHSPaired@") && !x.DevicePath.Contains("USBPaired@") && !x.DevicePath.Contains("Paired@USBPaired@"));
+					if (headphone != null) {
+						string modiHeadsetDevicePath = "MasterHSPaired@" + headphone.DevicePath;
 						var headphoneSide = UpdatesViewModel.updateDevicesList.FirstOrDefault(x => x.DevicePath == modiHeadsetDevicePath);
                         if (headphoneSide != null) {
 							// This changes the shared list in place. Calling ForceUpdate again
@@ -256,16 +256,16 @@ namespace HeadSetupProUI.PopupWindows {
 					this.updatesViewModel.SetOneHourTimer();
 					btnPostpone.IsEnabled = false;
 
-					foreach (var postPoneList in postPoneforceUpdatesList) {
-						if (postPoneList.ProductName.Contains("HeadSetup")) {
+					foreach (var postPoneDevice in postPoneforceUpdatesList) {
+						if (postPoneDevice.ProductName.Contains("HeadSetup")) {
 							// A HeadSetup entry sends an empty ID and a fixed name. For example, a
 							// HeadSetup entry plus a device "X" with ID 7 gives "/7" and
 							// "HeadSetup Pro/X".
 							deviceID = deviceID + "/";
 							deviceName = deviceName + "HeadSetup Pro" + "/";
 						} else {
-							deviceID = deviceID + postPoneList.DeviceId + "/";
-							deviceName = deviceName + postPoneList.ProductName + "/";
+							deviceID = deviceID + postPoneDevice.DeviceId + "/";
+							deviceName = deviceName + postPoneDevice.ProductName + "/";
 						}
 					}
 					// Only the trailing '/' is removed. An empty leading segment from a HeadSetup
