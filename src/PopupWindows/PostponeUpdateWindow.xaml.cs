@@ -209,7 +209,7 @@ namespace HeadSetupProUI.PopupWindows {
 					// Finds a device on adapter 5 whose path has no paired prefix. Its
 					// "MasterHSPaired@" counterpart is looked up and put first, so it is updated
 					// before the listed devices.
-					UpdateInfo headphone = postPoneforceUpdatesList.FirstOrDefault(x => x.IfwAdapter == 5 && !x.DevicePath.Contains("MasterHSPaired@") && !x.DevicePath.Contains("USBPaired@") && !x.DevicePath.Contains("Paired@USBPaired@"));
+					UpdateInfo headphone = postPoneforceUpdatesList.FirstOrDefault(x => x.IfwAdapter == (int)FwAdapter.SCDECT && !x.DevicePath.Contains("MasterHSPaired@") && !x.DevicePath.Contains("USBPaired@") && !x.DevicePath.Contains("Paired@USBPaired@"));
 					if (headphone != null) {
 						string modiHeadsetDevicePath = "MasterHSPaired@" + headphone.DevicePath;
 						var headphoneSide = UpdatesViewModel.updateDevicesList.FirstOrDefault(x => x.DevicePath == modiHeadsetDevicePath);
