@@ -336,8 +336,7 @@ namespace HeadSetupProUI.PopupWindows {
 			try {
 				// Both the close command and the title-bar buttons lead to a postpone. Any window
 				// whose title contains "HeadSetup" is also hidden and removed from the taskbar.
-				WindowCollection ListOfWindows = Application.Current.Windows;
-				foreach (Window winItem in ListOfWindows) {
+				foreach (Window winItem in Application.Current.Windows) {
 					if (winItem.Title.Equals("PostponeUpdateWindow") || winItem.Title.Contains("HeadSetup")) {
 						if (winItem.Title.Equals("PostponeUpdateWindow")) {
 							CommonService.LogMsg("PostponeWindowClose_Executed : Postpone Started");
