@@ -52,7 +52,7 @@ namespace HeadSetupProUI.PopupWindows
         /// </summary>  
         /// <param name="sender">The source of the event.</param>  
         /// <param name="e">Event arguments.</param>  
-        private void btnMimimize_Click(object sender, RoutedEventArgs e)
+        private void btnMinimize_Click(object sender, RoutedEventArgs e)
         {
             this.WindowState = WindowState.Minimized;
         }
