@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using WindowState = System.Windows.WindowState;
 
 namespace HeadSetupProUI.PopupWindows
 {
