@@ -43,9 +43,9 @@ namespace HeadSetupProUI.PopupWindows
             // The named controls exist only after InitializeComponent, so the canvas is seeded
             // after this call.
             InitializeComponent();
-            colorCanvas1.R = Convert.ToByte(colorCode[0]);
-            colorCanvas1.G = Convert.ToByte(colorCode[1]);
-            colorCanvas1.B = Convert.ToByte(colorCode[2]);
+            colorCanvas.R = Convert.ToByte(colorCode[0]);
+            colorCanvas.G = Convert.ToByte(colorCode[1]);
+            colorCanvas.B = Convert.ToByte(colorCode[2]);
             CommonService.SetMainWindowGrayOpacity();
         }
         #endregion
@@ -104,7 +104,7 @@ namespace HeadSetupProUI.PopupWindows
             {
                 IsBtnCancelClicked = false;
                 IsBtnOKClicked = true;
-                RGBCode = "Custom - R:" + colorCanvas1.R + ", G:" + colorCanvas1.G + ", B:" + colorCanvas1.B;
+                RGBCode = "Custom - R:" + colorCanvas.R + ", G:" + colorCanvas.G + ", B:" + colorCanvas.B;
 
                 List<DeviceConfigurationSettings> listConfigurationSettings = ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();
 
@@ -119,8 +119,8 @@ namespace HeadSetupProUI.PopupWindows
 
                 // This "R,G,B" form is the same one the constructor parses back out of the feature
                 // key, so the two must stay in step.
-                featureSettings.ColorCode = colorCanvas1.R + "," + colorCanvas1.G + "," + colorCanvas1.B;
-                featureSettings.CustomColorButtonBackground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(colorCanvas1.R, colorCanvas1.G, colorCanvas1.B));
+                featureSettings.ColorCode = colorCanvas.R + "," + colorCanvas.G + "," + colorCanvas.B;
+                featureSettings.CustomColorButtonBackground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(colorCanvas.R, colorCanvas.G, colorCanvas.B));
                 // A width of 155 goes with a visible custom-colour button. Cancel sets 170 when it
                 // hides that button.
                 featureSettings.ComboBoxWidth = 155;
