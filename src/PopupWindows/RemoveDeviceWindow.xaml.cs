@@ -36,19 +36,19 @@ namespace HeadSetupProUI.PopupWindows
                     string dongleDeviceName = string.Empty;
                     string bluetoothDeviceName = string.Empty;
 
-                    DeviceInfo? deviceInfoWBD = MainWindowViewModel.connectedDevices?.FirstOrDefault(x => x.ifwAdapter == (int)CommunicationModeTypes.BTD && string.IsNullOrWhiteSpace(x.baseDeviceId));
+                    DeviceInfo? dongleDeviceInfo = MainWindowViewModel.connectedDevices?.FirstOrDefault(x => x.ifwAdapter == (int)CommunicationModeTypes.BTD && string.IsNullOrWhiteSpace(x.baseDeviceId));
                     // Only BTD-adapter entries whose devicePath contains "USBPaired@" supply the
                     // Bluetooth device name; the other lookup picks the BTD entry with no
                     // baseDeviceId as the dongle. If either is absent, its name stays empty.
-                    DeviceInfo? deviceInfo = MainWindowViewModel.connectedDevices?.FirstOrDefault(x => x.ifwAdapter == (int)CommunicationModeTypes.BTD && x.devicePath.Contains("USBPaired@"));
+                    DeviceInfo? bluetoothDeviceInfo = MainWindowViewModel.connectedDevices?.FirstOrDefault(x => x.ifwAdapter == (int)CommunicationModeTypes.BTD && x.devicePath.Contains("USBPaired@"));
 
-                    if (deviceInfoWBD.HasValue)
+                    if (dongleDeviceInfo.HasValue)
                     {
-                        dongleDeviceName = deviceInfoWBD.Value.deviceName;
+                        dongleDeviceName = dongleDeviceInfo.Value.deviceName;
                     }
-                    if (deviceInfo.HasValue)
+                    if (bluetoothDeviceInfo.HasValue)
                     {
-                        bluetoothDeviceName = deviceInfo.Value.deviceName;
+                        bluetoothDeviceName = bluetoothDeviceInfo.Value.deviceName;
                     }
                     // With neither device found, the text still starts with a space and puts a
                     // bare ". " before the plug-in message, because the names are joined without
