@@ -22,14 +22,14 @@ namespace HeadSetupProUI.View
 
         public SettingsUserControl()
         {
-            device = new SettingsViewModel();
+            settingsViewModel = new SettingsViewModel();
             InitializeComponent();
             // Margins differ by OS version check: 21,21,26,25 when the check is false, otherwise
             // 21,21,22,21.
             settingsPageGrid.Margin = !CommonService.GetOSVersion() ? settingsPageGrid.Margin = new Thickness(21, 21, 26, 25) : new Thickness(21, 21, 22, 21);
         }
 
-        private SettingsViewModel device;
+        private SettingsViewModel settingsViewModel;
 
         public void settingsDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
