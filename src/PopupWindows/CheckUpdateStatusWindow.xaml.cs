@@ -17,11 +17,11 @@ namespace HeadSetupProUI.PopupWindows
     {
 
         /// <summary>
-        /// This field is not read in the shown code either.
+        /// This field is not read.
         /// </summary>
         private string pathTillNamespace = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
         /// <summary>
-        /// This field is not read in the shown code, so its path has no effect on this window.
+        /// This field is not read, so its path has no effect on this window.
         /// </summary>
         private string defaultDeviceImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\Fenlanix\HeadSetup Pro\Images\UpdatesImages\AldeZa_S.png";
 
