@@ -13,8 +13,8 @@ using HeadSetupProUI.ViewModel;
 namespace HeadSetupProUI.View
 {
     /// <summary>
-    //    /// Interaction logic for DetailsUserControl.xaml
-    //    /// </summary>
+    /// Interaction logic for DetailsUserControl.xaml
+    /// </summary>
     public partial class DetailsUserControl : UserControl
     {
         #region Constructor

@@ -10,8 +10,8 @@ using HeadSetupProUI.ViewModel;
 namespace HeadSetupProUI.View
 {
     /// <summary>
-    //    /// Interaction logic for HelpUserControl.xaml
-    //    /// </summary>
+    /// Interaction logic for HelpUserControl.xaml
+    /// </summary>
     public partial class HelpUserControl : UserControl
     {
         #region Constructor

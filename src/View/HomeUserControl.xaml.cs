@@ -12,8 +12,8 @@ using System.Windows.Threading;
 namespace HeadSetupProUI.View
 {
     /// <summary>
-    //    /// Interaction logic for HomeUserControl.xaml
-    //    /// </summary>
+    /// Interaction logic for HomeUserControl.xaml
+    /// </summary>
     public partial class HomeUserControl : UserControl
     {
         #region Constructor
