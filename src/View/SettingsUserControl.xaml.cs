@@ -26,7 +26,7 @@ namespace HeadSetupProUI.View
             InitializeComponent();
             // Margins differ by OS version check: 21,21,26,25 when the check is false, otherwise
             // 21,21,22,21.
-            settingsPageGrid.Margin = !CommonService.GetOSVersion() ? settingsPageGrid.Margin = new Thickness(21, 21, 26, 25) : new Thickness(21, 21, 22, 21);
+            settingsPageGrid.Margin = !CommonService.GetOSVersion() ? new Thickness(21, 21, 26, 25) : new Thickness(21, 21, 22, 21);
         }
 
         private SettingsViewModel settingsViewModel;

@@ -14,7 +14,7 @@ namespace HeadSetupProUI.View
         {
             InitializeComponent();
             // Same OS-dependent margins as the settings page, so both pages line up.
-            updatesPageGrid.Margin = !HeadSetupProUI.ViewModel.CommonService.GetOSVersion() ? updatesPageGrid.Margin = new System.Windows.Thickness(21, 21, 26, 25) : new System.Windows.Thickness(21, 21, 22, 21);
+            updatesPageGrid.Margin = !HeadSetupProUI.ViewModel.CommonService.GetOSVersion() ? new System.Windows.Thickness(21, 21, 26, 25) : new System.Windows.Thickness(21, 21, 22, 21);
         }
 
         private void updateDeviceGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
