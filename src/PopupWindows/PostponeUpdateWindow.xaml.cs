@@ -13,7 +13,7 @@ namespace HeadSetupProUI.PopupWindows {
 	using Model;
 
 	/// <summary>
-	/// POST POSTPONEWINDOW
+	/// Asks to update now or to postpone a forced update; the update starts by itself after ten minutes.
 	/// </summary>
 	public partial class PostponeUpdateWindow : Window {
 		/// <summary>

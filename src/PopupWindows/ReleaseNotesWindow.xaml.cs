@@ -9,7 +9,7 @@ namespace HeadSetupProUI.PopupWindows {
 	using ViewModel;
 
 	/// <summary>
-	/// POST RELEASENOTESWINDOW
+	/// Shows the release notes of a device or of the application.
 	/// </summary>
 	public partial class ReleaseNotesWindow : Window {
 		/// <summary>
