@@ -43,9 +43,9 @@ namespace HeadSetupProUI.PopupWindows
             // The named controls exist only after InitializeComponent, so the canvas is seeded
             // after this call.
             InitializeComponent();
-            colorCanvas1.R = Convert.ToByte(colorCode[0]);
-            colorCanvas1.G = Convert.ToByte(colorCode[1]);
-            colorCanvas1.B = Convert.ToByte(colorCode[2]);
+            colorCanvas.R = Convert.ToByte(colorCode[0]);
+            colorCanvas.G = Convert.ToByte(colorCode[1]);
+            colorCanvas.B = Convert.ToByte(colorCode[2]);
             CommonService.SetMainWindowGrayOpacity();
         }
         #endregion
@@ -63,9 +63,9 @@ namespace HeadSetupProUI.PopupWindows
         {
             try
             {              
-                List<DeviceConfigurationSettings> listConfigurationSettings = ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList();
+                List<DeviceConfigurationSettings> listConfigurationSettings = ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();
 
-                DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName));
+                DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName));
 
                 GroupConfigurationSettings featureGroup = selectedConfigSettings.GroupConfigurationSettings.FirstOrDefault(a => a.FeatureGroupName.Equals(featureGroupName));
 
@@ -84,7 +84,7 @@ namespace HeadSetupProUI.PopupWindows
                     }
                 }
 
-                ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
+                ViewModelBase.SettingsViewModel.ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
             }
             catch (Exception ex)
             {
@@ -104,14 +104,14 @@ namespace HeadSetupProUI.PopupWindows
             {
                 IsBtnCancelClicked = false;
                 IsBtnOKClicked = true;
-                RGBCode = "Custom - R:" + colorCanvas1.R + ", G:" + colorCanvas1.G + ", B:" + colorCanvas1.B;
+                RGBCode = "Custom - R:" + colorCanvas.R + ", G:" + colorCanvas.G + ", B:" + colorCanvas.B;
 
-                List<DeviceConfigurationSettings> listConfigurationSettings = ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList();
+                List<DeviceConfigurationSettings> listConfigurationSettings = ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();
 
                 // Each lookup takes the first match and assumes it exists. If no device, group or
                 // feature matches, the next line throws, the catch only logs, and the window stays
                 // open.
-                DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName));
+                DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName));
 
                 GroupConfigurationSettings featureGroup = selectedConfigSettings.GroupConfigurationSettings.FirstOrDefault(a => a.FeatureGroupName.Equals(featureGroupName));
 
@@ -119,8 +119,8 @@ namespace HeadSetupProUI.PopupWindows
 
                 // This "R,G,B" form is the same one the constructor parses back out of the feature
                 // key, so the two must stay in step.
-                featureSettings.ColorCode = colorCanvas1.R + "," + colorCanvas1.G + "," + colorCanvas1.B;
-                featureSettings.CustomColorButtonBackground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(colorCanvas1.R, colorCanvas1.G, colorCanvas1.B));
+                featureSettings.ColorCode = colorCanvas.R + "," + colorCanvas.G + "," + colorCanvas.B;
+                featureSettings.CustomColorButtonBackground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(colorCanvas.R, colorCanvas.G, colorCanvas.B));
                 // A width of 155 goes with a visible custom-colour button. Cancel sets 170 when it
                 // hides that button.
                 featureSettings.ComboBoxWidth = 155;
@@ -137,8 +137,8 @@ namespace HeadSetupProUI.PopupWindows
                 // that was just removed.
                 featureSettings.SelectedFeatureItem = newFeatureValue;
 
-                ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
-                ((SettingsViewModel)ViewModelBase.SettingsViewModel).IsSaveButtonEnabled = true;
+                ViewModelBase.SettingsViewModel.ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
+                ViewModelBase.SettingsViewModel.IsSaveButtonEnabled = true;
 
                 // Every close path runs the same three steps in this order: restore opacity,
                 // close, reset opacity.
@@ -167,18 +167,18 @@ namespace HeadSetupProUI.PopupWindows
                
                 // The connected name only needs to contain the selected name, not match it
                 // exactly.
-                var connectedDevice = connectedDevices.FirstOrDefault(x => x.deviceName.Contains(((SettingsViewModel)ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName));
+                var connectedDevice = connectedDevices.FirstOrDefault(x => x.deviceName.Contains(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName));
 
                 // If the device is not connected, nothing is restored and the window just closes.
                 if (connectedDevice.deviceName != null)
                 {
-                    var deviceConfigurations = ((SettingsViewModel)ViewModelBase.SettingsViewModel).DeserializeConfigValues(connectedDevice.configs);
+                    var deviceConfigurations = ViewModelBase.SettingsViewModel.DeserializeConfigValues(connectedDevice.configs);
 
                     Configuration selectedFeatureConfig = deviceConfigurations.FirstOrDefault(y => y.FeatureName.Equals(featureName));
 
-                    List<DeviceConfigurationSettings> listConfigurationSettings = ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings.ToList();                    
+                    List<DeviceConfigurationSettings> listConfigurationSettings = ViewModelBase.SettingsViewModel.ConfigurationSettings.ToList();                    
 
-                    DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(((SettingsViewModel)ViewModelBase.SettingsViewModel).SelectedDevice.DeviceName));
+                    DeviceConfigurationSettings selectedConfigSettings = listConfigurationSettings.FirstOrDefault(x => x.DeviceName.Equals(ViewModelBase.SettingsViewModel.SelectedDevice.DeviceName));
 
                     GroupConfigurationSettings featureGroup = selectedConfigSettings.GroupConfigurationSettings.FirstOrDefault(a => a.FeatureGroupName.Equals(featureGroupName));
 
@@ -201,7 +201,7 @@ namespace HeadSetupProUI.PopupWindows
                         featureSettings.ComboBoxWidth = 170;
                     }
 
-                    ((SettingsViewModel)ViewModelBase.SettingsViewModel).ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
+                    ViewModelBase.SettingsViewModel.ConfigurationSettings = new System.Collections.ObjectModel.ObservableCollection<DeviceConfigurationSettings>(listConfigurationSettings);
                 }
 
                 CommonService.SetMainWindowNormalOpacity();

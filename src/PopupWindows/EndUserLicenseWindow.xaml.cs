@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using WindowState = System.Windows.WindowState;
 
 namespace HeadSetupProUI.PopupWindows
 {
@@ -52,7 +51,7 @@ namespace HeadSetupProUI.PopupWindows
         /// </summary>  
         /// <param name="sender">The source of the event.</param>  
         /// <param name="e">Event arguments.</param>  
-        private void btnMimimize_Click(object sender, RoutedEventArgs e)
+        private void btnMinimize_Click(object sender, RoutedEventArgs e)
         {
             this.WindowState = WindowState.Minimized;
         }

@@ -13,7 +13,7 @@ namespace HeadSetupProUI.PopupWindows {
 	using Model;
 
 	/// <summary>
-	/// POST POSTPONEWINDOW
+	/// Asks to update now or to postpone a forced update; the update starts by itself after ten minutes.
 	/// </summary>
 	public partial class PostponeUpdateWindow : Window {
 		/// <summary>
@@ -33,14 +33,14 @@ namespace HeadSetupProUI.PopupWindows {
 		public static bool IsForceUpdateStarted = false;
 
 		/// <summary>
-		/// The one minute time
+		/// The end of the ten-minute countdown
 		/// </summary>
-		private static DateTime oneMinuteTime;
+		private static DateTime tenMinuteEndTime;
 
 		/// <summary>
-		/// The one mintimer
+		/// The ten-minute countdown timer
 		/// </summary>
-		public static DispatcherTimer oneMintimer;
+		public static DispatcherTimer tenMinuteTimer;
 
 		/// <summary>
 		/// Informs the agent that the updates are postponed.
@@ -62,10 +62,10 @@ namespace HeadSetupProUI.PopupWindows {
 		public static extern void IUILogError(string errorLogMsg);
 
 		/// <summary>
-		/// Cast once at construction; ForceUpdate and StartPostPoneTimer use this instance to
+		/// Taken once at construction; ForceUpdate and StartPostPoneTimer use this instance to
 		/// control the one-hour timer and start the update.
 		/// </summary>
-		UpdatesViewModel updatesViewModel = (UpdatesViewModel)ViewModelBase.UpdateViewModel;
+		UpdatesViewModel updatesViewModel = ViewModelBase.UpdateViewModel;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PostponeUpdateWindow"/> class.
@@ -83,18 +83,18 @@ namespace HeadSetupProUI.PopupWindows {
 				// The ten-minute countdown only starts when no postpone hour is running, so
 				// reopening the dialog during a postpone does not restart the countdown.
 				if (UpdatesViewModel.oneHourTimer == null || !UpdatesViewModel.oneHourTimer.IsEnabled) {
-					oneMinuteTime = DateTime.Now.AddMinutes(10);
-					if (oneMintimer == null) {
-						oneMintimer = new DispatcherTimer();
+					tenMinuteEndTime = DateTime.Now.AddMinutes(10);
+					if (tenMinuteTimer == null) {
+						tenMinuteTimer = new DispatcherTimer();
 					}
 					// Ticks every second so the mm:ss label counts down smoothly; the deadline is
-					// kept in oneMinuteTime rather than counted in ticks.
-					oneMintimer.Interval = new TimeSpan(0, 0, 1);
+					// kept in tenMinuteEndTime rather than counted in ticks.
+					tenMinuteTimer.Interval = new TimeSpan(0, 0, 1);
 					// The timer is static, but the handler belongs to this instance. A reused
-					// timer keeps any earlier handlers, and StopOneMinTimer sets the field to null
+					// timer keeps any earlier handlers, and StopTenMinuteTimer sets the field to null
 					// so the next dialog makes a new timer.
-					oneMintimer.Tick += new EventHandler(this.oneMintimer_Tick);
-					oneMintimer.Start();
+					tenMinuteTimer.Tick += new EventHandler(this.tenMinuteTimer_Tick);
+					tenMinuteTimer.Start();
 				}
 			}  catch (Exception ex) {
 				CommonService.LogError("PostponeException - " + ex.Message + ex.StackTrace);
@@ -150,25 +150,25 @@ namespace HeadSetupProUI.PopupWindows {
 			// for use by ForceUpdate and postpone.
 			PostponeUpdateWindow.postPoneforceUpdatesList = UpdatesViewModel.forceUpdatesList;
 			if (UpdatesViewModel.oneHourTimer == null || !UpdatesViewModel.oneHourTimer.IsEnabled) {
-				oneMinuteTime = DateTime.Now.AddMinutes(10);
-				if (oneMintimer == null) {
-					oneMintimer = new DispatcherTimer();
+				tenMinuteEndTime = DateTime.Now.AddMinutes(10);
+				if (tenMinuteTimer == null) {
+					tenMinuteTimer = new DispatcherTimer();
 				}
-				oneMintimer.Interval = new TimeSpan(0, 0, 1);
-				oneMintimer.Tick += new EventHandler(this.oneMintimer_Tick);
-				oneMintimer.Start();
+				tenMinuteTimer.Interval = new TimeSpan(0, 0, 1);
+				tenMinuteTimer.Tick += new EventHandler(this.tenMinuteTimer_Tick);
+				tenMinuteTimer.Start();
 			}
 		}
 
 		/// <summary>
-		/// Ones the mintimer tick.
+		/// Ten-minute timer tick.
 		/// </summary>
 		/// <param name="sender">The sender.</param>
 		/// <param name="e">The event argument.</param>
-		private void oneMintimer_Tick(object sender, EventArgs e) {
+		private void tenMinuteTimer_Tick(object sender, EventArgs e) {
 			// The deadline is compared with the wall clock on every tick, so the countdown keeps
 			// its pace even if ticks are delayed.
-			TimeSpan duration = oneMinuteTime - DateTime.Now;
+			TimeSpan duration = tenMinuteEndTime - DateTime.Now;
 			this.txtBlockTimerValue.Text = duration.ToString(@"mm\:ss");
 
 			// Fires when the remaining time rounds down to 00:00. IsForceUpdateStarted prevents a
@@ -198,20 +198,20 @@ namespace HeadSetupProUI.PopupWindows {
                 CommonService.LogMsg("ForceUpdate Triggered");
 				// This is set first so a tick that is already queued cannot start a second update.
 				IsForceUpdateStarted = true;
-                StopOneMinTimer();
+                StopTenMinuteTimer();
 				this.updatesViewModel.StopOneHourTimer();
 				CommonService.SetMainWindowNormalOpacity();
 				Close();
 				CommonService.ResetMainWindowOpacity();
 				this.updatesViewModel.ShowMainWindow();
-				((UpdatesViewModel)ViewModelBase.UpdateViewModel).ClosePostPoneWindow();
+				ViewModelBase.UpdateViewModel.ClosePostPoneWindow();
                 if (postPoneforceUpdatesList != null) {
 					// Finds a device on adapter 5 whose path has no paired prefix. Its
 					// "MasterHSPaired@" counterpart is looked up and put first, so it is updated
 					// before the listed devices.
-					UpdateInfo isHeadphone = postPoneforceUpdatesList.FirstOrDefault(x => x.IfwAdapter == 5 && !x.DevicePath.Contains("MasterHSPaired@") && !x.DevicePath.Contains("USBPaired@") && !x.DevicePath.Contains("Paired@USBPaired@"));
-					if (isHeadphone != null) {
-						string modiHeadsetDevicePath = "MasterHSPaired@" + isHeadphone.DevicePath;
+					UpdateInfo headphone = postPoneforceUpdatesList.FirstOrDefault(x => x.IfwAdapter == (int)FwAdapter.SCDECT && !x.DevicePath.Contains("MasterHSPaired@") && !x.DevicePath.Contains("USBPaired@") && !x.DevicePath.Contains("Paired@USBPaired@"));
+					if (headphone != null) {
+						string modiHeadsetDevicePath = "MasterHSPaired@" + headphone.DevicePath;
 						var headphoneSide = UpdatesViewModel.updateDevicesList.FirstOrDefault(x => x.DevicePath == modiHeadsetDevicePath);
                         if (headphoneSide != null) {
 							// This changes the shared list in place. Calling ForceUpdate again
@@ -250,22 +250,22 @@ namespace HeadSetupProUI.PopupWindows {
 					CommonService.LogMsg("Postpone Button Clicked at : " + DateTime.Now);
 					string deviceID = string.Empty;
 					string deviceName = string.Empty;
-					this.StopOneMinTimer();
+					this.StopTenMinuteTimer();
 					// The postpone hour takes over from the ten-minute countdown, and the button
 					// is disabled so only one postpone is sent per dialog.
 					this.updatesViewModel.SetOneHourTimer();
 					btnPostpone.IsEnabled = false;
 
-					foreach (var postPoneList in postPoneforceUpdatesList) {
-						if (postPoneList.ProductName.Contains("HeadSetup")) {
+					foreach (var postPoneDevice in postPoneforceUpdatesList) {
+						if (postPoneDevice.ProductName.Contains("HeadSetup")) {
 							// A HeadSetup entry sends an empty ID and a fixed name. For example, a
 							// HeadSetup entry plus a device "X" with ID 7 gives "/7" and
 							// "HeadSetup Pro/X".
 							deviceID = deviceID + "/";
 							deviceName = deviceName + "HeadSetup Pro" + "/";
 						} else {
-							deviceID = deviceID + postPoneList.DeviceId + "/";
-							deviceName = deviceName + postPoneList.ProductName + "/";
+							deviceID = deviceID + postPoneDevice.DeviceId + "/";
+							deviceName = deviceName + postPoneDevice.ProductName + "/";
 						}
 					}
 					// Only the trailing '/' is removed. An empty leading segment from a HeadSetup
@@ -309,12 +309,12 @@ namespace HeadSetupProUI.PopupWindows {
 		}
 
 		/// <summary>
-		/// Stops the one minute timer.
+		/// Stops the ten-minute timer.
 		/// </summary>
-		public void StopOneMinTimer() {
-			if (oneMintimer != null) {
-				oneMintimer.Stop();
-				oneMintimer = null;
+		public void StopTenMinuteTimer() {
+			if (tenMinuteTimer != null) {
+				tenMinuteTimer.Stop();
+				tenMinuteTimer = null;
 			}
 		}
 
@@ -336,8 +336,7 @@ namespace HeadSetupProUI.PopupWindows {
 			try {
 				// Both the close command and the title-bar buttons lead to a postpone. Any window
 				// whose title contains "HeadSetup" is also hidden and removed from the taskbar.
-				WindowCollection ListOfWindows = Application.Current.Windows;
-				foreach (Window winItem in ListOfWindows) {
+				foreach (Window winItem in Application.Current.Windows) {
 					if (winItem.Title.Equals("PostponeUpdateWindow") || winItem.Title.Contains("HeadSetup")) {
 						if (winItem.Title.Equals("PostponeUpdateWindow")) {
 							CommonService.LogMsg("PostponeWindowClose_Executed : Postpone Started");
