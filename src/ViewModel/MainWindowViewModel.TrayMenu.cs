@@ -18,7 +18,7 @@ using HeadSetupProUI.ViewModel;
 using HeadSetupProUI;
 using System.Drawing.Drawing2D;
 using System.Drawing;
-using CSTrans = HeadSetupProUI.Properties.Resources;
+using HeadSetupProUI.Properties;
 
 namespace HeadSetupProUI.ViewModel
 {
@@ -114,7 +114,7 @@ namespace HeadSetupProUI.ViewModel
                 var langPref = languageMap.Where(x => x.Key == selectedLanguage).FirstOrDefault();
                 if (langPref.Key != null)
                 {
-                    // The culture must change before the menu is built, because every CSTrans text
+                    // The culture must change before the menu is built, because every Resources text
                     // below is read in the current culture.
                     CultureResources.ChangeCulture(new System.Globalization.CultureInfo(langPref.Value));
                 }
@@ -131,7 +131,7 @@ namespace HeadSetupProUI.ViewModel
                 menu = new ContextMenuStrip();
 
                 ToolStripMenuItem subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.TrayAbout;
+                subMenu.Text = Resources.TrayAbout;
                 // Image.FromFile throws when a logo file is missing. The catch then skips
                 // everything after it, including attaching the menu.
                 subMenu.Image = Image.FromFile(localFolderPath + "\\Logos\\About.ico");               
@@ -139,7 +139,7 @@ namespace HeadSetupProUI.ViewModel
                 menu.Items.Add(subMenu);
 
                 subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.TrayOpen;
+                subMenu.Text = Resources.TrayOpen;
                 subMenu.Click += new EventHandler(Open_Click);
                 subMenu.Image = Image.FromFile(localFolderPath + "\\Logos\\TrayIcon.ico");
                 menu.Items.Add(subMenu);
@@ -149,28 +149,28 @@ namespace HeadSetupProUI.ViewModel
                 // The busy-light menu starts hidden and stays hidden until something sets Visible
                 // to true.
                 busyLight.Visible = false;
-                busyLight.Text = CSTrans.BusyLightTrayModi;
+                busyLight.Text = Resources.BusyLightTrayModi;
                 busyLight.Image = Image.FromFile(localFolderPath + "\\Logos\\Busylight.png");
 
 
                 //Manual menu 
                 subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.ManualTrayModi;
+                subMenu.Text = Resources.ManualTrayModi;
 
                 var menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.ManualRedTrayModi;
+                menuItem.Text = Resources.ManualRedTrayModi;
                 // The lambda passes the mode key as sender instead of the menu item. The handlers
                 // forward sender unchanged, so that key is what the options view model receives.
                 menuItem.Click += new EventHandler((sender, e) => { BusyLight_Click("Manual_Red_Busy_Light_HSUP", e); });
                 subMenu.DropDownItems.Add(menuItem);
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.ManualYellowTrayModi;
+                menuItem.Text = Resources.ManualYellowTrayModi;
                 menuItem.Click += new EventHandler((sender, e) => { BusyLight_Click("Manual_Yellow_Busy_Light_HSUP", e); });
                 subMenu.DropDownItems.Add(menuItem);
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.ManualGreenTrayModi;
+                menuItem.Text = Resources.ManualGreenTrayModi;
                 menuItem.Click += new EventHandler((sender, e) => { BusyLight_Click("Manual_Green_Busy_Light_HSUP", e); });
                 subMenu.DropDownItems.Add(menuItem);
 
@@ -178,20 +178,20 @@ namespace HeadSetupProUI.ViewModel
 
                 //Automatic sub-menu
                 subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.AutomaticTrayModi;
+                subMenu.Text = Resources.AutomaticTrayModi;
                 subMenu.Click += new EventHandler((sender, e) => { BusyLight_Click("Automatic_Busy_Light_HSUP", e); });
                 busyLight.DropDownItems.Add(subMenu);
 
                 //None sub-menu
                 subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.NoneTrayModi;
+                subMenu.Text = Resources.NoneTrayModi;
                 subMenu.Click += new EventHandler((sender, e) => { BusyLight_Click("None_Busy_Light_HSUP", e); });
                 busyLight.DropDownItems.Add(subMenu);
                 menu.Items.Add(busyLight);
 
                 //Off busylight
                 subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.OffTrayModi;
+                subMenu.Text = Resources.OffTrayModi;
                 subMenu.Click += new EventHandler((sender, e) => { BusyLight_Click("Off_Busy_Light_HSUP", e); });
                 busyLight.DropDownItems.Add(subMenu);
 
@@ -202,11 +202,11 @@ namespace HeadSetupProUI.ViewModel
                 advancedBusyLight = new ToolStripMenuItem();
                 // The advanced busy-light menu also starts hidden, like the plain busy-light menu.
                 advancedBusyLight.Visible = false;
-                advancedBusyLight.Text = CSTrans.ABLTrayMenu;
+                advancedBusyLight.Text = Resources.ABLTrayMenu;
                 advancedBusyLight.Image = Image.FromFile(localFolderPath + "\\Logos\\Busylight.png");
 
                 subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.OffTrayABL;
+                subMenu.Text = Resources.OffTrayABL;
                 // The advanced busy-light keys use the "_ABL" suffix, which keeps them apart from
                 // the "_HSUP" keys of the plain busy-light menu.
                 subMenu.Click += new EventHandler((sender, e) => { AdvancedBusyLight_Click("LED_Off_ABL", e); });
@@ -215,36 +215,36 @@ namespace HeadSetupProUI.ViewModel
 
                 //Manual - ABL menu
                 subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.ManualTrayABL;
+                subMenu.Text = Resources.ManualTrayABL;
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.ManualRedTrayABL;
+                menuItem.Text = Resources.ManualRedTrayABL;
                 menuItem.Click += new EventHandler((sender, e) => { AdvancedBusyLight_Click("LED_Manual_Red_ABL", e); });
                 subMenu.DropDownItems.Add(menuItem);
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.ManualYellowTrayABL;
+                menuItem.Text = Resources.ManualYellowTrayABL;
                 menuItem.Click += new EventHandler((sender, e) => { AdvancedBusyLight_Click("LED_Manual_Yellow_ABL", e); });
                 subMenu.DropDownItems.Add(menuItem);
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.ManualGreenTrayABL;
+                menuItem.Text = Resources.ManualGreenTrayABL;
                 menuItem.Click += new EventHandler((sender, e) => { AdvancedBusyLight_Click("LED_Manual_Green_ABL", e); });
                 subMenu.DropDownItems.Add(menuItem);
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.ManualBlueTrayABL;
+                menuItem.Text = Resources.ManualBlueTrayABL;
                 menuItem.Click += new EventHandler((sender, e) => { AdvancedBusyLight_Click("LED_Manual_Blue_ABL", e); });
                 subMenu.DropDownItems.Add(menuItem);
 
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.ManualPurpleTrayABL;
+                menuItem.Text = Resources.ManualPurpleTrayABL;
                 menuItem.Click += new EventHandler((sender, e) => { AdvancedBusyLight_Click("LED_Manual_Purple_ABL", e); });
                 subMenu.DropDownItems.Add(menuItem);
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.ManualCustomTrayABL;
+                menuItem.Text = Resources.ManualCustomTrayABL;
                 menuItem.Click += new EventHandler((sender, e) => { AdvancedBusyLight_Click("LED_Manual_Custom_ABL", e); });
                 subMenu.DropDownItems.Add(menuItem);
 
@@ -253,7 +253,7 @@ namespace HeadSetupProUI.ViewModel
 
                 //Softphone integration 
                 subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.SPITrayABL;
+                subMenu.Text = Resources.SPITrayABL;
                 subMenu.Click += new EventHandler((sender, e) => { AdvancedBusyLight_Click("LED_Softphone_Integration_ABL", e); });
                 advancedBusyLight.DropDownItems.Add(subMenu);
 
@@ -263,12 +263,12 @@ namespace HeadSetupProUI.ViewModel
                 //reads the language key from each item's Name.
                 subMenu = new ToolStripMenuItem();
                 subMenu.Name = "Language";
-                subMenu.Text = CSTrans.Language;
+                subMenu.Text = Resources.Language;
                 foreach (Language language in OptionsMenuViewModel.LanguageItems)
                 {
                     menuItem = new ToolStripMenuItem();
                     menuItem.Name = language.LanguageName;
-                    menuItem.Text = CSTrans.ResourceManager.GetString(language.LanguageName, CSTrans.Culture);
+                    menuItem.Text = Resources.ResourceManager.GetString(language.LanguageName, Resources.Culture);
                     menuItem.Checked = language.LanguageName == selectedLanguage;
                     menuItem.Click += new EventHandler(Language_Click);
                     subMenu.DropDownItems.Add(menuItem);
@@ -276,21 +276,21 @@ namespace HeadSetupProUI.ViewModel
                 menu.Items.Add(subMenu);
 
                 subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.TrayHelp;
+                subMenu.Text = Resources.TrayHelp;
                 subMenu.Image = Image.FromFile(localFolderPath + "\\Logos\\Help.bmp");
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.TrayLogFile;
+                menuItem.Text = Resources.TrayLogFile;
                 menuItem.Click += new EventHandler(LogFile_Click);
                 subMenu.DropDownItems.Add(menuItem);
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.TrayMail;
+                menuItem.Text = Resources.TrayMail;
                 menuItem.Click += new EventHandler(Email_Click);
                 subMenu.DropDownItems.Add(menuItem);
 
                 menuItem = new ToolStripMenuItem();
-                menuItem.Text = CSTrans.TrayUserGuide;
+                menuItem.Text = Resources.TrayUserGuide;
                 menuItem.Click += new EventHandler(UserGuide_Click);
                 subMenu.DropDownItems.Add(menuItem);
 
@@ -299,7 +299,7 @@ namespace HeadSetupProUI.ViewModel
                 menu.Items.Add(subMenu);
 
                 subMenu = new ToolStripMenuItem();
-                subMenu.Text = CSTrans.TrayExit;
+                subMenu.Text = Resources.TrayExit;
                 subMenu.Image = Image.FromFile(localFolderPath + "\\Logos\\Close.bmp");
                 subMenu.Click += new EventHandler(Exit_Click);
                 menu.Items.Add(subMenu);
